@@ -1,0 +1,9 @@
+namespace GaldaLix.Model.Communication.Projector.ESCVPnet
+{
+    public enum ESCVPnetLightSourceType
+    {
+        Null,
+        Lamp,
+        Laser
+    }
+}

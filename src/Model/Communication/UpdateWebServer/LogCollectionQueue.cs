@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+namespace GaldaLix.Model.Communication.UpdateWebServer
+{
+    class LogCollectionQueue
+    {
+        /// <summary>データキュー</summary>
+        protected List<Model.UpdateWebServer.ProjectorLogData> dataQueue = new List<Model.UpdateWebServer.ProjectorLogData>();
+
+        /// <summary>ロックオブジェクト</summary>
+        protected object lockObject = new object();
+
+        // コンストラクタ
+        public LogCollectionQueue() { }
+
+        /// <summary>エンキュー</summary>
+        public bool Enequeue(Model.UpdateWebServer.ProjectorLogData projectorLog)
+        {
+
+            try
+            {
+                lock (this.lockObject)
+                {
+                    dataQueue.Add(projectorLog);
+                }
+            }
+            catch
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public List<Model.UpdateWebServer.ProjectorLogData> Dequeue()
+        {
+            List<Model.UpdateWebServer.ProjectorLogData> projectorlogList = null;
+
+            try
+            {
+                lock (this.lockObject)
+                {
+                    projectorlogList = new List<Model.UpdateWebServer.ProjectorLogData>(dataQueue);
+                    dataQueue.Clear();
+                }
+            }
+            catch
+            {
+                projectorlogList = new List<Model.UpdateWebServer.ProjectorLogData>();
+            }
+
+            return projectorlogList;
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace GaldaLix.Model.Data.info
+{
+	public enum FLG_ITEM_WATCH
+	{
+		ON = 1,
+		OFF = 0,
+		ONOFF = 2,
+	}
+}

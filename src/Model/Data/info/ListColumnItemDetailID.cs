@@ -1,0 +1,28 @@
+namespace GaldaLix.Model.Data.info
+{
+	public enum ListColumnItemDetailID
+	{
+		Select = 0,
+		Icon = 1,
+		Group = 2,
+		ShowName = 3,
+		Power = 4,
+		LampTime = 5,
+		Temperature = 6,
+		Comment = 7,
+		ErrorInfo = 8,
+		PJName = 9,
+		IP = 10,
+		InputSource = 11,
+		Manufacturer = 12,
+		ModelNo = 13,
+		LampSource = 14,
+		Brightness = 15,
+		Reserved_522_Max = 16,
+		AVMute = 17,
+		MAC = 18,
+		Serial = 19,
+		IntakeTemp = 20,
+		Max = 21,
+	}
+}

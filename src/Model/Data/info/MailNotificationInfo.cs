@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace GaldaLix.Model.Data.info
+{
+    class MailNotificationInfo
+    {
+        public MailNotificationInfo() { }
+    }
+}

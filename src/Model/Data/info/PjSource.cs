@@ -1,0 +1,37 @@
+namespace GaldaLix.Model.Data.info
+{
+	public enum PjSource
+	{
+		PowerOn = 1,
+		PowerOff = 2,
+		PC1 = 3,
+		PC2 = 4,
+		BNC = 5,
+		VideoRCA = 6,
+		SVideo = 7,
+		HDMI1 = 8,
+		DVideo = 9,
+		EasyMP = 10,
+		VideoBNC = 11,
+		USBDisplay = 12,
+		USB1 = 13,
+		LAN = 14,
+		HDMI2 = 15,
+		USB2 = 16,
+		SDI = 17,
+		DisplayPort = 18,
+		HDBaseT = 19,
+		Whiteboard = 20,
+		Mirroring1 = 21,
+		HDMI3 = 22,
+		AVMuteOn = 23,
+		AVMuteOff = 24,
+		MB = 25,
+		AutoCorrection = 26,
+		Spotlight = 27,
+		SDPlayer = 28,
+		Slot = 29,
+		Mirroring2 = 30,
+		MAX = 31,
+	}
+}

@@ -1,0 +1,9 @@
+namespace GaldaLix.Model.Data.info
+{
+	public enum ScheduleRunStatus
+	{
+		None = 0,
+		Enable = 1,
+		Disable = 2,
+	}
+}

@@ -1,0 +1,9 @@
+namespace GaldaLix.Model.Data.info
+{
+	public enum TimerKind
+	{
+		Date = 0,
+		EveryWeek = 1,
+		EveryDay = 2,
+	}
+}
