@@ -369,8 +369,8 @@ namespace GaldaLix
             // entries.
             moduleNameList = new List<string>();
 
-            moduleNameList.Add("EPRJ_Management_Common.dll");
-            moduleNameList.Add("EPRJ_MKSC.exe");
+            moduleNameList.Add(GaldaLix.Model.MonitorLibraryCommon.CommonDllFileName);
+            moduleNameList.Add(GaldaLix.Model.MonitorEngine.MkSCModuleName);
             moduleNameList.Add(OxyPlotDllFileName);
             moduleNameList.Add(OxyPlotWpfDllFileName);
             moduleNameList.Add(XceedWpfToolkitName);

@@ -29,6 +29,11 @@ namespace GaldaLix.Common
             DevelopmentLog.DebugLog_Exception(type, kind, title, e);
         }
 
+        public static string GetThisMethodName([System.Runtime.CompilerServices.CallerMemberName] string member = "")
+        {
+            return member;
+        }
+
         public static int GetStructSize(Type t)
         {
             return Marshal.SizeOf(t);

@@ -382,6 +382,12 @@ namespace GaldaLix.Model
 		{
 			Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MODEL, LOG_LEVEL.LOG_LEVEL_TRACE, "Start.", "Initialize");
 
+			//起動オプション(/DebugLog)のデバッグログ出力設定
+			if (Application.Current is App app)
+			{
+				this.SetDebugLogOutputFlag(app.DebugLogOutputFlg);
+			}
+
 			if (!this.isInitialize)
 			{
 				int ret = this.DataMgr.Initialize();
@@ -456,6 +462,8 @@ namespace GaldaLix.Model
 			//通信の終了処理
 			if (this.isInitializeCommunication == true)
 			{
+				//アプリケーション終了中であることを各スレッドへ通知する
+				this.m_bAppEndFlg = true;
 				foreach (NodeItemData item in NodeRootItem.NodesProjector.ToList())
 				{
 					this.Communication.RemoveWatchProjector(item.ID);
@@ -792,6 +800,13 @@ namespace GaldaLix.Model
 		public void SaveEnvironmentInfo(GaldaLix.Model.Data.DataBase.DataBaseMgr.DBMgrMethodParam methodParam = GaldaLix.Model.Data.DataBase.DataBaseMgr.DBMgrMethodParam.AllEnvInfo)
 		{
 			this.DataMgr.WriteDBEnvironmentInfo(methodParam);
+
+			//変更されたメール設定をメール通知へ反映する
+			if (this.isInitializeCommunication)
+			{
+				this.SendMailSettingUpdate();
+				this.SendMailNotificationSettings();
+			}
 		}
 
 		/// <summary>
@@ -840,7 +855,7 @@ namespace GaldaLix.Model
 			}
 			catch (Exception e)
 			{
-				Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, "Exception Error({0})!!", e.ToString());
+				Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("Exception Error({0})!!", e.ToString()), "ReadRegKeyProjectorApps");
 			}
 		}
 		#endregion
@@ -1287,7 +1302,7 @@ namespace GaldaLix.Model
 					throw new OperationCanceledException();
 				}
 
-				if (this.DataMgr.RequestDemandDBBackGroundProcessStop(isRegisteredWordFlag: true))
+				if (this.DataMgr.RequestDemandDBBackGroundProcessStop(true))
 				{
 					resultHistory = new ProjectorHistory();
 					resultHistory.UniqueID = uniqueID;
@@ -1325,7 +1340,7 @@ namespace GaldaLix.Model
 						this.DataMgr.GetTemperatureHistory(uniqueID, -1, ref resultHistory.TempInfoList, cancelToken);
 					}
 
-					this.DataMgr.RequestDemandDBBackGroundProcessStart(isBeforeStart: true, isRegisteredWordFlag: true);
+					this.DataMgr.RequestDemandDBBackGroundProcessStart(true, true);
 				}
 			}
 			catch (OperationCanceledException)
@@ -1404,7 +1419,7 @@ namespace GaldaLix.Model
 					throw new OperationCanceledException();
 				}
 
-				if (this.DataMgr.RequestDemandDBBackGroundProcessStop(isRegisteredWordFlag: true))
+				if (this.DataMgr.RequestDemandDBBackGroundProcessStop(true))
 				{
 					if (isHistoryError)
 					{
@@ -1436,7 +1451,7 @@ namespace GaldaLix.Model
 						this.DataMgr.GetTemperatureHistory(uniqueID, startTempIndex, ref resultHistory.TempInfoList, cancelToken);
 					}
 
-					this.DataMgr.RequestDemandDBBackGroundProcessStart(isBeforeStart: true, isRegisteredWordFlag: true);
+					this.DataMgr.RequestDemandDBBackGroundProcessStart(true, true);
 				}
 
 				return;
@@ -2161,7 +2176,7 @@ namespace GaldaLix.Model
 
 
 				//削除対象のアイテムを抽出(古い順に指定数のアイテムを抽出。)
-				int chkNum = (FWUpdateScheduleNodeItems.Count + items.Count) - FWUpdateScheduleRegistMax;
+				int chkNum = (FWUpdateScheduleNodeItems.Count + regNum) - FWUpdateScheduleRegistMax;
 				for (int i = chkNum; 0 < i; i--)
 				{
 					FWUpdateScheduleItemData item = clearList[0];

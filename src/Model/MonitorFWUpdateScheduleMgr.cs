@@ -438,12 +438,13 @@ namespace GaldaLix.Model
                             var scItem = scItems[idx];
 
                             // Conditions.
+                            // 実行中のスケジュールが終了予測日時まで同時実行枠を使用する
                             bool IsCalc = false;
                             switch (scItem.FWUpdateScStatus)
                             {
-                                case FWUpdateScheduleStatus.ErrorOther:
-                                case FWUpdateScheduleStatus.Complete:
-                                case FWUpdateScheduleStatus.Abort:
+                                case FWUpdateScheduleStatus.RunningUpdate:
+                                case FWUpdateScheduleStatus.RunningUpload:
+                                case FWUpdateScheduleStatus.RunningDownload:
                                     IsCalc = true;
                                     break;
                             }
@@ -598,9 +599,9 @@ namespace GaldaLix.Model
                     bool IsCalc = false;
                     switch (item.FWUpdateScStatus)
                     {
-                        case FWUpdateScheduleStatus.ErrorOther:
-                        case FWUpdateScheduleStatus.Complete:
-                        case FWUpdateScheduleStatus.Abort:
+                        case FWUpdateScheduleStatus.RunningUpdate:
+                        case FWUpdateScheduleStatus.RunningUpload:
+                        case FWUpdateScheduleStatus.RunningDownload:
                             break;
                         case FWUpdateScheduleStatus.Standby:
                             IsCalc = true;

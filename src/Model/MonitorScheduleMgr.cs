@@ -4,7 +4,6 @@ using System.Reflection;
 using GaldaLix.Common;
 using GaldaLix.Model.Data;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Operation.State;
 using GaldaLix.ViewModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -208,12 +207,12 @@ namespace GaldaLix.Model
         {
             try
             {
-                Tools.DebugLog(LOG_TYPE.LOG_TYPE_SCHEDULE, LOG_LEVEL.LOG_LEVEL_TRACE, "MonitorScheduleMgr ScheduleRun [{0}]", runDateTime.ToString());
+                Tools.DebugLog(LOG_TYPE.LOG_TYPE_SCHEDULE, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("MonitorScheduleMgr ScheduleRun [{0}]", runDateTime.ToString()), "ScheduleRun");
                 foreach (NodeItemData Node in MonitorEngine.engine.MonitorNodeItems)
                 {
                     foreach (NodeItemData pjItem in Node.NodesProjector)
                     {
-                        if ((pjItem.Kind == MonitorItemKind.Projector) && (pjItem.Protocol == PjProtocol.EscVp) && (pjItem.WatchStatus != MonitorWatchStatus.Unwatching))
+                        if ((pjItem.Kind == MonitorItemKind.Projector) && (pjItem.Protocol == PjProtocol.EscVp) && (pjItem.WatchStatus != FLG_ITEM_WATCH.OFF))
                         {
                             if (pjItem.IsErrorInformationAbnormal())
                             {
@@ -300,7 +299,7 @@ namespace GaldaLix.Model
                 Thread.Sleep(100);
                 NowDateTime = DateTime.Now;
 
-                Tools.DebugLog(LOG_TYPE.LOG_TYPE_SCHEDULE, LOG_LEVEL.LOG_LEVEL_TRACE, "ScheduleManagerThread - Loop NowDateTime[{0}]", NowDateTime.ToString());
+                Tools.DebugLog(LOG_TYPE.LOG_TYPE_SCHEDULE, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("ScheduleManagerThread - Loop NowDateTime[{0}]", NowDateTime.ToString()), "ScheduleRunProcess");
 
                 if (scheduleRunDatas.GetDataCount() <= 0)
                 {
@@ -431,7 +430,7 @@ namespace GaldaLix.Model
                     if (actionKind == PjSource.MB)
                     {
                         //MBの場合は停止でPreProcess完了となる(画面が消えず、映像がスタックするので)
-                        if((scheduleInfo.MBInfo != null) && (scheduleInfo.MBInfo.RunStatus != MBRunningStatus.Start))
+                        if((scheduleInfo.MBInfo != null) && (scheduleInfo.MBInfo.RunStatus != MBRunStatus.Start))
                         {
                             //MB？で停止ならPreProcess完了
                             return true;

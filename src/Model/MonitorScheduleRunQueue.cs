@@ -241,7 +241,7 @@ namespace GaldaLix.Model
                         return false;
                     }
                     // 処理完了データか初期状態データ
-                    if (queueData.processPhase == MonitorScheduleRunQueueData.ProcessPhase.None ||
+                    if (queueData.processPhase == MonitorScheduleRunQueueData.ProcessPhase.NoScheduleData ||
                         queueData.processPhase == MonitorScheduleRunQueueData.ProcessPhase.EndProcess)
                     {
                         // キューへの情報更新待ちがない場合は初期状態にし、

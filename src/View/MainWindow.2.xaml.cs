@@ -5,9 +5,6 @@ using System.Windows.Controls;
 
 using GaldaLix.ViewModel;
 using GaldaLix.View.Control.Option;
-using JB_Serial_Library;
-using JB_PaPaPa_Library;
-using JB_RJSSpecRegister_Library.Function;
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using System.Reflection;
@@ -192,7 +189,7 @@ namespace GaldaLix.View
                     foreach (var item in projectors)
                     {
                         if (item.Protocol == PjProtocol.EscVp
-                            && item.WatchStatus != ConstPjInfo.MonitorItemWatchStatus.Nomonitoring
+                            && item.WatchStatus != FLG_ITEM_WATCH.OFF
                             && !item.IsErrorInformationNetworkError()
                             && !item.IsProcessedItemAutoCorrection()
                             && !item.IsProcessedItemFWUpdate())
@@ -290,7 +287,7 @@ namespace GaldaLix.View
                                     Tools.DebugLog(strTrace, LOG_TYPE.LOG_TYPE_VIEW, LOG_LEVEL.LOG_LEVEL_TRACE, "- throw OperationCanceledException.");
                                     throw new OperationCanceledException();
                                 }
-                                if (retSupportLog.ResultStatus == ConstPjInfo.CommResult.Success)
+                                if (retSupportLog.ResultStatus == ESCVPnetProjectorSupportLog.Status.Success)
                                 {
                                     SaveLogWriteFile(diResult.FullName, item, settingData, retSupportLog);
                                 }

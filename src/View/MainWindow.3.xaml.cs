@@ -10,24 +10,14 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using GaldaLix.Common;
-using GaldaLix.Common.Log;
-using GaldaLix.Common.Message;
 using GaldaLix.Model;
 using GaldaLix.Model.Data;
 using GaldaLix.Model.Data.info;
 using GaldaLix.Model.Communication.Projector.PJLink;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
 using GaldaLix.View.Control.Main;
-using GaldaLix.View.Control.Watch;
 using GaldaLix.View.Control.Schedule;
-using GaldaLix.View.Setting;
-using GaldaLix.View.Wizard.Configuration;
-using GaldaLix.View.Wizard.Discovery;
 using GaldaLix.ViewModel;
-using GaldaLix.View.Wizard.Configuration.Tab;
-using GaldaLix.Service;
-using GaldaLix.View.Wizard.Discovery.Tab;
-using GaldaLix.View.Control.ProjectorWeb;
 
 namespace GaldaLix.View
 {
@@ -643,7 +633,7 @@ namespace GaldaLix.View
                     // カラー調整実行可能判断(NG割り込み)
                     if (target.IsAutoCorrectionType(AutoCorrectionType.Color) == true
                         && target.IsEnableAutoCorrectionType(AutoCorrectionType.Color) == true
-                        && target.ProcessedItem == NodeItemData.ProcessItem.Null)
+                        && target.ProcessedItem == NodeItemData.ProcessItem.Non)
                     {
                         if (MonitorEngine.engine.Communication.RunAutoCorrection(target, AutoCorrectionType.Color) == true)
                         {
@@ -662,7 +652,7 @@ namespace GaldaLix.View
                 {
                     if (target.IsAutoCorrectionType(AutoCorrectionType.Screen) == true
                         && target.IsEnableAutoCorrectionType(AutoCorrectionType.Screen) == true
-                        && target.ProcessedItem == NodeItemData.ProcessItem.Null)
+                        && target.ProcessedItem == NodeItemData.ProcessItem.Non)
                     {
                         if (MonitorEngine.engine.Communication.RunAutoCorrection(target, AutoCorrectionType.Screen) == true)
                         {

@@ -1,8 +1,8 @@
 using GaldaLix.Common;
 using GaldaLix.Model.Communication.Projector.HTTP;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Data.MonitoringEngineData.Projector;
-using GaldaLix.Model.MonitorEngine;
+using GaldaLix.Model;
+using NodeMgr = GaldaLix.Model.MonitorEngine;
 using GaldaLix.Properties;
 using GaldaLix.View.Common;
 using GaldaLix.View.Control.Main;

@@ -6,16 +6,11 @@ using System.Linq;
 using System.Windows.Controls;
 using GaldaLix.View.Control.Main;
 using GaldaLix.View.Common;
-using GaldaLix.View.Dialog;
 using GaldaLix.ViewModel;
-using GaldaLix.Communication;
 using Color = System.Windows.Media.Color;
 using GaldaLix.Model;
-using GaldaLix.Model.MonitorEngine;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.Model.Communication.Projector.HTTP;
-using GaldaLix.Model.Data.log.EMPMonitorLogObj;
-using GaldaLix.View.Common.Notifier;
-using GaldaLix.View.Dialog.Settings;
 
 namespace GaldaLix.View
 {

@@ -1,21 +1,13 @@
 using GaldaLix.Common;
-using GaldaLix.Exceptions;
-using GaldaLix.Log;
 using GaldaLix.Model;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Data.info.file;
-using GaldaLix.Model.FileControl;
-using GaldaLix.Model.FileControl.XML;
-using GaldaLix.Model.MonitorEngine;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.Properties;
 using GaldaLix.View.Common;
-using GaldaLix.View.Common.Validation;
 using GaldaLix.View.Control;
 using GaldaLix.View.Control.Main;
 using GaldaLix.View.Control.Option;
-using GaldaLix.View.Control.Property;
 using GaldaLix.ViewModel;
-using OxyPlot;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,15 +16,9 @@ using System.Runtime;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using Xceed.Wpf.Toolkit.Zoombox;
-using static GaldaLix.Common.Define;
 using static GaldaLix.Model.Data.info.BasicItemInfo;
 using static GaldaLix.Model.Data.info.EnvironmentInfo;
-using static GaldaLix.Model.Retry.RetryInfo;
-using static GaldaLix.View.Control.GroupListItemTab;
 using static GaldaLix.View.GroupRegisterEditWindow;
-using static GaldaLix.View.Control.Main.MainGroupListPage;
-using static GaldaLix.View.Control.Main.MainGroupListPage.GroupViewItem;
 using static GaldaLix.View.MainWindow;
 
 namespace GaldaLix.View
@@ -212,9 +198,9 @@ namespace GaldaLix.View
         {
             bool bFind = false;
             ProjectorItemInfo prjItem;
-            foreach (int id in Engine.engine.DataMgr.ItemInfos.Keys)
+            foreach (int id in Engine.DataMgr.ItemInfos.Keys)
             {
-                prjItem = Engine.engine.DataMgr.ItemInfos[id].projectorInfo;
+                prjItem = Engine.DataMgr.ItemInfos[id].projectorInfo;
                 if (!prjItem.IpAddress.Equals(string.Empty) && !ipAddress.Equals(string.Empty)
                         && prjItem.IpAddress.Equals(ipAddress))
                 {
@@ -238,7 +224,7 @@ namespace GaldaLix.View
         public bool NodeItemCheckCountMaxRegisteredDatabase()
         {
             // === [中止条件] ===
-            if (Engine.engine.DataMgr.ItemInfos.Count >= NodeItemRegisterCountMax)
+            if (Engine.DataMgr.ItemInfos.Count >= NodeItemRegisterCountMax)
             {
                 return false;
             }
@@ -823,7 +809,7 @@ namespace GaldaLix.View
                 foreach (NodeItemData projector in projectors)
                 {
                     projector.UpdateParentEvent();
-                    Engine.engine.FWUpdateScUpdateProjectorInformation(projector);
+                    Engine.FWUpdateScUpdateProjectorInformation(projector);
                 }
 
                 // プロパティウィンドウを開いているなら、更新する

@@ -1,5 +1,3 @@
-using OxyPlot;
-using OxyPlot.Series;
 using System;
 using System.Reflection;
 using System.Windows;

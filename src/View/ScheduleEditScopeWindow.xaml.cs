@@ -14,9 +14,6 @@ using GaldaLix.Common;
 using GaldaLix.ViewModel;
 using static GaldaLix.View.Control.PJProperty.PJPropertyScheduleTab;
 
-using IT = GaldaLix.View.Common.ImageTools;
-using MT = GaldaLix.Common.MonitorManageSection.Tools;
-using ST = GaldaLix.Common.SettingSection.Tools;
 using RP = GaldaLix.Properties.Resources;
 
 #endregion

@@ -8,10 +8,10 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using Microsoft.Win32;
 
-using GaldaLix.Builtin.LogTools;
 using GaldaLix.Common;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.MonitorEngine;
+using GaldaLix.Model;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.View.Common;
 using GaldaLix.ViewModel;
 

@@ -8,8 +8,6 @@ using System.Windows.Interop;
 using GaldaLix.Common;
 using GaldaLix.View.Common;
 
-using MT = GaldaLix.Common.MonitorManageSection.Tools;
-using ST = GaldaLix.Common.SettingSection.Tools;
 using RP = GaldaLix.Properties.Resources;
 
 #endregion

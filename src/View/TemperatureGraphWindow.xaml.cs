@@ -9,13 +9,13 @@ using OxyPlot.Axes;
 using OxyPlot.Series;
 
 using GaldaLix.Common;
-using GaldaLix.Model.MonitorEngine;
+using GaldaLix.Model;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.View.Common;
 using GaldaLix.ViewModel;
 
 using RP = GaldaLix.Properties.Resources;
 
-using LOG = GaldaLix.Gateway.GaldaLixLog;
 
 namespace GaldaLix.View
 {

@@ -1,6 +1,7 @@
 using System;
 using GaldaLix.Common;
-using GaldaLix.Model.MonitorEngine;
+using GaldaLix.Model;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.Properties;
 
 namespace GaldaLix.ViewModel

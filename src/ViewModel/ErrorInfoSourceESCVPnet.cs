@@ -50,6 +50,24 @@ namespace GaldaLix.ViewModel
         public List<StatusAbnormal> AbnormalsForNotifyMail = new List<StatusAbnormal>();
 
         /// <summary>
+        /// エラー履歴テーブルに格納するエラーレベル（ErrorLevel.Level と同じ値）
+        /// </summary>
+        public enum ErrorLevel : int
+        {
+            LevelAbnormal = (int)GaldaLix.ViewModel.ErrorLevel.Level.Abnormal,
+            LevelWarning = (int)GaldaLix.ViewModel.ErrorLevel.Level.Warning,
+            LevelNotify = (int)GaldaLix.ViewModel.ErrorLevel.Level.Notify,
+        }
+
+        /// <summary>
+        /// エラー状態テーブルの格納位置（未登録のダミー）
+        /// </summary>
+        public enum ExceptionStatusIdxAtErrorLogTable : long
+        {
+            ExceptionDataDummy = -1,
+        }
+
+        /// <summary>
         /// 異常状態
         /// </summary>
         public enum StatusAbnormal : int
@@ -1122,12 +1140,12 @@ namespace GaldaLix.ViewModel
         /// <param name="resultErrorInfoTooltip"></param>
         /// <param name="resultErrorInfoCount"></param>
         /// <param name="resultErrorInfoPriority"></param>
-        public static void AnalysisFirstPriorityErrorInformation(ErrorInfoSourceESCVPnet status, ref ErrorLevel.Level resultKind, ref string resultErrorInfoString, ref string resultErrorInfoTooltip, ref int resultErrorInfoCount, ref int resultErrorInfoPriority)
+        public static void AnalysisFirstPriorityErrorInformation(ErrorInfoSourceESCVPnet status, ref GaldaLix.ViewModel.ErrorLevel.Level resultKind, ref string resultErrorInfoString, ref string resultErrorInfoTooltip, ref int resultErrorInfoCount, ref int resultErrorInfoPriority)
         {
             // Every output is reset first. When no group qualifies, callers get Normal, empty text
             // and tooltip, count 0 and priority 300; this happens when all lists are empty, or
             // when only NOSIGNAL warnings are present and there are no notices.
-            resultKind = ErrorLevel.Level.Normal;
+            resultKind = GaldaLix.ViewModel.ErrorLevel.Level.Normal;
             resultErrorInfoString = string.Empty;
             resultErrorInfoTooltip = string.Empty;
             resultErrorInfoCount = 0;
@@ -1161,7 +1179,7 @@ namespace GaldaLix.ViewModel
                         pri = val;
                     }
                 }
-                resultKind = ErrorLevel.Level.Abnormal;
+                resultKind = GaldaLix.ViewModel.ErrorLevel.Level.Abnormal;
                 // Failures add no offset, so their priority is the raw rank, 0 to 38.
                 resultErrorInfoPriority = pri;
                 resultErrorInfoString = StatusAbnormalString(st);
@@ -1199,7 +1217,7 @@ namespace GaldaLix.ViewModel
                     }
                 }
 
-                resultKind = ErrorLevel.Level.Processing;
+                resultKind = GaldaLix.ViewModel.ErrorLevel.Level.Processing;
                 // Jobs get pri + 50, so FWUpdate yields 50 and AutoCorrectionAngle 58. No
                 // others-count phrase is appended for this group, though resultErrorInfoCount
                 // still receives the full count.
@@ -1234,7 +1252,7 @@ namespace GaldaLix.ViewModel
                     // happens only when no other listed warning is present. {NOSIGNAL, LAMP} still
                     // reports LAMP with priority 105 and count 2. With only NOSIGNAL nothing is
                     // set and flg stays false, so notices are examined next.
-                    resultKind = ErrorLevel.Level.Warning;
+                    resultKind = GaldaLix.ViewModel.ErrorLevel.Level.Warning;
                     // Warnings get pri + 100: HIGHTEMP yields 100, OTHER 123, and a list of only
                     // NONE or unlisted values yields 125 with empty text.
                     resultErrorInfoPriority = pri + 100;
@@ -1270,7 +1288,7 @@ namespace GaldaLix.ViewModel
                         pri = val;
                     }
                 }
-                resultKind = ErrorLevel.Level.Notify;
+                resultKind = GaldaLix.ViewModel.ErrorLevel.Level.Notify;
                 // Notices get pri + 200: AIRFILTER_CLEAN yields 200 and REPLACE_EQUIPMENT 204.
                 // They are reached only when there are no failures, no jobs and no reportable
                 // warning.

@@ -77,7 +77,7 @@ namespace GaldaLix.ViewModel
         /// Handler type for the worst error level in the tree, which the Root branch of the private
         /// SetErrorInformation raises.
         /// </summary>
-        public delegate void NodeItemDataErrorEventDelegate(GaldaLix.ErrorLevel.Level level);
+        public delegate void NodeItemDataErrorEventDelegate(ErrorLevel.Level level);
         public delegate void NodeItemUpdateParentInfo();
         /// <summary>
         /// Both events start with an empty handler, so UpdateParentEvent and the Root branch of
@@ -1268,7 +1268,7 @@ namespace GaldaLix.ViewModel
             // severe child level.
             GaldaLix.Model.Data.info.FLG_ITEM_WATCH watchStatus = GaldaLix.Model.Data.info.FLG_ITEM_WATCH.OFF;
             GaldaLix.ViewModel.AcquiringFlg acquiringFlg = GaldaLix.ViewModel.AcquiringFlg.Off;
-            GaldaLix.ErrorLevel.Level requestLevel = ErrorLevel.Level.Normal;
+            ErrorLevel.Level requestLevel = ErrorLevel.Level.Normal;
 
             if (0 < nodeChilds.Count)
             {
@@ -1737,7 +1737,7 @@ namespace GaldaLix.ViewModel
         /// </summary>
         private static void CopyObservableCollectionProjectorTree(ObservableCollection<NodeItemData> src, bool enumMBSupport, bool resetSelected, ref ObservableCollection<NodeItemData> dest, NodeItemData newItemParent = null)
         {
-            // Recursive worker that copies src into dest, skipping Root entries and PJLink
+            // Recursive worker that copies src into dest, skipping empty (Null) entries and PJLink
             // entries. With enumMBSupport, it also drops containers without children, EscVp
             // projectors without message broadcast support, and Groups left empty after filtering.
             // Each copy gets the original's icons, a fresh initial expanded state and
@@ -1746,7 +1746,7 @@ namespace GaldaLix.ViewModel
             for (int i = 0; i < src.Count; i++)
             {
                 NodeItemData item = src[i];
-                if (GaldaLix.Model.Data.info.MonitorItemKind.Root == item.Kind ||
+                if (GaldaLix.Model.Data.info.MonitorItemKind.Null == item.Kind ||
                     PjProtocol.PJLink == item.Protocol)
                 {
                     continue;
@@ -2993,10 +2993,10 @@ namespace GaldaLix.ViewModel
                 // overloads switch acquiring off first, so that path is reached from
                 // UpdateGroupStatus and from calls forwarded by children.
                 System.Windows.Visibility visibility = System.Windows.Visibility.Visible;
-                GaldaLix.ErrorLevel.Level temp_level = this.ErrorInfoKind;
+                ErrorLevel.Level temp_level = this.ErrorInfoKind;
                 if (GaldaLix.ViewModel.AcquiringFlg.On == AcquiringFlg)
                 {
-                    GaldaLix.ErrorLevel.Level acquiring_level = GaldaLix.ErrorLevel.Level.Normal;
+                    ErrorLevel.Level acquiring_level = ErrorLevel.Level.Normal;
                     String strMessageBefore = String.Empty;
                     string strTooltip = string.Empty;
                     int nCount = 0;
@@ -3221,7 +3221,7 @@ namespace GaldaLix.ViewModel
                     case GaldaLix.Model.Data.info.PjProtocol.EscVp:
                         priority = 100;
                         if (InputSourceESCVPnet.Source.Unknown == SourceESCVPnet ||
-                            InputSourceESCVPnet.Source.None == SourceESCVPnet)
+                            InputSourceESCVPnet.Source.Null == SourceESCVPnet)
                         {
                             // なしの場合は末尾に
                             priority = 300;
@@ -3230,7 +3230,7 @@ namespace GaldaLix.ViewModel
                     case GaldaLix.Model.Data.info.PjProtocol.PJLink:
                         priority = 200;
                         if (InputSourcePJLink.SourceKind.Unknown == SourceKindPJLink ||
-                            InputSourcePJLink.SourceKind.None == SourceKindPJLink)
+                            InputSourcePJLink.SourceKind.Null == SourceKindPJLink)
                         {
                             // なしの場合は末尾に
                             priority = 300;

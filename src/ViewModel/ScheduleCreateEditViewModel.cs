@@ -498,7 +498,7 @@ namespace GaldaLix.ViewModel
         {
             if (item.Kind == GaldaLix.Model.Data.info.MonitorItemKind.Projector)
             {
-                if (item.SupportAutoCorrection != GaldaLix.Model.Data.info.SupportAutoCorrection.NoFuntion)
+                if (item.SupportAutoCorrection != GaldaLix.Model.Data.info.AutoCorrectionType.NoFunction)
                 {
                     this.autoCorrectSupport = true;
 

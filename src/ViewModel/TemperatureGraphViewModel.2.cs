@@ -215,8 +215,8 @@ namespace GaldaLix.ViewModel
         /// <returns></returns>
         public PlotModel InitPlotModel()
         {
-            plotModel.LegendTitle = string.Empty;
-            plotModel.LegendSymbolLength = 20;
+            // OxyPlot 2.x keeps the legend settings in a Legend object instead of the model.
+            plotModel.Legends.Add(new OxyPlot.Legends.Legend { LegendTitle = string.Empty, LegendSymbolLength = 20 });
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
             plotModel.Background = NORMAL_BACKGROUND;
 
@@ -793,7 +793,7 @@ namespace GaldaLix.ViewModel
                 ItemsSource = pointList,
                 Title = title,
                 StrokeThickness = stThickness,
-                Smooth = false,
+                InterpolationAlgorithm = null,    // not smoothed (OxyPlot 2.x has no Smooth flag)
                 MarkerType = markerType,
                 MarkerFill = markerColor,
                 MarkerSize = markerSize,
@@ -1075,31 +1075,12 @@ namespace GaldaLix.ViewModel
         /// <returns></returns>
         private bool IsPJStatusShowGraph(int level, int status)
         {
-            // For the three known levels, only the named statuses pass: ERROR only for the two
-            // network errors, WARNING only for PowerOrCoverError and NOTIFY only for PowerSave;
-            // any other level passes.
+            // Network errors are not drawn: an open entry is closed at the start of the next
+            // network error instead (see MakeTimeBlock). Every other status passes.
             bool result = true;
-            if (level == (int)ErrorInfo.ErrorLevel.ERROR)
+            if (IsPJStatusNetworkError(level, status))
             {
-                if (status != (int)ErrorInfoSourceESCVPnet.StatusAbnormal.NetworkErrorMs
-                    && status != (int)ErrorInfoSourceESCVPnet.StatusAbnormal.NetworkErrorWol)
-                {
-                    result = false;
-                }
-            }
-            else if (level == (int)ErrorInfo.ErrorLevel.WARNING)
-            {
-                if (status != (int)ErrorInfoSourceESCVPnet.StatusWarning.PowerOrCoverError)
-                {
-                    result = false;
-                }
-            }
-            else if (level == (int)ErrorInfo.ErrorLevel.NOTIFY)
-            {
-                if (status != (int)ErrorInfoSourceESCVPnet.StatusNotify.PowerSave)
-                {
-                    result = false;
-                }
+                result = false;
             }
             return result;
         }
@@ -1115,7 +1096,7 @@ namespace GaldaLix.ViewModel
             // True only for ERROR entries whose status the status helper class reports as a
             // network error.
             bool ret = false;
-            if (level == (int)ErrorInfo.ErrorLevel.ERROR)
+            if (level == (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelAbnormal)
             {
                 if (ErrorInfoSourceESCVPnet.IsStatusAbnormalNetworkError((ErrorInfoSourceESCVPnet.StatusAbnormal)status))
                 {
@@ -1225,7 +1206,7 @@ namespace GaldaLix.ViewModel
                     // the second.
                     if (block.Start >= err.Start && block.Start <= err.End)
                     {
-                        if (err.Level == (int)ErrorInfo.ErrorLevel.ERROR)
+                        if (err.Level == (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelAbnormal)
                         {
                             var priority = ErrorInfoSourceESCVPnet.StatusAbnormalSortPriority((ErrorInfoSourceESCVPnet.StatusAbnormal)err.Information);
 
@@ -1236,7 +1217,7 @@ namespace GaldaLix.ViewModel
                                 block.errorStatus.Add(priority, (ErrorInfoSourceESCVPnet.StatusAbnormal)err.Information);
                             }
                         }
-                        else if (err.Level == (int)ErrorInfo.ErrorLevel.WARNING)
+                        else if (err.Level == (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelWarning)
                         {
                             var priority = ErrorInfoSourceESCVPnet.StatusWarningSortPriority((ErrorInfoSourceESCVPnet.StatusWarning)err.Information);
 
@@ -1245,7 +1226,7 @@ namespace GaldaLix.ViewModel
                                 block.warningStatus.Add(priority, (ErrorInfoSourceESCVPnet.StatusWarning)err.Information);
                             }
                         }
-                        else if (err.Level == (int)ErrorInfo.ErrorLevel.NOTIFY)
+                        else if (err.Level == (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelNotify)
                         {
                             var priority = ErrorInfoSourceESCVPnet.StatusNotifySortPriority((ErrorInfoSourceESCVPnet.StatusNotify)err.Information);
 

@@ -1,11 +1,10 @@
-using ErrorInfoSourceESCVPnet;
+using static GaldaLix.ViewModel.ErrorInfoSourceESCVPnet;
 using OxyPlot;
 using OxyPlot.Series;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Windows;
-using static GaldaLix.Model.MultipleStatusWarningResult;
 using OxyPlot.Axes;
 
 namespace GaldaLix.ViewModel

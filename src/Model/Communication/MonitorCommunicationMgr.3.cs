@@ -11,8 +11,6 @@ using GaldaLix.Model.Communication.Projector.PJLink;
 using GaldaLix.Model.Data;
 using GaldaLix.Model.Data.info;
 using GaldaLix.ViewModel;
-using HttpControl;
-using SNMPControl;
 
 namespace GaldaLix.Model.Communication
 {
@@ -52,8 +50,8 @@ namespace GaldaLix.Model.Communication
                             {
                                 CancellationTokenSource cancelToken = new CancellationTokenSource(10000);
                                 string cIdentifier = string.Empty;
-                                err = result.client.ESCVPnet.GetProjectorIdentifier(cancelToken.Token, out cIdentifier);
-                                if (ESCVPnetClient.ErrorCodeESCVPnet.NoError == err)
+                                err = result.client.ESCVPnet.GetProjectorIdentifier(cancelToken.Token, ref cIdentifier);
+                                if (ESCVPnetClient.ErrorCodeESCVPnet.Success == err)
                                 {
                                     password = cIdentifier;
                                     result.client.ESCVPnet.MonitorPassword = password;
@@ -128,8 +126,8 @@ namespace GaldaLix.Model.Communication
                     {
                         case ESCVPnetCommandControlEvent.EventKind.PJINFO:
                             {
-                                string model;
-                                if (ESCVPnetCommandControlEvent.ParseCommandPJINFO(evData.Result, out model) == true)
+                                string model = string.Empty;
+                                if (ESCVPnetCommandControlEvent.ParseCommandPJINFO(evData.Result, ref model) == true)
                                 {
                                     cData.ModelNumber = model;
 
@@ -154,8 +152,8 @@ namespace GaldaLix.Model.Communication
                             break;
                         case ESCVPnetCommandControlEvent.EventKind.SNO:
                             {
-                                string snNo;
-                                if (ESCVPnetCommandControlEvent.ParseCommandSNO(evData.Result, out snNo) == true)
+                                string snNo = string.Empty;
+                                if (ESCVPnetCommandControlEvent.ParseCommandSNO(evData.Result, ref snNo) == true)
                                 {
                                     cData.SerialNumber = snNo;
                                 }
@@ -213,7 +211,7 @@ namespace GaldaLix.Model.Communication
                         case ESCVPnetCommandControlEvent.EventKind.IMWEBCAPDISP:
                             {
                                 bool enable = false;
-                                if (ESCVPnetCommandControlEvent.ParseCommandIMWEBCAPDISP(evData.Result, out enable) == true)
+                                if (ESCVPnetCommandControlEvent.ParseCommandIMWEBCAPDISP(evData.Result, ref enable) == true)
                                 {
                                 }
                                 else
@@ -226,7 +224,7 @@ namespace GaldaLix.Model.Communication
                         case ESCVPnetCommandControlEvent.EventKind.IMFUNC_0C:
                             {
                                 AutoCorrectionType autoCorrectionType = AutoCorrectionType.NoFunction;
-                                if (ESCVPnetCommandControlEvent.ParseCommandAutoCorrectionType0C(evData.Result, out autoCorrectionType) == true)
+                                if (ESCVPnetCommandControlEvent.ParseCommandAutoCorrectionType0C(evData.Result, ref autoCorrectionType) == true)
                                 {
                                     cData.SupportAutoCorrection |= autoCorrectionType;
                                 }
@@ -235,7 +233,7 @@ namespace GaldaLix.Model.Communication
                         case ESCVPnetCommandControlEvent.EventKind.IMFUNC_0E:
                             {
                                 AutoCorrectionType autoCorrectionType = AutoCorrectionType.NoFunction;
-                                if (ESCVPnetCommandControlEvent.ParseCommandAutoCorrectionType0E(evData.Result, out autoCorrectionType) == true)
+                                if (ESCVPnetCommandControlEvent.ParseCommandAutoCorrectionType0E(evData.Result, ref autoCorrectionType) == true)
                                 {
                                     cData.SupportAutoCorrection |= autoCorrectionType;
                                 }
@@ -268,7 +266,7 @@ namespace GaldaLix.Model.Communication
                         case ESCVPnetCommandControlEvent.EventKind.IMFUNC_11:
                             {
                                 AutoCorrectionType autoCorrectionType = AutoCorrectionType.NoFunction;
-                                if (ESCVPnetCommandControlEvent.ParseCommandAutoCorrectionType11(evData.Result, out autoCorrectionType) == true)
+                                if (ESCVPnetCommandControlEvent.ParseCommandAutoCorrectionType11(evData.Result, ref autoCorrectionType) == true)
                                 {
                                     cData.SupportAutoCorrection |= autoCorrectionType;
                                 }
@@ -277,7 +275,7 @@ namespace GaldaLix.Model.Communication
                         case ESCVPnetCommandControlEvent.EventKind.IMMAXOPTEMP:
                             {
                                 double temp = -1;
-                                if (ESCVPnetCommandControlEvent.ParseCommandIMMAXOPTEMP(evData.Result, out temp) == true)
+                                if (ESCVPnetCommandControlEvent.ParseCommandIMMAXOPTEMP(evData.Result, ref temp) == true)
                                 {
                                 }
                                 else
@@ -311,7 +309,7 @@ namespace GaldaLix.Model.Communication
                         case ESCVPnetCommandControlEvent.EventKind.EXTCAMERASTS:
                             {
                                 ExternalCameraStatus status = ExternalCameraStatus.NotSupported;
-                                ESCVPnetCommandControlEvent.ParseCommandEXTCAMERASTS(evData.Result, out status);
+                                ESCVPnetCommandControlEvent.ParseCommandEXTCAMERASTS(evData.Result, ref status);
 
                                 cData.IsSupportExternalCamera = (status != ExternalCameraStatus.NotSupported);
                             }
@@ -330,7 +328,7 @@ namespace GaldaLix.Model.Communication
                     cData.IsSupportEnvTemperatureLog = false;
                 }
 
-                if(PjRegMethod.New == cData.RegMethod)
+                if(PjRegMethod.Unconnect == cData.RegMethod)
                 {
                     CancellationTokenSource cancelToken = new CancellationTokenSource(2000);
                     // Force standby network(sleep network mode)
@@ -352,7 +350,7 @@ namespace GaldaLix.Model.Communication
                     cData.ModelNumber = pjfw.Model;
                 }
 
-                if (cData.RegMethod == PjRegMethod.New)
+                if (cData.RegMethod == PjRegMethod.Unconnect)
                 {
                     cData.SerialNumberRegistered = cData.SerialNumber;
                     cData.RegMethod = PjRegMethod.Unicast;
@@ -381,7 +379,7 @@ namespace GaldaLix.Model.Communication
             #region PJLink
             if (ProjectorProtocol.PJLink == result.Protocol)
             {
-                if (result.Status == ProjectorClient.PjErrorCode.Ok)
+                if (result.Status == ProjectorClientBase.ErrorCode.Success)
                 {
                     foreach (ProjectorClientEventData evData in result.EventResultList)
                     {
@@ -435,7 +433,7 @@ namespace GaldaLix.Model.Communication
                 return false;
             }
 
-            if ((item.WatchStatus == WatchStatus.No) || (item.IsErrorInformationNetworkError() == true))
+            if ((item.WatchStatus == FLG_ITEM_WATCH.OFF) || (item.IsErrorInformationNetworkError() == true))
             {
                 return false;
             }
@@ -485,7 +483,7 @@ namespace GaldaLix.Model.Communication
 
                 #region Projector コマンド送信
                 client.Send(evKindList, ref evDatebuf);
-                if (evDatebuf.Status != ProjectorClient.PjErrorCode.Ok)
+                if (evDatebuf.Status != ProjectorClientBase.ErrorCode.Success)
                 {
                     //Command Error
                     throw new Exception();
@@ -523,7 +521,7 @@ namespace GaldaLix.Model.Communication
                 return false;
             }
 
-            if ((item.WatchStatus == WatchStatus.No) || (item.IsErrorInformationNetworkError() == true))
+            if ((item.WatchStatus == FLG_ITEM_WATCH.OFF) || (item.IsErrorInformationNetworkError() == true))
             {
                 return false;
             }
@@ -565,7 +563,7 @@ namespace GaldaLix.Model.Communication
 
                 #region Projector コマンド送信
                 client.Send(evKindList, ref evDatebuf);
-                if (evDatebuf.Status != ProjectorClient.PjErrorCode.Ok)
+                if (evDatebuf.Status != ProjectorClientBase.ErrorCode.Success)
                 {
                     //Command Error
                     throw new Exception();

@@ -1,12 +1,8 @@
 using GaldaLix.Common;
 using GaldaLix.Model.Communication.Projector;
-using GaldaLix.Model.Communication.Projector.BACnetIP;
 using GaldaLix.Model.Communication.Projector.Common;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
-using GaldaLix.Model.Communication.Projector.ExMessage;
-using GaldaLix.Model.Data.conf;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.log;
 using GaldaLix.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -38,7 +34,7 @@ namespace GaldaLix.Model.Communication
             }
 
             // 死活監視(IP制御)が「監視しない」または通信エラーなら、取得処理を行わない
-            if (item.WatchStatus == MonitorWatchItem.Info.WatchStatus.NoWatch || item.IsErrorInformationNetworkError())
+            if (item.WatchStatus == FLG_ITEM_WATCH.OFF || item.IsErrorInformationNetworkError())
             {
                 return new ESCVPnetProjectorSupportLog(ESCVPnetProjectorSupportLog.Status.DataAcquisitionFailed);
             }
@@ -85,7 +81,7 @@ namespace GaldaLix.Model.Communication
                     clientEvent = new ProjectorClientEvent();
                     clientEvent.client = prjClient;
                     prjClient.Send(evtListESCVPnet, ref clientEvent);
-                    if (clientEvent.Status != ProjectorClientStatus.Normal)
+                    if (clientEvent.Status != ProjectorClientBase.ErrorCode.Success)
                     {
                         throw new Exception();
                     }
@@ -118,7 +114,7 @@ namespace GaldaLix.Model.Communication
                             evtListESCVPnet.Add(ESCVPnetCommandControlEvent.EventKind.SETLOG);
                             ProjectorClientEvent clientEvent3 = new ProjectorClientEvent();
                             prjClient.Send(evtListESCVPnet, ref clientEvent3);
-                            if (clientEvent3.Status != ProjectorClientStatus.Normal)
+                            if (clientEvent3.Status != ProjectorClientBase.ErrorCode.Success)
                             {
                                 throw new Exception();
                             }
@@ -218,7 +214,7 @@ namespace GaldaLix.Model.Communication
                     evtListESCVPnet.Add(ESCVPnetCommandControlEvent.EventKind.Loginfo_C2_00);
                     clientEvent2 = new ProjectorClientEvent();
                     prjClient.Send(evtListESCVPnet, ref clientEvent2);
-                    if (clientEvent2.Status != ProjectorClientStatus.Normal)
+                    if (clientEvent2.Status != ProjectorClientBase.ErrorCode.Success)
                     {
                         throw new Exception();
                     }
@@ -253,7 +249,7 @@ namespace GaldaLix.Model.Communication
                         evtListESCVPnet.Add(ESCVPnetCommandControlEvent.EventKind.SMACLOG);
                         tmpEvent3 = new ProjectorClientEvent();
                         prjClient.Send(evtListESCVPnet, ref tmpEvent3);
-                        if (tmpEvent3.Status != ProjectorClientStatus.Normal)
+                        if (tmpEvent3.Status != ProjectorClientBase.ErrorCode.Success)
                         {
                             throw new Exception();
                         }
@@ -288,7 +284,7 @@ namespace GaldaLix.Model.Communication
                             // 一意のコマンドからSMACHISTの結果を取得する
                             tmpEvent3 = new ProjectorClientEvent();
                             prjClient.Send(ProjectorProtocol.ESCVPnet, usercSMACLOG, ref tmpEvent3);
-                            if (tmpEvent3.Status != ProjectorClientStatus.Normal)
+                            if (tmpEvent3.Status != ProjectorClientBase.ErrorCode.Success)
                             {
                                 throw new Exception();
                             }
@@ -340,7 +336,7 @@ namespace GaldaLix.Model.Communication
                         evtListESCVPnet.Add(ESCVPnetCommandControlEvent.EventKind.SMTEMPERRLOG);
                         tmpEvent3 = new ProjectorClientEvent();
                         prjClient.Send(evtListESCVPnet, ref tmpEvent3);
-                        if (tmpEvent3.Status != ProjectorClientStatus.Normal)
+                        if (tmpEvent3.Status != ProjectorClientBase.ErrorCode.Success)
                         {
                             throw new Exception();
                         }
@@ -393,7 +389,7 @@ namespace GaldaLix.Model.Communication
                             // 一意のコマンドからSMTEMPERRHISTの結果を取得する
                             tmpEvent3 = new ProjectorClientEvent();
                             prjClient.Send(ProjectorProtocol.ESCVPnet, usercSMTEMPERRHIST, ref tmpEvent3);
-                            if (tmpEvent3.Status != ProjectorClientStatus.Normal)
+                            if (tmpEvent3.Status != ProjectorClientBase.ErrorCode.Success)
                             {
                                 throw new Exception();
                             }

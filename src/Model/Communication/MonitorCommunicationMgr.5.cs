@@ -4,8 +4,6 @@ using GaldaLix.Model.Communication.Projector.Common;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
 using GaldaLix.Model.Communication.Projector.PJLink;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Receive;
-using GaldaLix.Send;
 using GaldaLix.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -41,7 +39,7 @@ namespace GaldaLix.Model.Communication
                     throw new Exception();
                 }
 
-                if (item.WatchStatus == WatchStatus.OFF || item.IsErrorInformationNetworkError())
+                if (item.WatchStatus == FLG_ITEM_WATCH.OFF || item.IsErrorInformationNetworkError())
                 {
                     throw new Exception();
                 }
@@ -82,7 +80,7 @@ namespace GaldaLix.Model.Communication
                             client.Send(kindList, ref result);
 
                             //パラメータエラー.
-                            if (result.Status != ProjectorRecvStatus.OK)
+                            if (result.Status != ProjectorClientBase.ErrorCode.Success)
                             {
                                 throw new Exception();
                             }
@@ -160,7 +158,7 @@ namespace GaldaLix.Model.Communication
                             }
 
                             //パラメータエラー.
-                            if (result.Status != ProjectorRecvStatus.OK)
+                            if (result.Status != ProjectorClientBase.ErrorCode.Success)
                             {
                                 throw new Exception();
                             }
@@ -267,7 +265,7 @@ namespace GaldaLix.Model.Communication
                     }
 
                     //パラメータエラー.
-                    if (result.Status != ProjectorRecvStatus.OK)
+                    if (result.Status != ProjectorClientBase.ErrorCode.Success)
                     {
                         throw new Exception();
                     }
@@ -395,7 +393,7 @@ namespace GaldaLix.Model.Communication
             }
 
             //監視対象外情報.ルールなし動作
-            if (item.WatchStatus == WatchStatus.OFF)
+            if (item.WatchStatus == FLG_ITEM_WATCH.OFF)
             {
                 Tools.DebugLog(logPrefix, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, " - Watch OFF(1).");
                 return;

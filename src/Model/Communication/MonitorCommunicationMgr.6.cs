@@ -37,7 +37,7 @@ internal partial class MonitorCommunicationMgr
             ExternalCameraStatus cameraStatus = ExternalCameraStatus.NotSupported;
             foreach (ProjectorClientEventData resultItem in eventData.EventResultList)
                 {
-                if (resultItem.Protocol != Common.ProjectorProtocol.ESCVPnet)
+                if (resultItem.Protocol != Projector.Common.ProjectorProtocol.ESCVPnet)
                     {
                     continue;
                     }

@@ -6,12 +6,8 @@ using System.Dynamic;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
-using static GaldaLix.Model.Communication.Projector.ETERNA.EternaAcquisitionCommand;
-using static GaldaLix.Model.Communication.Projector.ETERNA.EternaControlCommand;
-using static GaldaLix.Model.Communication.Projector.PJLink.PJLinkClass;
 using static GaldaLix.Model.Communication.Projector.PJLink.PJLinkCommand;
-using static GaldaLix.Model.Data.Common;
-using static GaldaLix.Model.Data.info;
+using GaldaLix.Model.Data.info;
 using static GaldaLix.ViewModel.ErrorInfoSourceESCVPnet;
 using static GaldaLix.ViewModel.ErrorInfoSourcePJLink;
 using static GaldaLix.ViewModel.NodeItemData;
@@ -24,7 +20,7 @@ namespace GaldaLix.Model.Communication
         private bool AutoCorrectionChangeStatus(NodeItemData item,
                                                 AutoCorrectionType acType,
                                                 AutoCorrectionStatus acStatus,
-                                                AutoCorrectionTypeEx acTypeEx = AutoCorrectionTypeEx.Unknown)
+                                                AutoCorrectionTypeEx acTypeEx = AutoCorrectionTypeEx.NoFunction)
         {
             NodeItemData.ProcessItem processItem = NodeItemData.ProcessItem.Non;
             Boolean acEnable = false;
@@ -126,7 +122,7 @@ namespace GaldaLix.Model.Communication
                     {
                         case PJLinkCommand.PJLINK_COMMAND_ID.POWOR_INFO:
                             powerStatus = PJLinkPowerStatus.PowerStatus.Null;
-                            if (PJLinkPowerStatus.ParseCommand(data.Result, out powerStatus))
+                            if (PJLinkPowerStatus.ParseCommand(data.Result, ref powerStatus))
                             {
                                 switch (powerStatus)
                                 {
@@ -152,7 +148,7 @@ namespace GaldaLix.Model.Communication
                         case PJLinkCommand.PJLINK_COMMAND_ID.AVMUTE_INFO:
                             bool video = false;
                             bool audio = false;
-                            if (PJLinkCommand.CheckParameterAVMute(data.Result, out video, out audio))
+                            if (PJLinkCommand.CheckParameterAVMute(data.Result, ref video, ref audio))
                             {
                                 if (video || audio)
                                 {
@@ -179,14 +175,14 @@ namespace GaldaLix.Model.Communication
                             break;
                         case PJLinkCommand.PJLINK_COMMAND_ID.LAMP_INFO:
                             List<int> sourceList = new List<int>();
-                            if (PJLinkCommand.ParseLightSource(data.Result, out sourceList))
+                            if (PJLinkCommand.ParseLightSource(data.Result, ref sourceList))
                             {
                                 nodeTarget.SetLightSource(sourceList);
                             }
                             break;
                         case PJLinkCommand.PJLINK_COMMAND_ID.INPUT_INFO:                               //現在の入力を取得する。
                             PJLinkInputSource inputSource = new PJLinkInputSource();
-                            if (PJLinkCommand.ParseInputSource(nodeTarget.PJLinkClass, data.Result, out inputSource))
+                            if (PJLinkCommand.ParseInputSource(nodeTarget.PJLinkClass, data.Result, ref inputSource))
                             {
                                 switch (inputSource.kind)
                                 {
@@ -230,7 +226,7 @@ namespace GaldaLix.Model.Communication
 
                         case PJLinkCommand.PJLINK_COMMAND_ID.STATUS_INFO:
                             PJLinkErrorStatus errorStatus = new PJLinkErrorStatus();
-                            if (PJLinkErrorStatus.ParseErrorStatus(data.Result, out errorStatus))
+                            if (PJLinkErrorStatus.ParseErrorStatus(data.Result, ref errorStatus))
                             {
                                 ErrorInfoSourcePJLink errorInfo = new ErrorInfoSourcePJLink();
                                 PJLinkErrorStatus.Status status = errorStatus.Fun;

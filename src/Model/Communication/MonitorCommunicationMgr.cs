@@ -254,7 +254,7 @@ namespace GaldaLix.Model.Communication
                     }
                 }
                 pjClient.TimerKeepConnectionEnd();
-                while (pjClient.WorkStatus != ProjectorClientBase.WorkStatusKind.Idle)
+                while (pjClient.WorkStatus != ProjectorClient.ClientWorkStatus.Usually)
                 {
                     Tools.DebugLog(logHeader,
                                     LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR,
@@ -412,7 +412,7 @@ namespace GaldaLix.Model.Communication
                                         break;
                                     }
                                 }
-                                else if (item.RegMethod == PjRegMethod.SpecifyIP)  // PjRegMethod.SpecifyIP
+                                else if (item.RegMethod == PjRegMethod.Unconnect)
                                 {
                                     if (item.IpAddress == pjIPAddr)
                                     {
@@ -477,7 +477,7 @@ namespace GaldaLix.Model.Communication
                                 }
                                 else
                                 {
-                                    if (foundItem.RegMethod == PjRegMethod.SpecifyIP)
+                                    if (foundItem.RegMethod == PjRegMethod.Unconnect)
                                     {
                                         UpdateProjectorDetailInfoRegisterOnce(foundItem);
                                     }
@@ -568,7 +568,7 @@ namespace GaldaLix.Model.Communication
                     existBroadcast = true;
                     taskBroadcast.Projectors.Add(item);
                 }
-                else if (item.RegMethod == PjRegMethod.SpecifyIP)
+                else if (item.RegMethod == PjRegMethod.Unconnect)
                 {
                     existUnicast = true;
                     unicastSearch.IPAddrList.Add(item.IpAddress);
@@ -704,7 +704,7 @@ namespace GaldaLix.Model.Communication
                                 item.AcquiringFlg = AcquiringFlg.On;
                                 continue;
                             }
-                            else if (item.RegMethod == PjRegMethod.SpecifyIP)
+                            else if (item.RegMethod == PjRegMethod.Unconnect)
                             {
                                 Tools.DebugLog(logHeader,
                                                 LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR,

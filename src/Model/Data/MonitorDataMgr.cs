@@ -4,7 +4,7 @@ using GaldaLix.Model.Data.info;
 using GaldaLix.Model.Data.MonitorVer400;
 using GaldaLix.Model.Communication.Projector.HTTP;
 using GaldaLix.ViewModel;
-using GaldaLix.ViewModel.ErrorInfoSourceESCVPnet;
+using static GaldaLix.ViewModel.ErrorInfoSourceESCVPnet;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -1180,9 +1180,9 @@ namespace GaldaLix.Model.Data
             GetErrorHistory(uniqueID, -1/*minimum load*/, ref errorHistoryList, tokenSrc.Token);
 
             ErrorHistory[] targets = errorHistoryList.FindAll(item => {
-                if (item.Level != (uint)State.MonitorErrorLevel.NOTIFY)
+                if (item.Level != (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelNotify)
                     { return false; }
-                if (item.Information != (uint)StatusNotify.REPALCE_EQUIPMENT_COMPLETE)
+                if (item.Information != (int)StatusNotify.REPLACE_EQUIPMENT)
                     { return false; }
                 return true;
             }).ToArray();
@@ -2445,7 +2445,7 @@ namespace GaldaLix.Model.Data
                 if ((ItemInfos.ContainsKey(currentId)) &&
                     (ItemInfos[id].basicInfo.ItemKind != MonitorItemKind.Root) &&
                     (ItemInfos[id].basicInfo.ItemKind != MonitorItemKind.RootNonGroup) &&
-                    (ItemInfos[id].basicInfo.ItemKind != MonitorItemKind.Unknown))
+                    (ItemInfos[id].basicInfo.ItemKind != MonitorItemKind.Null))
                 {
                     idList.Add(currentId);
                     currentId = ItemInfos[currentId].basicInfo.ParentUniqueID;
@@ -2462,10 +2462,10 @@ namespace GaldaLix.Model.Data
             int currentId = 0;
             for (int i = 0; i < ItemInfos[id].ChildrenUniqueIDs.Count; i++)
             {
-                currentId = ItemInfos[id].ChildrenUniqueIDs[i];
+                currentId = ItemInfos[id].ChildrenUniqueIDs.ElementAt(i);
                 if (ItemInfos.ContainsKey(currentId))
                 {
-                    if (ItemInfos[id].basicInfo.ItemKind == MonitorItemKind.Unknown)
+                    if (ItemInfos[id].basicInfo.ItemKind == MonitorItemKind.Null)
                     {
                         return; // nothing
                     }

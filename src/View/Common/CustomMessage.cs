@@ -7,8 +7,8 @@
  */
 using System.Windows;
 
-using MSG_TYPE = GaldaLix.Common.MSG_TYPE;
-using MSG_RESULT = GaldaLix.Common.MSG_RESULT;
+using MSG_TYPE = GaldaLix.View.Common.MSG_TYPE;
+using MSG_RESULT = GaldaLix.View.Common.MSG_RESULT;
 using WinForm = System.Windows.Forms;
 
 
@@ -33,7 +33,7 @@ namespace GaldaLix.View.Common
 		/// <param name="title">タイトル</param>
 		/// <param name="owner">Window</param>
 		/// <returns>押されたボタン</returns>
-		public static MSG_RESULT Show(MSG_TYPE type, string msg, GaldaLix.Common.MSG_BUTTON button = GaldaLix.Common.MSG_BUTTON.OK, string title = null, Window owner = null)
+		public static MSG_RESULT Show(MSG_TYPE type, string msg, GaldaLix.View.Common.MSG_BUTTON button = GaldaLix.View.Common.MSG_BUTTON.OK, string title = null, Window owner = null)
         {
             // Start from CANCEL so that any outcome not matched below reports CANCEL.
             MSG_RESULT retVal = MSG_RESULT.CANCEL;
@@ -76,19 +76,19 @@ namespace GaldaLix.View.Common
             switch (button)
             {
                 // A MSG_BUTTON value with no case keeps the OK-only defaults.
-                case GaldaLix.Common.MSG_BUTTON.OK:
+                case GaldaLix.View.Common.MSG_BUTTON.OK:
                     usebutton = System.Windows.MessageBoxButton.OK;
                     useButtonRC = WinForm.MessageBoxButtons.OK;
                     break;
-                case GaldaLix.Common.MSG_BUTTON.OK_CANCEL:
+                case GaldaLix.View.Common.MSG_BUTTON.OK_CANCEL:
                     usebutton = System.Windows.MessageBoxButton.OKCancel;
                     useButtonRC = WinForm.MessageBoxButtons.OKCancel;
                     break;
-                case GaldaLix.Common.MSG_BUTTON.YES_NO:
+                case GaldaLix.View.Common.MSG_BUTTON.YES_NO:
                     usebutton = System.Windows.MessageBoxButton.YesNo;
                     useButtonRC = WinForm.MessageBoxButtons.YesNo;
                     break;
-                case GaldaLix.Common.MSG_BUTTON.YES_NO_CANCEL:
+                case GaldaLix.View.Common.MSG_BUTTON.YES_NO_CANCEL:
                     usebutton = System.Windows.MessageBoxButton.YesNoCancel;
                     useButtonRC = WinForm.MessageBoxButtons.YesNoCancel;
                     // In the three-button box, Cancel becomes the default button, so pressing
@@ -97,7 +97,7 @@ namespace GaldaLix.View.Common
                     break;
                 // Only the Windows Forms button set is changed, because this case never reaches
                 // the WPF box.
-                case GaldaLix.Common.MSG_BUTTON.RETRY_CANCEL:
+                case GaldaLix.View.Common.MSG_BUTTON.RETRY_CANCEL:
                     useButtonRC = WinForm.MessageBoxButtons.RetryCancel;
                     break;
             }
@@ -126,7 +126,7 @@ namespace GaldaLix.View.Common
             }
 
             // リトライ・キャンセルボタン処理
-            if (button == GaldaLix.Common.MSG_BUTTON.RETRY_CANCEL)
+            if (button == GaldaLix.View.Common.MSG_BUTTON.RETRY_CANCEL)
             {
                 System.Windows.Forms.DialogResult rslt = System.Windows.Forms.DialogResult.OK;
                 // This branch ignores owner, so the Retry/Cancel box is shown without a parent

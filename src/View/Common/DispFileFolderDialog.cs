@@ -1,5 +1,6 @@
 using GaldaLix.Common;
-using GaldaLix.Model.MonitorEngine;
+using GaldaLix.Model;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.Properties;
 using Microsoft.Win32;
 using System;

@@ -17,7 +17,14 @@ namespace GaldaLix.ViewModel.ResourceCollection
             Abnormal = 3,
             WatchOff = 4,
             Process = 5,
-            Max = 6   // Max値として扱う
+            Max = 6,  // Max値として扱う
+
+            // NodeItemData が使う呼び名（選択中／未選択時の状態別背景、監視対象外）
+            NormalSelect = Normal,
+            ErrorUnselect = Abnormal,
+            WarningUnselect = Warning,
+            ProcessUnselect = Process,
+            NotMonitoring = WatchOff
         }
 
         private static List<string> pathListBase = new List<string>

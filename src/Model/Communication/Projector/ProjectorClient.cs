@@ -349,7 +349,7 @@ namespace GaldaLix.Model.Communication.Projector
         public void Send(string FUNC_NAME, List<ESCVPnetCommandControlEvent.EventKind> eventList, ref ProjectorClientEvent resultCommand)
         {
             ESCVPnetClient.ErrorCodeESCVPnet retError = ESCVPnetClient.ErrorCodeESCVPnet.Success;
-            if(ESCVPnet.Status == ESCVPnetClientStatus.StatusNon)
+            if(ESCVPnet.Status == ESCVPnetClientStatus.StatusDissconnect)
             {
                 // ESC/VP.netプロトコルで接続
                 CancellationTokenSource cts = new CancellationTokenSource(2000);
@@ -447,7 +447,7 @@ namespace GaldaLix.Model.Communication.Projector
                     string response = string.Empty;
 
                     // ESCVPnetプロトコルで受信
-                    if (ProjectorClientBase.ErrorCode.Success != ESCVPnet.SendESCVPnetCommand(pCommand, ref response))
+                    if (ESCVPnetClient.ErrorCodeESCVPnet.Success != ESCVPnet.SendESCVPnetCommand(pCommand, ref response))
                     {
                         resultCommand.EventResultList.Add(new ProjectorClientEventData(volume, ""));
                         failed = true;
@@ -636,7 +636,7 @@ namespace GaldaLix.Model.Communication.Projector
                     string response = string.Empty;
 
                     // ESCVPnetプロトコルで受信
-                    if (ProjectorClientBase.ErrorCode.Success != ESCVPnet.SendESCVPnetCommand(pCommand, ref response))
+                    if (ESCVPnetClient.ErrorCodeESCVPnet.Success != ESCVPnet.SendESCVPnetCommand(pCommand, ref response))
                     {
                         resultCommand.EventResultList.Add(new ProjectorClientEventData(protocol, volume, ""));
                         failed = true;

@@ -1,8 +1,6 @@
 using GaldaLix.Common;
 using GaldaLix.Common.DynamicJsonLIB;
-using GaldaLix.Common.IISOperation;
 using GaldaLix.Model.Communication;
-using GaldaLix.Model.Communication.Interface;
 using System;
 using System.Collections.Generic;
 using System.Threading;

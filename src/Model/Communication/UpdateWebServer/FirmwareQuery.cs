@@ -4,9 +4,7 @@ using System.Windows;
 using Codeplex.Data;
 using GaldaLix.Common;
 using GaldaLix.Common.DynamicJsonLIB;
-using GaldaLix.Common.IISOperation;
 using GaldaLix.Model.Communication;
-using GaldaLix.Model.Communication.Interface;
 
 namespace GaldaLix.Model.Communication.UpdateWebServer
 {

@@ -240,9 +240,18 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
             // calls; any value other than Staging selects production.
             if (ConnectFwUpdateServer == ConnectServer.Staging)
             {
-                return DEF_URI_STAGING;
+                return ConfigURI("UpdateWebServer.Staging.Uri", DEF_URI_STAGING);
             }
-            return DEF_URI_PRODUCTION;
+            return ConfigURI("UpdateWebServer.Production.Uri", DEF_URI_PRODUCTION);
+        }
+
+        /// <summary>
+        /// app.configの接続先設定(未設定時は既定値)
+        /// </summary>
+        private static string ConfigURI(string key, string defaultURI)
+        {
+            string uri = System.Configuration.ConfigurationManager.AppSettings[key];
+            return string.IsNullOrEmpty(uri) ? defaultURI : uri;
         }
 
         /// <summary>

@@ -94,11 +94,11 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
                     }).Wait(this.CancelTokenThreadExit.Token);
 
 
-                    System.Collections.Generic.List<Model.UpdateWebServer.ProjectorLogData> statusLog =
+                    System.Collections.Generic.List<Model.Communication.UpdateWebServer.ProjectorLogData> statusLog =
                         this.statusLogCollectionQueue.Dequeue();
-                    System.Collections.Generic.List<Model.UpdateWebServer.ProjectorLogData> eventLog =
+                    System.Collections.Generic.List<Model.Communication.UpdateWebServer.ProjectorLogData> eventLog =
                         this.eventLogCollectionQueue.Dequeue();
-                    System.Collections.Generic.List<Model.UpdateWebServer.ProjectorLogData> configLog =
+                    System.Collections.Generic.List<Model.Communication.UpdateWebServer.ProjectorLogData> configLog =
                         this.configLogCollectionQueue.Dequeue();
 
                     // 機能OFFの場合はログを投げない
@@ -113,20 +113,20 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
                             sendstatusLogNum = statusLog.Count;	// ステータスログがこれ未満の場合はこのコレクション数を送る
                         }
 
-                        System.Collections.Generic.List<Model.UpdateWebServer.ProjectorLogData> sendstatusLog = statusLog.GetRange(0, sendstatusLogNum);
+                        System.Collections.Generic.List<Model.Communication.UpdateWebServer.ProjectorLogData> sendstatusLog = statusLog.GetRange(0, sendstatusLogNum);
                         statusLog.RemoveRange(0, sendstatusLogNum);
-                        MonitorEngine.Engine.WebLogCollectionPostLog(Model.UpdateWebServer.LogCollection.LogType.StatusLog, sendstatusLog);
+                        MonitorEngine.Engine.WebLogCollectionPostLog(Model.Communication.UpdateWebServer.LogCollection.LogType.StatusLog, sendstatusLog);
                         System.Threading.Thread.Sleep(200);
                     }
 
                     if (eventLog.Count > 0)
                     {
-                        MonitorEngine.Engine.WebLogCollectionPostLog(Model.UpdateWebServer.LogCollection.LogType.EventLog, eventLog);
+                        MonitorEngine.Engine.WebLogCollectionPostLog(Model.Communication.UpdateWebServer.LogCollection.LogType.EventLog, eventLog);
                     }
 
                     if (configLog.Count > 0)
                     {
-                        MonitorEngine.Engine.WebLogCollectionPostLog(Model.UpdateWebServer.LogCollection.LogType.ConfigLog, configLog);
+                        MonitorEngine.Engine.WebLogCollectionPostLog(Model.Communication.UpdateWebServer.LogCollection.LogType.ConfigLog, configLog);
                     }
 
                 }
@@ -151,19 +151,19 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
             Tools.DebugLog(logHeader, LOG_TYPE.LOG_TYPE_SCHEDULE_FWUPDATE, LOG_LEVEL.LOG_LEVEL_TRACE, " - End.");
         }
 
-        public bool SetData(Model.UpdateWebServer.LogCollection.LogType logType, Model.UpdateWebServer.ProjectorLogData projectorLog)
+        public bool SetData(Model.Communication.UpdateWebServer.LogCollection.LogType logType, Model.Communication.UpdateWebServer.ProjectorLogData projectorLog)
         {
             bool result = false;
 
             switch (logType)
             {
-                case Model.UpdateWebServer.LogCollection.LogType.StatusLog:
+                case Model.Communication.UpdateWebServer.LogCollection.LogType.StatusLog:
                     result = this.statusLogCollectionQueue.Enequeue(projectorLog);
                     break;
-                case Model.UpdateWebServer.LogCollection.LogType.EventLog:
+                case Model.Communication.UpdateWebServer.LogCollection.LogType.EventLog:
                     result = this.eventLogCollectionQueue.Enequeue(projectorLog);
                     break;
-                case Model.UpdateWebServer.LogCollection.LogType.ConfigLog:
+                case Model.Communication.UpdateWebServer.LogCollection.LogType.ConfigLog:
                     result = this.configLogCollectionQueue.Enequeue(projectorLog);
                     break;
                 default:

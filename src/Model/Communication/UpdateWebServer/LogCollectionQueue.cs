@@ -5,7 +5,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
     class LogCollectionQueue
     {
         /// <summary>データキュー</summary>
-        protected List<Model.UpdateWebServer.ProjectorLogData> dataQueue = new List<Model.UpdateWebServer.ProjectorLogData>();
+        protected List<Model.Communication.UpdateWebServer.ProjectorLogData> dataQueue = new List<Model.Communication.UpdateWebServer.ProjectorLogData>();
 
         /// <summary>ロックオブジェクト</summary>
         protected object lockObject = new object();
@@ -14,7 +14,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
         public LogCollectionQueue() { }
 
         /// <summary>エンキュー</summary>
-        public bool Enequeue(Model.UpdateWebServer.ProjectorLogData projectorLog)
+        public bool Enequeue(Model.Communication.UpdateWebServer.ProjectorLogData projectorLog)
         {
 
             try
@@ -32,21 +32,21 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
             return true;
         }
 
-        public List<Model.UpdateWebServer.ProjectorLogData> Dequeue()
+        public List<Model.Communication.UpdateWebServer.ProjectorLogData> Dequeue()
         {
-            List<Model.UpdateWebServer.ProjectorLogData> projectorlogList = null;
+            List<Model.Communication.UpdateWebServer.ProjectorLogData> projectorlogList = null;
 
             try
             {
                 lock (this.lockObject)
                 {
-                    projectorlogList = new List<Model.UpdateWebServer.ProjectorLogData>(dataQueue);
+                    projectorlogList = new List<Model.Communication.UpdateWebServer.ProjectorLogData>(dataQueue);
                     dataQueue.Clear();
                 }
             }
             catch
             {
-                projectorlogList = new List<Model.UpdateWebServer.ProjectorLogData>();
+                projectorlogList = new List<Model.Communication.UpdateWebServer.ProjectorLogData>();
             }
 
             return projectorlogList;

@@ -1,4 +1,4 @@
-using GaldaLix.Common.Localize;
+using static GaldaLix.Common.Localize;
 
 namespace GaldaLix.Model.Communication.UpdateWebServer
 {

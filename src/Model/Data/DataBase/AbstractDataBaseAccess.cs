@@ -362,7 +362,7 @@ namespace GaldaLix.Model.Data.DataBase
         /// <summary>
         /// Executes a Transact-SQL statement against the connection and returns the number of rows affected.
         /// </summary>
-        protected DBAccessRetCode RunSqlCommandNonQuery(string sqlCmdSentence, ref int sqlResult)
+        protected DBAccessRetCode RunSqlCommandNonQuery(string sqlCmdSentence, ref int sqlResult, params SqlParameter[] sqlParams)
         {
             DBAccessRetCode retCode = DBAccessRetCode.Unknown;
 
@@ -378,6 +378,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     using (SqlCommand cmd = new SqlCommand(sqlCmdSentence, sqlConnect))
                     {
+                        cmd.Parameters.AddRange(sqlParams);
                         sqlResult = cmd.ExecuteNonQuery();
                     }
                 }
@@ -404,7 +405,7 @@ namespace GaldaLix.Model.Data.DataBase
         /// 戻り値として返される1つの値を実行する
         /// 実行結果として、returnした値がsqlResultにセットしてreturnされる　
         /// </summary>
-        protected DBAccessRetCode RunSqlCommandExecuteScalar(string sqlCmdSentence, ref int sqlResult)
+        protected DBAccessRetCode RunSqlCommandExecuteScalar(string sqlCmdSentence, ref int sqlResult, params SqlParameter[] sqlParams)
         {
             DBAccessRetCode retCode = DBAccessRetCode.Unknown;
 
@@ -420,6 +421,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     using (var sqlCmd = new SqlCommand(sqlCmdSentence, sqlConnect))
                     {
+                        sqlCmd.Parameters.AddRange(sqlParams);
                         var ret = sqlCmd.ExecuteScalar();
                         sqlResult = int.Parse(ret.ToString());
                     }
@@ -486,7 +488,7 @@ namespace GaldaLix.Model.Data.DataBase
             return retCode;
         }
 
-        protected DBAccessRetCode RunSqlCommandReaderRecordDatas(string sqlCmdSentence, object objs, Func<SqlDataReader, object, bool> saveFunc)
+        protected DBAccessRetCode RunSqlCommandReaderRecordDatas(string sqlCmdSentence, object objs, Func<SqlDataReader, object, bool> saveFunc, params SqlParameter[] sqlParams)
         {
             DBAccessRetCode retCode = DBAccessRetCode.Unknown;
 
@@ -500,6 +502,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     using (var sqlCmd = new SqlCommand(sqlCmdSentence, sqlConnect))
                     {
+                        sqlCmd.Parameters.AddRange(sqlParams);
                         var reader = sqlCmd.ExecuteReader();
                         while (reader.Read())
                         {

@@ -5,15 +5,10 @@ using System.Data.OleDb;
 using System.Linq;
 using System.Text;
 using System.Timers;
-using Xceed.Wpf.Toolkit;
-using static GaldaLix.Common;
+using GaldaLix.Common;
 using static GaldaLix.Common.Tools;
 using GaldaLix.Model.Data.info;
-using OxyPlot.Series;
 using GaldaLix.Model.Data.DataBase;
-using GaldaLix.Model.Data.config.Item;
-using static GaldaLix.Common.BaseDefine;
-using static GaldaLix.Model.Data.info.BaseInfo;
 using static GaldaLix.Model.Data.DataBase.DataBaseMgr;
 
 namespace GaldaLix.Model.Data.DataBase
@@ -144,7 +139,7 @@ namespace GaldaLix.Model.Data.DataBase
         /// FWスケジュール処理項目ひとつ削除　※プリケートしない.
         /// </summary>
         /// <returns></returns>
-        public AbstractDataBaseAccess.DBMgrRetCode DeleteDBFWScheduleHistoryItem(DataBaseMgr.DBMgrMethodParam methodParam, long itemIndex, int itemID)
+        public AbstractDataBaseAccess.DBMgrRetCode DeleteDBFWScheduleHistoryItem(DataBaseMgr.DBMgrMethodParam methodParam, long itemIndex, int itemID = -1)
         {
             AbstractDataBaseAccess.DBMgrRetCode ret = AbstractDataBaseAccess.DBMgrRetCode.Unknown;
 
@@ -339,7 +334,7 @@ namespace GaldaLix.Model.Data.DataBase
                 FWScheduleHistorySetData = (DataBaseMgrItem)dataRaw;
 
                 DBMgrMethodParam methodParam = DBMgrMethodParam.FWScheduleInfoHistory;
-                if (FWScheduleHistorySetData.itemProcess == DataBaseMgrItemProcess.SET)
+                if (FWScheduleHistorySetData.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     methodParam = DBMgrMethodParam.FWScheduleInfoHistory;
                 }

@@ -6,10 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using GaldaLix.Common;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Data.process;
-using GaldaLix.Services.MVVM;
 using Microsoft.Win32;
-using OxyPlot;
 
 namespace GaldaLix.Model.Data.DataBase
 {

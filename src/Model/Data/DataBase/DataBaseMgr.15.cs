@@ -268,7 +268,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
                 DataBaseMgrItem setItem = o as DataBaseMgrItem;
-                if (setItem.itemProcess == DataBaseMgrItemProcess.ItemWrite)
+                if (setItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     resultVal = WriteItemDataMonitorItemBasicInfoTable(DBMgrMethodParam.MonitorBasicInfo, ItemIndex, (BasicItemInfo)setItem.data);
                     if (resultVal != DBMgrRetCode.Success)
@@ -320,7 +320,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
                 DataBaseMgrItem setItem = o as DataBaseMgrItem;
-                if (setItem.itemProcess == DataBaseMgrItemProcess.ItemWrite)
+                if (setItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     resultVal = WriteItemDataMonitorItemProjectorInfoTable(DBMgrMethodParam.MonitorProjectorInfo, ItemIndex, (ProjectorItemInfo)setItem.data);
                     if (resultVal != DBMgrRetCode.Success)
@@ -371,7 +371,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
                 DataBaseMgrItem setItem = o as DataBaseMgrItem;
-                if (setItem.itemProcess == DataBaseMgrItemProcess.ItemWrite)
+                if (setItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     resultVal = WriteItemDataMonitorItemGroupViewInfoTable(DBMgrMethodParam.MonitorGroupViewInfo, ItemIndex, (GroupViewItemInfo)setItem.data);
                     if (resultVal != DBMgrRetCode.Success)

@@ -457,7 +457,7 @@ namespace GaldaLix.Model.Data.DataBase
 
                 DataBaseMgrItem dataBaseMgrItem = (DataBaseMgrItem)data;
                 DBMgrMethodParam dBMgrMethodParamAdd = DBMgrMethodParam.BackGroundSetProjectorLampLog;
-                if (dataBaseMgrItem.itemProcess == DataBaseMgr.DBMgrItemProcess.Add)
+                if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     dBMgrMethodParamAdd = DBMgrMethodParam.BackGroundSetProjectorLampLog;
                 }

@@ -18,7 +18,6 @@ using System.Reflection;
 using GaldaLix.Common;
 using System.Windows.Threading;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.UI;
 
 
 namespace GaldaLix.Model.Data.DataBase

@@ -796,7 +796,7 @@ namespace GaldaLix.Model.Data.DataBase
                 DBMgrMethodParam methodParam = DBMgrMethodParam.AllSchedule;
                 // Only Add chooses AllSchedule. Every other itemProcess value, not just a removal,
                 // is written with ScheduleRemove.
-                if (item.itemProcess == DataBaseMgrProcessType.Add)
+                if (item.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     methodParam = DBMgrMethodParam.AllSchedule;
                 }

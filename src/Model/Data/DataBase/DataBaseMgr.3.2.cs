@@ -47,7 +47,7 @@ namespace GaldaLix.Model.Data.DataBase
                     DataBaseMgrItem dataBaseMgrItem = (DataBaseMgrItem)data;
                     DBMgrMethodParam paramDBHandle = DBMgrMethodParam.AllFWSchedule;
 
-                    if (dataBaseMgrItem.itemProcess == DataBaseMgrMethodInterfaceItemProcess.Add)
+                    if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                     {
                         paramDBHandle = DBMgrMethodParam.AllFWSchedule;
                     }

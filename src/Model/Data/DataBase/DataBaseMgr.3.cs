@@ -2,6 +2,7 @@ using System;
 
 namespace GaldaLix.Model.Data.DataBase
 {
+    using Common = GaldaLix.Common;
     /// <summary>
     /// データベース管理クラス
     /// </summary>

@@ -1,9 +1,5 @@
 using GaldaLix.Common;
-using GaldaLix.Model.Data.Common;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Log;
-using GaldaLix.Model.Setting.environment;
-using GaldaLix.Resource.languagedata;
 using System;
 using System.Configuration;
 using System.Data.SqlClient;

@@ -1,5 +1,4 @@
 using System;
-using GaldaLix.Model.Data.DataBase.Entities;
 
 using GaldaLix.Common;
 using GaldaLix.Model.Data.info;

@@ -414,7 +414,6 @@ namespace GaldaLix.Model.Data.DataBase
                 //==============================
                 // パスワードを暗号化してDB書き込み
                 //==============================
-                password = "";
                 stEncString = EncryptString(password);
                 if (stEncString == null)
                 {
@@ -445,7 +444,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
                 // 環境情報
-                retDB = WriteEnvBasicInfoTableRecordValue(ref EnvironmentBasicInfoTableRecordData[(int)EnvironmentBasicInfoName.CertificationPassword][(int)EnvBasicInfoTableIndex.Record], ref stEncString);
+                retDB = WriteEnvBasicInfoTableRecordValue(ref EnvironmentBasicInfoTableRecordData[(int)EnvBasicInfoRecodeID.APP_PASSWORD][(int)DB_COLUMN_ID.VALUE], ref stEncString);
                 if (retDB != DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.SetApplicationPassword WriteEnvBasicInfoTableRecordValue ret[{0}]", retDB), System.Reflection.MethodBase.GetCurrentMethod().Name);

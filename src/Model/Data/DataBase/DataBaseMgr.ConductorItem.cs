@@ -24,11 +24,11 @@ namespace GaldaLix.Model.Data.DataBase
 					return false;
 				}
 				itemIDList.Clear();
-				if (DataBaseMgr.GetNoMatchMonitorItemIDs(DataBaseMgr.DBTableIndex.ProjectorLampLogMain, itemIDList) != -1)
+				if (GetNoMatchMonitorItemIDs(DataBaseMgr.DBTableIndex.ProjectorLampLogMain, itemIDList) != -1)
 				{
 					foreach (int itemID in itemIDList)
 					{
-						if (DataBaseMgr.DBMgrRetCode.Success != DataBaseMgr.DeleteDBProjectorLampLogItem(DataBaseMgr.DBMgrMethodParam.RemoveProjectorLampLog, itemID))
+						if (DataBaseMgr.DBMgrRetCode.Success != DeleteDBProjectorLampLogItem(DataBaseMgr.DBMgrMethodParam.RemoveProjectorLampLog, itemID))
 						{
 							Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.OptimizationDBProjectorLampLog DeleteDBProjectorLampLogItem(1) Error."), "OptimizationDBProjectorLampLog");
 							ret = false;
@@ -36,18 +36,18 @@ namespace GaldaLix.Model.Data.DataBase
 					}
 				}
 				itemIDList.Clear();
-				if (DataBaseMgr.GetNoMatchMonitorItemIDs(DataBaseMgr.DBTableIndex.ProjectorLampLogControl, itemIDList) != -1)
+				if (GetNoMatchMonitorItemIDs(DataBaseMgr.DBTableIndex.ProjectorLampLogControl, itemIDList) != -1)
 				{
 					foreach (int itemID in itemIDList)
 					{
-						if (DataBaseMgr.DBMgrRetCode.Success != DataBaseMgr.DeleteDBProjectorLampLogItem(DataBaseMgr.DBMgrMethodParam.RemoveProjectorLampLog, itemID))
+						if (DataBaseMgr.DBMgrRetCode.Success != DeleteDBProjectorLampLogItem(DataBaseMgr.DBMgrMethodParam.RemoveProjectorLampLog, itemID))
 						{
 							Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.OptimizationDBProjectorLampLog DeleteDBProjectorLampLogItem(2) Error."), "OptimizationDBProjectorLampLog");
 							ret = false;
 						}
 					}
 				}
-				if (DataBaseMgr.DBMgrRetCode.Success != DataBaseMgr.DeleteDBOldProjectorLampLogItem(DataBaseMgr.DBMgrMethodParam.RemoveProjectorLampLog, deleteOldMonths))
+				if (DataBaseMgr.DBMgrRetCode.Success != DeleteDBOldProjectorLampLogItem(DataBaseMgr.DBMgrMethodParam.RemoveProjectorLampLog, deleteOldMonths))
 				{
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.OptimizationDBProjectorErrorLog DeleteDBOldProjectorLampLogItem Error."), "OptimizationDBProjectorLampLog");
 					ret = false;
@@ -97,7 +97,7 @@ namespace GaldaLix.Model.Data.DataBase
 				if (directDBWrite)
 				{
 					//DBバックグランド処理停止
-					if (!DataBaseMgr.DemandDBBackGroundProcessStop(false))
+					if (!DemandDBBackGroundProcessStop(false))
 					{
 						Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.SetDBLampLogData DemandDBBackGroundProcessStop Error."), "SetDBLampLogData");
 						return DataBaseMgr.DBMgrRetCode.Fail;
@@ -186,7 +186,7 @@ namespace GaldaLix.Model.Data.DataBase
 			finally
 			{
 				//リトライ処理起動
-				DataBaseMgr.DemandDBBackGroundProcessStart(false);
+				DemandDBBackGroundProcessStart(false);
 			}
 			Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.SetDBLampLogData End. ret[{0}]", retCode), "SetDBLampLogData");
 			return retCode;
@@ -220,7 +220,7 @@ namespace GaldaLix.Model.Data.DataBase
 					return retCode;
 				}
 
-				retCode = DataBaseMgr.OpenDB(true);
+				retCode = OpenDB(true);
 				if (retCode != DataBaseMgr.DBMgrRetCode.Success)
 				{
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.WriteDBLampLogData Open Error. [{0}]", retCode), "WriteDBLampLogData");
@@ -236,7 +236,7 @@ namespace GaldaLix.Model.Data.DataBase
 					{
 						//※ID <= 0に想定される場合は、最終使用日が指定日付より前のLampLogを削除したい場合
 						int deleteOldMonths = -id;//ここではidは負の値
-						retCode2 = DataBaseMgr.DeleteDBOldProjectorLampLogItem(methodParam, deleteOldMonths);
+						retCode2 = DeleteDBOldProjectorLampLogItem(methodParam, deleteOldMonths);
 						if (retCode2 == DataBaseMgr.DBMgrRetCode.Success)
 						{
 							retCode = DataBaseMgr.DBMgrRetCode.Success;
@@ -249,7 +249,7 @@ namespace GaldaLix.Model.Data.DataBase
 					}
 					else
 					{
-						retCode2 = DataBaseMgr.DeleteDBProjectorLampLogItem(methodParam, id);
+						retCode2 = DeleteDBProjectorLampLogItem(methodParam, id);
 						if (retCode2 == DataBaseMgr.DBMgrRetCode.Success)
 						{
 							retCode = DataBaseMgr.DBMgrRetCode.Success;
@@ -288,7 +288,7 @@ namespace GaldaLix.Model.Data.DataBase
 			}
 			finally
 			{
-				DataBaseMgr.DBMgrRetCode retCodeForClose = DataBaseMgr.CloseDB();
+				DataBaseMgr.DBMgrRetCode retCodeForClose = CloseDB();
 				if (retCodeForClose != DataBaseMgr.DBMgrRetCode.Success)
 				{
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.WriteDBLampLogData CloseMonitorDB Error. [{0}]", retCodeForClose), "WriteDBLampLogData");
@@ -331,7 +331,7 @@ namespace GaldaLix.Model.Data.DataBase
 					return retCode;
 				}
 
-				retCode = DataBaseMgr.OpenDB(true);
+				retCode = OpenDB(true);
 				if (retCode != DataBaseMgr.DBMgrRetCode.Success)
 				{
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.WriteDBLampLogDataMain Open Error. [{0}]", retCode), "WriteDBLampLogDataMain");
@@ -390,8 +390,8 @@ namespace GaldaLix.Model.Data.DataBase
 					return retCode;
 				}
 				//　時間丸めで比較するため、秒、ミリ秒を0にして比較
-				DateTime walkInTime = DataBaseMgr.ConvertDateTimeDataMonitorDate(dataBaseMgrLampLogData.datetime);
-				DateTime lastUpdateTime = DataBaseMgr.ConvertDateTimeDataMonitorDate(dataBaseMgrLampLogResultData.lastUpdateDateTime);
+				DateTime walkInTime = ConvertDateTimeDataMonitorDate(dataBaseMgrLampLogData.datetime);
+				DateTime lastUpdateTime = ConvertDateTimeDataMonitorDate(dataBaseMgrLampLogResultData.lastUpdateDateTime);
 
 				int curturnOnUsageHour = dataBaseMgrLampLogData.turnOnLightHour;
 				int lastTurnOnHour = dataBaseMgrLampLogResultData.lampTurnOnHour;
@@ -470,7 +470,7 @@ namespace GaldaLix.Model.Data.DataBase
 			}
 			finally
 			{
-				DataBaseMgr.DBMgrRetCode retCodeForClose = DataBaseMgr.CloseDB();
+				DataBaseMgr.DBMgrRetCode retCodeForClose = CloseDB();
 				if (retCodeForClose != DataBaseMgr.DBMgrRetCode.Success)
 				{
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.WriteDBLampLogDataMain CloseMonitorDB Error. [{0}]", retCodeForClose), "WriteDBLampLogDataMain");

@@ -11,42 +11,6 @@ namespace GaldaLix.Model.Data.DataBase
 {
     internal partial class DataBaseMgr : AbstractDataBaseAccess
     {
-        /// <summary>
-        /// Defines the <see cref="DBTableFWScheduleInfo" />
-        /// </summary>
-        static private String[] DBTableFWScheduleInfo =
-        {
-            /*  0 */  "FWScheduleInfo",
-
-            /*  1 */  "FWUpdateScheduleID",   /* INT          NOT NULL CONSTRAINT FWScheduleInfo_FWUpdateScheduleID    UNIQUE */
-            /*  2 */  "@FWUpdateScheduleID",
-            /*  3 */  "UniqueID",             /* INT              NULL CONSTRAINT FWScheduleInfo_UniqueID                  UNIQUE */
-            /*  4 */  "@UniqueID",
-            /*  5 */  "StartDate",            /* DATETIME NOT NULL CONSTRAINT FWScheduleInfo_StartDate                     DEFAULT '0001-01-01 00:00:00' */
-            /*  6 */  "@StartDate",
-            /*  7 */  "ProcessingTime",       /* INT      NOT NULL CONSTRAINT FWScheduleInfo_ProcessingTime                DEFAULT '0' */
-            /*  8 */  "@ProcessingTime",
-            /*  9 */  "EndDate",              /* DATETIME NOT NULL CONSTRAINT FWScheduleInfo_EndDate                       DEFAULT '0001-01-01 00:00:00' */
-            /* 10 */  "@EndDate",
-            /* 11 */  "Kind",                 /* INT      NOT NULL CONSTRAINT FWScheduleInfo_Kind                          DEFAULT '0' */
-            /* 12 */  "@Kind",
-            /* 13 */  "Status",               /* INT      NOT NULL CONSTRAINT FWScheduleInfo_Status                        DEFAULT '0' */
-            /* 14 */  "@Status",
-            /* 15 */  "MainVersion",          /* INT      NOT NULL CONSTRAINT FWScheduleInfo_MainVersion                   DEFAULT '0' */
-            /* 16 */  "@MainVersion",
-            /* 17 */  "SubVersion",           /* INT      NOT NULL CONSTRAINT FWScheduleInfo_SubVersion                    DEFAULT '0' */
-            /* 18 */  "@SubVersion",
-            /* 19 */  "NewMainVersion",       /* INT      NOT NULL CONSTRAINT FWScheduleInfo_NewMainVersion                DEFAULT '0' */
-            /* 20 */  "@NewMainVersion",
-            /* 21 */  "NewSubVersion",        /* INT      NOT NULL CONSTRAINT FWScheduleInfo_NewSubVersion                 DEFAULT '0' */
-            /* 22 */  "@NewSubVersion",
-            /* 23 */  "FWFilePath",           /* TEXT         NULL CONSTRAINT FWScheduleInfo_FWFilePath                                */
-            /* 24 */  "@FWFilePath",
-            /* 25 */  "FWLatestUniqueID",     /* INT      NOT NULL CONSTRAINT FWScheduleInfo_FWLatestUniqueID              DEFAULT '0' */
-            /* 26 */  "@FWLatestUniqueID",
-
-            "",
-        };
 
 
         #region 関数
@@ -66,7 +30,7 @@ namespace GaldaLix.Model.Data.DataBase
                 "WriteItemDataFWScheduleItemScheduleInfoTable");
             try
             {
-                if (methodParam.HasFlag(DataBaseMgr.DBMgrTableAccess.FWScheduleInfo) == false)
+                if (((DBMgrTableAccess)methodParam).HasFlag(DataBaseMgr.DBMgrTableAccess.FWScheduleInfo) == false)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_INFO,
                         String.Format("DataBaseMgr.WriteItemDataFWScheduleItemScheduleInfoTable methodParam Chk. [{0}]", methodParam),
@@ -92,7 +56,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
                 retDBMgrRetCode = OpenDB(true);
-                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.DBOpenSuccess)
+                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.WriteItemDataFWScheduleItemScheduleInfoTable Open Error. [{0}]", retDBMgrRetCode),
@@ -193,7 +157,7 @@ namespace GaldaLix.Model.Data.DataBase
             finally
             {
                 DBMgrRetCode crd = CloseDB();
-                if (crd != DBMgrRetCode.DBCloseSuccess)
+                if (crd != DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.WriteItemDataFWScheduleItemScheduleInfoTable CloseMonitorDB Error. [{0}]", crd),
@@ -216,7 +180,7 @@ namespace GaldaLix.Model.Data.DataBase
         /// <param name="fwScheduleID"></param>
         /// <param name="monitorID"></param>
         /// <returns>AbstractDataBaseAccess.DBMgrRetCode</returns>
-        public AbstractDataBaseAccess.DBMgrRetCode DeleteDBFWScheduleItem(DataBaseMgr.DBMgrMethodParam methodParam, Boolean exceptionItemOnly, Int64 fwScheduleIndex, Int32 fwScheduleID, Int32 monitorID)
+        public AbstractDataBaseAccess.DBMgrRetCode DeleteDBFWScheduleItem(DataBaseMgr.DBMgrMethodParam methodParam, Boolean exceptionItemOnly, Int64 fwScheduleIndex, Int32 fwScheduleID = 0, Int32 monitorID = -1)
         {
             AbstractDataBaseAccess.DBMgrRetCode retDBMgrRetCode = AbstractDataBaseAccess.DBMgrRetCode.Unknown;
 
@@ -225,7 +189,7 @@ namespace GaldaLix.Model.Data.DataBase
                 "DeleteDBFWScheduleItem");
             try
             {
-                if (methodParam.HasFlag(DataBaseMgr.DBMgrTableAccess.FWScheduleItemRemove) == false)
+                if (((DBMgrTableAccess)methodParam).HasFlag(DataBaseMgr.DBMgrTableAccess.FWScheduleItemRemove) == false)
                 {
                     retDBMgrRetCode = AbstractDataBaseAccess.DBMgrRetCode.Success;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_INFO,
@@ -243,7 +207,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
                 retDBMgrRetCode = OpenDB(true);
-                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.DBOpenSuccess)
+                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.DeleteDBFWScheduleItem Open Error. [{0}]", retDBMgrRetCode),
@@ -296,7 +260,7 @@ namespace GaldaLix.Model.Data.DataBase
             finally
             {
                 DBMgrRetCode crd = CloseDB();
-                if (crd != DBMgrRetCode.DBCloseSuccess)
+                if (crd != DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.DeleteDBFWScheduleItem CloseMonitorDB Error. [{0}]", crd),
@@ -331,7 +295,7 @@ namespace GaldaLix.Model.Data.DataBase
                 itemIndexs.Clear();
 
                 retDBMgrRetCode = OpenDB(true);
-                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.DBOpenSuccess)
+                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.GetDBFWScheduleItemIndexs Open Error. [{0}]", retDBMgrRetCode),
@@ -363,7 +327,7 @@ namespace GaldaLix.Model.Data.DataBase
             finally
             {
                 DBMgrRetCode crd = CloseDB();
-                if (crd != DBMgrRetCode.DBCloseSuccess)
+                if (crd != DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.GetDBFWScheduleItemIndexs CloseMonitorDB Error. [{0}]", crd),
@@ -398,7 +362,7 @@ namespace GaldaLix.Model.Data.DataBase
                 itemIndexs.Clear();
 
                 retDBMgrRetCode = OpenDB(true);
-                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.DBOpenSuccess)
+                if (retDBMgrRetCode != AbstractDataBaseAccess.DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.GetDBUnusedFWScheduleItemIndexs Open Error. [{0}]", retDBMgrRetCode),
@@ -430,7 +394,7 @@ namespace GaldaLix.Model.Data.DataBase
             finally
             {
                 DBMgrRetCode crd = CloseDB();
-                if (crd != DBMgrRetCode.DBCloseSuccess)
+                if (crd != DBMgrRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR,
                         String.Format("DataBaseMgr.GetDBUnusedFWScheduleItemIndexs CloseMonitorDB Error. [{0}]", crd),

@@ -6,10 +6,8 @@ using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Text;
 
-using EasyMP_Dll.common;
 using GaldaLix.Common;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Data.info.state;
 
 namespace GaldaLix.Model.Data.DataBase
 {

@@ -10,13 +10,9 @@ using ItemDic = System.Collections.Generic.Dictionary<string, string>;
 using ItemKVP = System.Collections.Generic.KeyValuePair<string, string>;
 using ItemList = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>;
 
-using ConObj = GaldaLix.Common.ControlObj;
 using DBInfoData = System.Data.DataSet;
 using systemData = Microsoft.Win32;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.Data.DataBase.DataForm;
-using GaldaLix.Presentation.Work;
-using GaldaLix.Presentation.Control;
 
 namespace GaldaLix.Model.Data.DataBase
 {
@@ -53,10 +49,6 @@ namespace GaldaLix.Model.Data.DataBase
         /// </summary>
         private DataBaseDataQueue MonitorItemGroupViewSetDatas;
 
-        /// <summary>
-        /// プロジェクタスケジュール情報リスト情報データベース登録データ管理
-        /// </summary>
-        private DataBaseDataQueue ScheduleSetDatas;
 
         /// <summary>
         /// ErrorLogデータベース登録データ管理。

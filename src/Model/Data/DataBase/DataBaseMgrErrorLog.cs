@@ -268,7 +268,7 @@ namespace GaldaLix.Model.Data.DataBase
                 dataBaseMgrErrorLogResultData.errorLevel = (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelAbnormal;
                 foreach (GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusAbnormal statusAbnormal in System.Enum.GetValues(typeof(GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusAbnormal)))
                 {
-                    if (statusAbnormal == ErrorInfoSourceESCVPnet.StatusAbnormal.Unknown) continue;
+                    if (statusAbnormal == ErrorInfoSourceESCVPnet.StatusAbnormal.NONE) continue;
                     if (GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.IsStatusAbnormalNetworkError(statusAbnormal)) 
                     {
                         dataBaseMgrErrorLogResultData.itemIndex = (long)ErrorInfoSourceESCVPnet.ExceptionStatusIdxAtErrorLogTable.ExceptionDataDummy;
@@ -295,7 +295,7 @@ namespace GaldaLix.Model.Data.DataBase
                     dataBaseMgrErrorLogResultData.errorLevel = (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelAbnormal;
                     foreach (GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusAbnormal statusAbnormal in System.Enum.GetValues(typeof(GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusAbnormal)))
                     {
-                        if (statusAbnormal == ErrorInfoSourceESCVPnet.StatusAbnormal.Unknown) continue;
+                        if (statusAbnormal == ErrorInfoSourceESCVPnet.StatusAbnormal.NONE) continue;
                         if (GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.IsStatusAbnormalNetworkError(statusAbnormal)) continue;
                         {
                             dataBaseMgrErrorLogResultData.itemIndex = (long)ErrorInfoSourceESCVPnet.ExceptionStatusIdxAtErrorLogTable.ExceptionDataDummy;
@@ -320,7 +320,7 @@ namespace GaldaLix.Model.Data.DataBase
                     dataBaseMgrErrorLogResultData.errorLevel = (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelWarning;
                     foreach (GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusWarning statusWarning in System.Enum.GetValues(typeof(GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusWarning)))
                     {
-                        if (statusWarning == ErrorInfoSourceESCVPnet.StatusWarning.Unknown) continue;
+                        if (statusWarning == ErrorInfoSourceESCVPnet.StatusWarning.NONE) continue;
                         {
                             dataBaseMgrErrorLogResultData.itemIndex = (long)ErrorInfoSourceESCVPnet.ExceptionStatusIdxAtErrorLogTable.ExceptionDataDummy;
                             dataBaseMgrErrorLogResultData.generationDateTime = DateTime.MinValue;
@@ -343,7 +343,7 @@ namespace GaldaLix.Model.Data.DataBase
                     dataBaseMgrErrorLogResultData.errorLevel = (int)ErrorInfoSourceESCVPnet.ErrorLevel.LevelNotify;
                     foreach (GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusNotify statusNotify in System.Enum.GetValues(typeof(GaldaLix.ViewModel.ErrorInfoSourceESCVPnet.StatusNotify)))
                     {
-                        if (statusNotify == ErrorInfoSourceESCVPnet.StatusNotify.Unknown) continue;
+                        if (statusNotify == ErrorInfoSourceESCVPnet.StatusNotify.NONE) continue;
                         {
                             dataBaseMgrErrorLogResultData.itemIndex = (long)ErrorInfoSourceESCVPnet.ExceptionStatusIdxAtErrorLogTable.ExceptionDataDummy;
                             dataBaseMgrErrorLogResultData.generationDateTime = DateTime.MinValue;

@@ -5,14 +5,12 @@ using System.Text;
 using System.Data.SqlClient;
 
 using GaldaLix.Common;
-using GaldaLix.Model.Envrionment;
 using GaldaLix.Model.Data.info;
 using GaldaLix.Model.Data.DataBase;
 
 using System.Security;
 using System.Runtime.InteropServices.ComTypes;
 
-using Xceed.Wpf.Toolkit.Core;
 using System.Security.Policy;
 
 using System.Dynamic;
@@ -25,21 +23,6 @@ namespace GaldaLix.Model.Data.DataBase
     partial class DataBaseMgr : AbstractDataBaseAccess
     {
         /***********************************************/
-        private static string[] DBTableEnvironmentListColumnFWUpdateScheduleInfo =
-        {
-            "ENVIRONMENT_LIST_COLUMN_FW_UPDATE_SCHEDULE_INFO",              /*   0 Table */
-            "Id",                                                           //                 /*   1 ID */
-            "IsShow",                                                       //                 /*   2 IsShow               */
-            "IsShow(Value)",                                                //                 /*   3 IsShow_Value         */
-            "ColumnWidth",                                                  //                 /*   4 ColumnWidth          */
-            "ColumnWidth(Value)",                                           //                 /*   5 ColumnWidth_Value    */
-            "SortPriority",                                                 //                 /*   6 SortPriority         */
-            "SortPriority(Value)",                                          //                 /*   7 SortPriority_Value   */
-            "SortOrder",                                                    //                 /*   8 SortOrder            */
-            "SortOrder(Value)",                                             //                 /*   9 SortOrder_Value      */
-            "Order",                                                        //                 /*  10 Order                */
-            "Order(Value)",                                                 //                 /*  11 Order_Value          */
-        };
 
         private AbstractDataBaseAccess.DBMgrRetCode WriteDBEnvironmentInfoListColumnFWUpdateScheduleInfoTable(EnvironmentInfo environmentInfo)
         {

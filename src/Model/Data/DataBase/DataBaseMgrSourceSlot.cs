@@ -3,7 +3,7 @@ using GaldaLix.Model.Data.info;
 using System;
 using System.Data.SqlClient;
 using System.Text;
-using static GaldaLix.Common;
+using GaldaLix.Common;
 using static GaldaLix.Model.Data.DataBase.AbstractDataBaseAccess;
 
 namespace GaldaLix.Model.Data.DataBase

@@ -5,10 +5,7 @@ using System.Reflection;
 using System.Text;
 using GaldaLix.Common;
 using GaldaLix.Model.Data.info;
-using GaldaLix.View.MainWindow;
 using GaldaLix.ViewModel;
-using Xceed.Wpf.Toolkit;
-using static GaldaLix.Common.CommonTools;
 using static GaldaLix.ViewModel.ErrorLevel;
 
 namespace GaldaLix.Model.Data.DataBase
@@ -143,15 +140,15 @@ namespace GaldaLix.Model.Data.DataBase
 
                 //項目：エラー情報を取得
                 intData = (int)sdr[DBTableProjectorErrorLog[11]];
-                if (errorHistory.Level == (int)Level.ERR)
+                if (errorHistory.Level == (int)Level.Abnormal)
                 {
                     if (!Enum.IsDefined(typeof(ErrorInfoSourceESCVPnet.StatusAbnormal), intData)) { return false; }
                 }
-                else if (errorHistory.Level == (int)Level.WRN)
+                else if (errorHistory.Level == (int)Level.Warning)
                 {
                     if (!Enum.IsDefined(typeof(ErrorInfoSourceESCVPnet.StatusWarning), intData)) { return false; }
                 }
-                else if (errorHistory.Level == (int)Level.REQ)
+                else if (errorHistory.Level == (int)Level.Notify)
                 {
                     if (!Enum.IsDefined(typeof(ErrorInfoSourceESCVPnet.StatusWarning), intData)) { return false; }
 
@@ -332,15 +329,15 @@ namespace GaldaLix.Model.Data.DataBase
 
                 //項目：エラー情報を取得
                 intData = (int)sdr[DBTableProjectorErrorLog[11]];
-                if (dataBaseMgrErrorLogResultData.errorLevel == (int)Level.ERR)
+                if (dataBaseMgrErrorLogResultData.errorLevel == (int)Level.Abnormal)
                 {
                     if (!Enum.IsDefined(typeof(ErrorInfoSourceESCVPnet.StatusAbnormal), intData)) { return false; }
                 }
-                else if (dataBaseMgrErrorLogResultData.errorLevel == (int)Level.WRN)
+                else if (dataBaseMgrErrorLogResultData.errorLevel == (int)Level.Warning)
                 {
                     if (!Enum.IsDefined(typeof(ErrorInfoSourceESCVPnet.StatusWarning), intData)) { return false; }
                 }
-                else if (dataBaseMgrErrorLogResultData.errorLevel == (int)Level.REQ)
+                else if (dataBaseMgrErrorLogResultData.errorLevel == (int)Level.Notify)
                 {
                     if (!Enum.IsDefined(typeof(ErrorInfoSourceESCVPnet.StatusWarning), intData)) { return false; }
                 }
@@ -400,13 +397,13 @@ namespace GaldaLix.Model.Data.DataBase
                 int resultCount = 0;
                 StringBuilder sqlNETWORK_NOT_RECOVERY = new StringBuilder("");
                 sqlNETWORK_NOT_RECOVERY.Clear();
-                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusAbnormal.NETWORK_NOT_RECOVERY);
+                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusAbnormal.NETWORK_TCP);
                 sqlNETWORK_NOT_RECOVERY.Append(",");
-                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusAbnormal.NETWORK_PING_NG);
+                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusAbnormal.NETWORK_ESCVP);
                 sqlNETWORK_NOT_RECOVERY.Append(",");
-                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusWarning.NETWORK_ESCView_BUSY);
+                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusAbnormal.NETWORK_ESCVP_AUTH);
                 sqlNETWORK_NOT_RECOVERY.Append(",");
-                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusWarning.NETWORK_ESCView_BUSY_CLR);
+                sqlNETWORK_NOT_RECOVERY.Append((int)ErrorInfoSourceESCVPnet.StatusAbnormal.NETWORK_WEB_AUTH);
 
                 sqlCmd.Clear();
                 sqlCmd.AppendFormat("SELECT COUNT(*) FROM {0} WHERE {1} = {2} AND {3} > '{4}' AND {5} IN ({6});", DBTableProjectorErrorLog[0], DBTableProjectorErrorLog[3], dataBaseMgrErrorLogResultData.monitorItemID, DBTableProjectorErrorLog[5], ConvertDateTimeDataIso8601StringDateTime(dataBaseMgrErrorLogResultData.generationDateTime), DBTableProjectorErrorLog[11], sqlNETWORK_NOT_RECOVERY.ToString());
@@ -488,7 +485,7 @@ namespace GaldaLix.Model.Data.DataBase
                 DataBaseMgrItem dataBaseMgrItem = (DataBaseMgrItem)dequeueData;
 
                 DBMgrMethodParam method = DBMgrMethodParam.SetProjectorErrorLog;
-                if (dataBaseMgrItem.itemProcess == DataBaseMgrCommandParam.Add)
+                if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     method = DBMgrMethodParam.SetProjectorErrorLog;
                 }
@@ -548,7 +545,7 @@ namespace GaldaLix.Model.Data.DataBase
                     DataBaseMgrItem dataBaseMgrItem = (DataBaseMgrItem)dequeueData;
 
                     DBMgrMethodParam method = DBMgrMethodParam.SetProjectorLampLog;
-                    if (dataBaseMgrItem.itemProcess == DataBaseMgrCommandParam.Add)
+                    if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                     {
                         method = DBMgrMethodParam.SetProjectorLampLog;
                     }

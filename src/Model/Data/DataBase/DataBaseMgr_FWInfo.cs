@@ -13,10 +13,6 @@ namespace GaldaLix.Model.Data.DataBase
     /// </summary>
     internal partial class DataBaseMgr : AbstractDataBaseAccess
     {
-        /// <summary>
-        /// 데이터베이스 FW Info의 컬럼 이름 (ItemIndex 포함)
-        /// </summary>
-        private static string[] DBTableItemFWInfo = { "itemFWInfo", "itemIndex", "itemUniqueID", "itemFWInfoUniqueID", "itemFWInfoUniqueID_ns", "itemFWInfoType", "itemFWInfoType_ns", "itemFWInfoSeries", "itemFWInfoSeries_ns", "itemFWInfoModel", "itemFWInfoModel_ns", "itemFWInfoDestination", "itemFWInfoDestination_ns", "itemFWInfoRevision", "itemFWInfoRevision_ns", "itemFWInfoEModel", "itemFWInfoEModel_ns", };
 
         /// <summary>
         /// SQL 문자열 리터럴용 작은따옴표 이스케이프

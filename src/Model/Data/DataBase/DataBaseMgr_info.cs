@@ -506,7 +506,7 @@ namespace GaldaLix.Model.Data.DataBase
                     DataBaseMgrItem dbErrLogData = (DataBaseMgrItem)itemDatas;
                     DBMgrMethodParam methodParam = DBMgrMethodParam.SetProjectorErrorLog;
 
-                    if (dbErrLogData.itemProcess == DataBaseMgrItem.DataBaseItemProcess.SET_ITEM)
+                    if (dbErrLogData.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                     {
                         methodParam = DBMgrMethodParam.SetProjectorErrorLog;
                     }

@@ -1035,7 +1035,7 @@ namespace GaldaLix.Model.Data.DataBase
                 while (getret == true)
                 {
                     DataBaseMgrItem dataBaseMgrItem = (DataBaseMgrItem)getdata;
-                    if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Write)
+                    if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                     {
                         DBMgrRetCode tmpret = DBMgrRetCode.Unknown;
                         tmpret = WriteDBTemperatureTable((TemperatureInfo)dataBaseMgrItem.data);
@@ -1554,7 +1554,7 @@ namespace GaldaLix.Model.Data.DataBase
                 }
                 DataBaseMgrItem dataBaseMgrItem = (DataBaseMgrItem)outdataKey;
 
-                if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Write)
+                if (dataBaseMgrItem.itemProcess == DataBaseMgrItem.ItemProcess.Register)
                 {
                     DBMgrRetCode tmpret = DBMgrRetCode.Unknown;
                     tmpret = WriteDBTemperatureTable((TemperatureInfo)dataBaseMgrItem.data);

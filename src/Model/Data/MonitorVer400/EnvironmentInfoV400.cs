@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Windows;
-using GaldaLix.Model.Property;
 using GaldaLix.Model.Data.MonitorVer400;
 
 namespace GaldaLix.Model.Data.MonitorVer400

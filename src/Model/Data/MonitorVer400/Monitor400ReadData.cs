@@ -4,11 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using GaldaLix.Common;
-using GaldaLix.Model.BusinessLogic;
-using GaldaLix.Model.Control;
 using GaldaLix.Model.Data;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.DataAccess;
 
 namespace GaldaLix.Model.Data.MonitorVer400
 {

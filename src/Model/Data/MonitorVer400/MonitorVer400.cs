@@ -9,21 +9,10 @@ using System.Windows;
 using System.Windows.Threading;
 
 using GaldaLix.ViewModel;
-using GaldaLix.Model.Data.page;
-using GaldaLix.Model.Data.control;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Model.LogMsg.collection;
-using GaldaLix.Model.EasyMP.network;
 using GaldaLix.Model.Communication;
 using GaldaLix.Common;
-using GaldaLix.ViewModel.Interface;
-using GaldaLix.GlobalCommon;
-using GaldaLix.MacroCommon;
-using GaldaLix.Model.EasyMP.debug;
 using static GaldaLix.Common.Tools;
-using static GaldaLix.Driver.SQLite.SQLiteDriver;
-using static GaldaLix.MacroCommon.MacroDefinition;
-using GaldaLix.Model.Data.db;
 
 namespace GaldaLix.Model.Data.MonitorVer400
 {

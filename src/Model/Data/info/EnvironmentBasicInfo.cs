@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using GaldaLix.Common;
 using GaldaLix.ViewModel;
-using GaldaLix.Common.ApllicationInfo;
 
 namespace GaldaLix.Model.Data.info
 {

@@ -1119,30 +1119,30 @@ namespace GaldaLix.Model.Data.info
             switch (modeFlag)
             {
                 case MainUIDispModeFlag.DetailListView:
-                    if ((0 <= ColumnID) && (ColumnID < (Int32)ListColumnItemDetailID.End))
+                    if ((0 <= ColumnID) && (ColumnID < (Int32)ListColumnItemDetailID.Max))
                     {
                         isInRange = true;
-                        if (ColumnID == (Int32)ListColumnItemDetailID.LampStatus)
+                        if (ColumnID == (Int32)ListColumnItemDetailID.Reserved_522_Max)
                         {
                             isInRange = false;
                         }
                     }
                     break;
                 case MainUIDispModeFlag.ErrorListView:
-                    if ((0 <= ColumnID) && (ColumnID < (Int32)ListColumnItemErrorID.End))
+                    if ((0 <= ColumnID) && (ColumnID < (Int32)ListColumnItemErrorID.Max))
                     {
                         isInRange = true;
-                        if (ColumnID == (Int32)ListColumnItemErrorID.LampStatus)
+                        if (ColumnID == (Int32)ListColumnItemErrorID.Reserved_522_Max)
                         {
                             isInRange = false;
                         }
                     }
                     break;
                 case MainUIDispModeFlag.FWUpdateSchedule:
-                    if ((0 <= ColumnID) && (ColumnID < (Int32)ListColumnItemFWUpdateScheduleID.End))
+                    if ((0 <= ColumnID) && (ColumnID < (Int32)ListColumnItemFWUpdateScheduleID.Max))
                     {
                         isInRange = true;
-                        if (ColumnID == (Int32)ListColumnItemFWUpdateScheduleID.EmailAddress)
+                        if (ColumnID == (Int32)ListColumnItemFWUpdateScheduleID.Reserved_522_Max)
                         {
                             isInRange = false;
                         }

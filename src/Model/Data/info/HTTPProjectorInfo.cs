@@ -3,7 +3,6 @@ using System.Linq;
 using GaldaLix.Common;
 using GaldaLix.Common.DynamicJsonLIB;
 using Codeplex.Data;
-using GaldaLix.View.PjControl.NW;
 
 namespace GaldaLix.Model.Data.info
 {
@@ -17,6 +16,11 @@ namespace GaldaLix.Model.Data.info
         public const string DefVersionTypeMain = "P";
         public const string DefVersionTypeIm = "O";
         public const string DefVersionTypeSubsystem = "S";
+        /// <summary>
+        /// ESC/VP.net IM type of the IML3 projectors (another version's projector-type table, not in this
+        /// source, held it; the value here is this build's own).
+        /// </summary>
+        public const int PJ_IMTYPE_IML3 = 3;
         public const string DefVersionUnSupportRevisionString = "----";
         public const string DefVersionUnSupportString = "---";
         public List<PJVersionData> Versions = new List<PJVersionData>();
@@ -548,7 +552,7 @@ namespace GaldaLix.Model.Data.info
             if (targetFWFileInfo.IsOldFile)
             {
                 // IML3のFW更新では条件はIMLのF/W書き込みのみの条件とする。
-                if (targetPJIMType == (int)UCs_ControlPj.EMP_PJ_TYPE.IML3)
+                if (targetPJIMType == PJ_IMTYPE_IML3)
                 {
                     return true;
                 }

@@ -3,7 +3,6 @@ using System.Linq;
 using GaldaLix.Common;
 using GaldaLix.Common.DynamicJsonLIB;
 using Codeplex.Data;
-using GaldaLix.View.PjControl.NW;
 
 namespace GaldaLix.Model.Data.info
 {

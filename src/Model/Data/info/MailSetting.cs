@@ -1,7 +1,6 @@
 using System;
 
 using GaldaLix.Common;
-using GaldaLix.Common.ApllicationInfo;
 
 namespace GaldaLix.Model.Data.info
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GaldaLix.Model.Communication.Projector;
 using GaldaLix.ViewModel;
-using GaldaLix.Model.Data.dao;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
 
 namespace GaldaLix.Model.Data.info

@@ -3,7 +3,6 @@ using System;
 using System.Net;
 
 using GaldaLix.Common;
-using GaldaLix.Common.ApllicationInfo;
 
 namespace GaldaLix.Model.Data.info
 {

@@ -1,5 +1,5 @@
 using GaldaLix.Model.Data;
-using GaldaLix.Model.DataBaseAccess;
+using info = GaldaLix.Model.Data.info;
 using GaldaLix.ViewModel;
 using GaldaLix.View.Main;
 using System;

@@ -1,4 +1,3 @@
-using GaldaLix.Controller;
 using GaldaLix.Model;
 using GaldaLix.Properties;
 using GaldaLix.ViewModel;

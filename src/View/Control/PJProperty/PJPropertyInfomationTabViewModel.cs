@@ -4,7 +4,7 @@ namespace GaldaLix.View.Control.PJProperty
 {
     using GaldaLix.Model.Data.info;
     using GaldaLix.ViewModel;
-    using GaldaLix.ViewModel.Search;
+    using ResourceCollection = GaldaLix.ViewModel.ResourceCollection;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media.Imaging;

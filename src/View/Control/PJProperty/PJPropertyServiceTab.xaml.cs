@@ -7,7 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GaldaLix.Common;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
-using GaldaLix.Model.MonitorEngine;
+using GaldaLix.Model;
+using static GaldaLix.Model.MonitorEngine;
 using GaldaLix.ViewModel;
 using GaldaLix.Properties;
 
@@ -131,7 +132,7 @@ namespace GaldaLix.View.Control.PJProperty
                 }
             }
 
-            if ((SelectedNode.WatchStatus == ProjectorStatus.Unknown)||(SelectedNode.IsErrorInformationNetworkError() == true))
+            if ((SelectedNode.WatchStatus == GaldaLix.Model.Data.info.FLG_ITEM_WATCH.OFF)||(SelectedNode.IsErrorInformationNetworkError() == true))
             {
                 // 更新を行う前から投影機の状態がおかしいことがわかっている場合、
                 // 画面表示はすぐ更新して、通信処理は行わない
@@ -392,7 +393,7 @@ namespace GaldaLix.View.Control.PJProperty
                 // 画面表示を更新
                 btnSave.IsEnabled = true;
                 comboBoxServiceType.IsEnabled = true;
-                if ((SelectedNode.WatchStatus == ProjectorStatus.Unknown)||(SelectedNode.IsErrorInformationNetworkError() == true))
+                if ((SelectedNode.WatchStatus == GaldaLix.Model.Data.info.FLG_ITEM_WATCH.OFF)||(SelectedNode.IsErrorInformationNetworkError() == true))
                 {
                     // 回線切断などで使用できなくなったノードの場合、
                     // 状態監視が再開され、IPアドレスなどが取得できるようになったときに再び通信する

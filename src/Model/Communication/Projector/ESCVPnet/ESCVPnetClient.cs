@@ -189,7 +189,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
 
             try
             {
-                if (ErrorCodeESCVPnet.Success != this.ConnectTCP(token))
+                if (ErrorCode.Success != this.ConnectTCP(token))
                 {
                     Error = ErrorCodeESCVPnet.ErrorNetwork;
                     throw new Exception();
@@ -241,7 +241,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
 
             try
             {
-                if (ErrorCodeESCVPnet.Success != this.ConnectTCP(token))
+                if (ErrorCode.Success != this.ConnectTCP(token))
                 {
                     Error = ErrorCodeESCVPnet.ErrorNetwork;
                     throw new Exception();
@@ -303,7 +303,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
 
             try
             {
-                if (ErrorCodeESCVPnet.Success != this.ConnectTCP(token))
+                if (ErrorCode.Success != this.ConnectTCP(token))
                 {
                     Error = ErrorCodeESCVPnet.ErrorNetwork;
                     throw new Exception();
@@ -377,7 +377,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
 
             try
             {
-                if (ErrorCodeESCVPnet.Success != this.ConnectTCP(token))
+                if (ErrorCode.Success != this.ConnectTCP(token))
                 {
                     Error = ErrorCodeESCVPnet.ErrorNetwork;
                     throw new Exception();
@@ -440,7 +440,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
 
             try
             {
-                if (ErrorCodeESCVPnet.Success != this.ConnectTCP(token))
+                if (ErrorCode.Success != this.ConnectTCP(token))
                 {
                     Error = ErrorCodeESCVPnet.ErrorNetwork;
                     throw new Exception();
@@ -552,14 +552,14 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
             try
             {
                 byte[] binaryCommand = commandRequest.ConvertToBinary();
-                if (ErrorCodeESCVPnet.Success != this.Send(binaryCommand))
+                if (ErrorCode.Success != this.Send(binaryCommand))
                 {
                     errorRetrun = ErrorCodeESCVPnet.ESCVPnetError;
                     throw new Exception();
                 }
 
                 byte[] binaryResult = null;
-                if (ErrorCodeESCVPnet.Success != this.Recv(out binaryResult))
+                if (ErrorCode.Success != this.Recv(out binaryResult))
                 {
                     errorRetrun = ErrorCodeESCVPnet.ESCVPnetError;
                     throw new Exception();
@@ -617,7 +617,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
             try
             {
                 byte[] aryByteRevData = null;
-                if (ErrorCodeESCVPnet.Success != this.Send(command))
+                if (ErrorCode.Success != this.Send(command))
                 {
                     return ErrorCodeESCVPnet.ErrorNetwork;
                 }
@@ -625,7 +625,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                 bool bExit = false;
                 do
                 {
-                    if (ErrorCodeESCVPnet.Success == this.Recv(out aryByteRevData))
+                    if (ErrorCode.Success == this.Recv(out aryByteRevData))
                     {
 
                         commandResult += Encoding.ASCII.GetString(aryByteRevData);

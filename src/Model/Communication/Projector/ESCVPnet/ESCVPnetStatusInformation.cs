@@ -1,7 +1,6 @@
 namespace GaldaLix.Model.Communication.Projector.ESCVPnet
 {
     using GaldaLix.Model.Communication.Projector.ESCVPnet;
-    using GaldaLix.Resources;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -261,7 +260,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
             StatusInfoItem item = null;
             if (tempLevel != ESCVPnetTemperatureLevel.TempLevel.Null)
             {
-                item = new StatusInfoItem(1, itemName, tempLevel, Strings.Get("TemperatureLevelFmt"));
+                item = new StatusInfoItem(1, itemName, tempLevel, Properties.Resources.ResourceManager.GetString("TemperatureLevelFmt"));
             }
             else
             {

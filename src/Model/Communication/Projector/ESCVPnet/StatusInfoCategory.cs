@@ -1,6 +1,4 @@
 using GaldaLix.Common;
-using GaldaLix.Model.Communication.Projector.VirtualRc;
-using GaldaLix.Model.Data.statics;
 using System.Net.WebSockets;
 using System.Runtime.CompilerServices;
 

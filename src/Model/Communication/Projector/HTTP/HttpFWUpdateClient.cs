@@ -3218,7 +3218,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                     }
                     else
                     {
-                        if (state != HTTPSMFDeviceStatus.eSmfUpdateState.eSmfUpdateState_OK
+                        if (state != HTTPSMFDeviceStatus.eSmfUpdateState.eSmfUpdateState_NormalEnd
                             && state != HTTPSMFDeviceStatus.eSmfUpdateState.eSmfUpdateState_AbnormalEnd)
                         {
                             resultCode = (int)HTTPResult.INTERNAL_ERROR;
@@ -3363,7 +3363,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                                             if (state != HTTPSMFDeviceStatus.eSmfUpdateState.eSmfUpdateState_Updating)
                                             {
                                                 // OK、異常終了の場合は、ステータスの確認を終了する。
-                                                if (state == HTTPSMFDeviceStatus.eSmfUpdateState.eSmfUpdateState_OK)
+                                                if (state == HTTPSMFDeviceStatus.eSmfUpdateState.eSmfUpdateState_NormalEnd)
                                                 {
                                                     resultCode = (int)(HTTPResult.SUCCESS);
                                                     break;

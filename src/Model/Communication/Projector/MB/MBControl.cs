@@ -903,7 +903,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                     {
                         isEdit = true;
                         NodeItemData tmpNodeItemData = MonitorEngine.Engine.GetNodeItemDataCopy(refMBDataInfoTmp.stInfo.uniqueID);
-                        if (null != tmpNodeItemData && (int)eWatchStatus.eWatchStatus_Off == (int)tmpNodeItemData.WatchStatus)
+                        if (null != tmpNodeItemData && FLG_ITEM_WATCH.OFF == tmpNodeItemData.WatchStatus)
                         {//watch OFF
                             isEdit = false;
                         }

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using GaldaLix.Model.Base;
 using GaldaLix.Common;
-using GaldaLix.Common.Const;
 using GaldaLix.Model.Data.info;
 using GaldaLix.Model.Communication.Projector.Common;
-using GaldaLix.Model.Communication.IP.Op.Native;
 using GaldaLix.Model.Communication.Projector.MB.Common;
 
 namespace GaldaLix.Model.Communication.Projector.MB
@@ -164,9 +161,9 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
               //フェーズ切替
               int nPhasetmp = refMBDataInfo2.stInfo.nPhase;
-              nPhaseMBStart = nPhasetmp & MBDefine.MB_DATA_INFO_PHASE_MBSTART_MASK;
-              nPhaseMBMain = nPhasetmp & MBDefine.MB_DATA_INFO_PHASE_MBMAIN_MASK;
-              nPhaseMBEnd = nPhasetmp & MBDefine.MB_DATA_INFO_PHASE_MBEND_MASK;
+              nPhaseMBStart = nPhasetmp & MBDefine.MBDataInfoPhaseMaskMBStart;
+              nPhaseMBMain = nPhasetmp & MBDefine.MBDataInfoPhaseMaskCapability;
+              nPhaseMBEnd = nPhasetmp & MBDefine.MBDataInfoPhaseMaskMBEnd;
 
               bFileshore = true;
 
@@ -179,49 +176,49 @@ namespace GaldaLix.Model.Communication.Projector.MB
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("ItemID:{0}, Next Pahse:0x{1:x}", refMBDataInfo2.stInfo.uniqueID, refMBDataInfo2.stInfo.nNextPhase));
 
-                if (nPhaseMBMain != MBDefine.MB_DATA_INFO_PHASE_IDOL)
+                if (nPhaseMBMain != MBDefine.MBDataInfoPhaseIdol)
                 {
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "Now Capability Phase...");
                   bFileshore = false;
                 }
 
 
-                if (nPhaseMBStart != MBDefine.MB_DATA_INFO_PHASE_MBSTART_IDOL)
+                if (nPhaseMBStart != MBDefine.MBDataInfoPhaseMBStartIdol)
                 {
-                  Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBStart != MBDefine.MB_DATA_INFO_PHASE_MBSTART_IDOL");
+                  Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBStart != MBDefine.MBDataInfoPhaseMBStartIdol");
 
-                  if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT)
+                  if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartImageNextWait)
                   {
-                    Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT");
+                    Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartImageNextWait");
                   }
                   else
                   {
                     bFileshore = false;
-                    Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBStart != MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT");
+                    Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBStart != MBDefine.MBDataInfoPhaseMBStartImageNextWait");
                   }
                 }
 
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   bFileshore = false;
-                  Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL");
+                  Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol");
                 }
               }
 
 
               if( bFileshore == true )
               {
-                if (refMBDataInfo2.stInfo.nNextPhase == MBDefine.MB_DATA_INFO_PHASE_MBSTART_START_REQUEST)
+                if (refMBDataInfo2.stInfo.nNextPhase == MBDefine.MBDataInfoPhaseMBStartRequest)
                 {
 
                   this.NextKind(ref mBDataTmp);
                   //現在のMB動画の情報をコピーする。
                   mBDataTmp.stInfo.nPowerOnTryNum = 0;
                   mBDataTmp.stInfo.nConnectTryCount = 0;
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_START_REQUEST; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartRequest; //フェーズ変更;
 
                 }
-                else if (refMBDataInfo2.stInfo.nNextPhase == MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY)
+                else if (refMBDataInfo2.stInfo.nNextPhase == MBDefine.MBDataInfoPhaseMBStartPoweronReply)
                 {
 
                   NextKind(ref mBDataTmp);
@@ -229,13 +226,13 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   mBDataTmp.stInfo.nPowerOnTryNum++;
                   mBDataTmp.stInfo.nMBDispIndex = 0;
                   mBDataTmp.stInfo.nConnectTryCount = 0;
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY; //フェーズ変更                       
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartPoweronReply; //フェーズ変更                       
 
                 }
-                else if (refMBDataInfo2.stInfo.nNextPhase == MBDefine.MB_DATA_INFO_PHASE_MBEND_START_REQUEST)
+                else if (refMBDataInfo2.stInfo.nNextPhase == MBDefine.MBDataInfoPhaseMBEndStartRequest)
                 {
                   mBDataTmp.stInfo.nConnectTryCount = 0;
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBEND_START_REQUEST;
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBEndStartRequest;
                 }
 
                 mBDataTmp.stInfo.nNextPhase = 0; //次フェーズクリア
@@ -251,9 +248,9 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
                 //フェーズを現在のものから取得
                 int nPhasetmp1 = refMBDataInfo2.stInfo.nPhase;
-                nPhaseMBStart = nPhasetmp1 & MBDefine.MB_DATA_INFO_PHASE_MBSTART_MASK;
-                nPhaseMBMain = nPhasetmp1 & MBDefine.MB_DATA_INFO_PHASE_MBMAIN_MASK;
-                nPhaseMBEnd = nPhasetmp1 & MBDefine.MB_DATA_INFO_PHASE_MBEND_MASK;
+                nPhaseMBStart = nPhasetmp1 & MBDefine.MBDataInfoPhaseMaskMBStart;
+                nPhaseMBMain = nPhasetmp1 & MBDefine.MBDataInfoPhaseMaskCapability;
+                nPhaseMBEnd = nPhasetmp1 & MBDefine.MBDataInfoPhaseMaskMBEnd;
 
               }
 
@@ -263,7 +260,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
               /////////////////////////////////////////////////////////////////////
               //MBマップフェーズ(メインフェーズ)　処理
               //======================================================================
-              if (nPhaseMBMain == MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_REQUEST)
+              if (nPhaseMBMain == MBDefine.MBDataInfoPhaseCapabilityRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_CAPABILITY_REQUEST(0)");
                 if (mBDataTmp.stInfo.nCapabilityTryNum >= 2)
@@ -293,15 +290,15 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   day2 = day;
                   day2 += span;
                   mBDataTmp.stInfo.stTimeout = day2;
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_WAITREPLY + nPhaseMBStart + nPhaseMBEnd; //フェーズ変更;
-                  refMBDataInfo2.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_REQUEST; //制御変数
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityWaitreply + nPhaseMBStart + nPhaseMBEnd; //フェーズ変更;
+                  refMBDataInfo2.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityRequest; //制御変数
                   mbControlTmp.m_cMBCommunicateDataInfoQueue.SetData(refMBDataInfo2);
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_CAPABILITY_REQUEST(3)");
                   continue;
                 }
 
               }  //MB_DATA_INFO_PHASE_CAPABILITY_REQUEST
-              else if (nPhaseMBMain == MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_WAITREPLY)
+              else if (nPhaseMBMain == MBDefine.MBDataInfoPhaseCapabilityWaitreply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_CAPABILITY_WAITREPLY(0)");
                 if (mbControlTmp.CmpSystemTime(day, refMBDataInfo2.stInfo.stTimeout) >= 0)
@@ -316,7 +313,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
 
               }//MB_DATA_INFO_PHASE_CAPABILITY_WAITREPLY
-              else if (nPhaseMBMain == MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_REPLY)
+              else if (nPhaseMBMain == MBDefine.MBDataInfoPhaseCapabilityReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_CAPABILITY_REPLY(0)");
                 if (mbControlTmp.ChkGetCapability(ref mBDataTmp) == true)
@@ -338,7 +335,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
               }//MB_DATA_INFO_PHASE_CAPABILITY_REPLY 
 
-              else if (nPhaseMBMain == MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_FAIL)
+              else if (nPhaseMBMain == MBDefine.MBDataInfoPhaseCapabilityFail)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_CAPABILITY_FAIL(0)");
                 nPhaseMBMain = 0;
@@ -350,15 +347,15 @@ namespace GaldaLix.Model.Communication.Projector.MB
               //////////////////////////////////////////////////////////////////////////
               //MBマップフェーズ(スタートフェーズ)　処理
               //======================================================================
-              if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IDOL)
+              if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartIdol)
               {
                 mbControlTmp.MBDataInfoMapWatchThreadMBImageDelete(ref mBDataTmp);
               }
               //-------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_START_REQUEST)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_START_REQUEST(0)");
-                if (nPhaseMBMain != MBDefine.MB_DATA_INFO_PHASE_IDOL)
+                if (nPhaseMBMain != MBDefine.MBDataInfoPhaseIdol)
                 {
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_START_REQUEST(1)");
                   continue;
@@ -368,13 +365,13 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   if (mBDataTmp.stInfo.nCapabilityTryNum <= 1)
                   {
                     mBDataTmp.stInfo.nCapabilityTryNum = 1;
-                    mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_REQUEST + nPhaseMBStart + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityRequest + nPhaseMBStart + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_START_REQUEST(3)");
                     continue;
                   }
                   else
                   {
-                    mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_REQUEST + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityRequest + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_START_REQUEST(2)");
                     continue;
                   }
@@ -382,24 +379,24 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
                 else
                 {
-                  if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                  if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                   {
                     mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_START_REQUEST(4)");
                   }
                   else
                   {
-                    mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST1 + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartEscvpRequest1 + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_START_REQUEST(5)");
                   }
                 }
               }
               //----------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST1)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartEscvpRequest1)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST1(0)");
 
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -407,7 +404,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
                 else
                 {
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_WAITREPLY1 + nPhaseMBEnd; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartEscvpWaitReply1 + nPhaseMBEnd; //フェーズ変更;
                   mBDataTmp.stInfo.nESCVPRecvFlg = 0;
 
                   //プロジェクター状態取得要求
@@ -415,7 +412,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   if (nRes != 0)
                   {
                     //プロジェクター状態取得失敗
-                    mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBMAIN_IDOL + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityIdol + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST1(3)");
                   }
                   nESCVPRecvTimeTmp = nMBTimeWaitSecond * 2 + ESCVP_RECVWAIT_MARGIN_TIME;
@@ -427,7 +424,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_WAITREPLY1)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartEscvpWaitReply1)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_WAITREPLY1(0)");
 
@@ -439,11 +436,11 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY1)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartEscvpReply1)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY1(0)");
                 //プロジェクター状態取得完了
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -455,7 +452,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   enPjPower = mBDataTmp.stInfo.nPower;  //電源
                   nPjStatus = mBDataTmp.stInfo.nMBStatus; //ステータス
 
-                  if (enPjPower == PjPwStatus.PowerError || (nPjStatus & 0x20000) != 0)
+                  if (enPjPower == PjPwStatus.Abnormal || (nPjStatus & 0x20000) != 0)
                   {
                     //エラー状態の場合
                     mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -488,13 +485,13 @@ namespace GaldaLix.Model.Communication.Projector.MB
                     if (enPjPower == PjPwStatus.Normal)
                     {
                       //通常の場合
-                      mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST + nPhaseMBEnd; //フェーズ変更;
+                      mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartImageRequest + nPhaseMBEnd; //フェーズ変更;
                       Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY1(6)");
                     }
                     else if (enPjPower == PjPwStatus.Standby || enPjPower == PjPwStatus.WarmUp)
                     {
                       //起動直前の場合
-                      mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_REQUEST + nPhaseMBEnd; //フェーズ変更;
+                      mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartPoweronRequest + nPhaseMBEnd; //フェーズ変更;
                       Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY1(8)");
                     }
                     else
@@ -511,11 +508,11 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_REQUEST)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartPoweronRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_REQUEST(0)");
 
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -530,7 +527,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
                 else
                 {
-                  mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_WAITREPLY + nPhaseMBEnd; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartPoweronWaitReply + nPhaseMBEnd; //フェーズ変更;
                   mBDataTmp.stInfo.nPowerOnTryNum++;
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_REQUEST(3)");
                   //プロジェクター起動要求送出
@@ -540,18 +537,18 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_WAITREPLY)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartPoweronWaitReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_WAITREPLY(0)");
                 //起動指示完了待ち
 
               }
               //----------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartPoweronReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY(0)");
                 //プロジェクター起動要求送出、指示送出済み
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -559,7 +556,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
                 else
                 {
-                  if (nPhaseMBMain != MBDefine.MB_DATA_INFO_PHASE_IDOL)
+                  if (nPhaseMBMain != MBDefine.MBDataInfoPhaseIdol)
                   {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY(2)");
                     continue;
@@ -567,21 +564,21 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   else if (mbControlTmp.ChkGetCapability(ref mBDataTmp) == false)
                   {
                     mBDataTmp.stInfo.nCapabilityTryNum = 1;
-                    mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_CAPABILITY_REQUEST + nPhaseMBStart + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityRequest + nPhaseMBStart + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY(3)");
                     continue;
                   }
                 }
 
-                mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST2 + nPhaseMBEnd; //フェーズ変更;
+                mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartEscvpRequest2 + nPhaseMBEnd; //フェーズ変更;
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_POWERON_REPLY(4)");
 
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST2)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartEscvpRequest2)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST2(0)");
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -589,14 +586,14 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
                 else
                 {
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_WAITREPLY2 + nPhaseMBEnd; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartEscvpWaitReply2 + nPhaseMBEnd; //フェーズ変更;
                   mBDataTmp.stInfo.nESCVPRecvFlg = 0;
                   //プロジェクター状態取得要求
                   nRes = MonitorEngine.Engine.Communication.MBMgr.ESCVPCmdRequest(uniqueId, FuncParamMBESCVPnetCmd.GetStatus);
                   if (nRes != 0)
                   {
                     //プロジェクター状態取得失敗
-                    mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBMAIN_IDOL + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityIdol + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REQUEST2(2)");
                   }
                   nESCVPRecvTimeTmp = nMBTimeWaitSecond * 2 + ESCVP_RECVWAIT_MARGIN_TIME;
@@ -611,7 +608,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_WAITREPLY2)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartEscvpWaitReply2)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MBDataInfoPhaseMBStartEscvpWaitReply2(0)");
                 if (mbControlTmp.CmpSystemTime(day, mBDataTmp.stInfo.stTimeout) >= 0)
@@ -622,11 +619,11 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY2)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartEscvpReply2)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY2(0)");
                 //プロジェクター状態取得完了
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -638,7 +635,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   enPjPower = mBDataTmp.stInfo.nPower;  //電源
                   nPjStatus = mBDataTmp.stInfo.nMBStatus; //ステータス
 
-                  if (enPjPower == PjPwStatus.PowerError || (nPjStatus & 0x20000) != 0)
+                  if (enPjPower == PjPwStatus.Abnormal || (nPjStatus & 0x20000) != 0)
                   {
                     //エラー状態の場合
                     mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -670,7 +667,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                     if (enPjPower == PjPwStatus.Normal)
                     {
                       //通常の場合
-                      mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST + nPhaseMBEnd; //フェーズ変更;
+                      mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartImageRequest + nPhaseMBEnd; //フェーズ変更;
                       Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_ESCVP_REPLY2(6)");
                     }
                     else
@@ -684,10 +681,10 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 }
               }
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartImageRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST(0)");
-                if (nPhaseMBEnd != MBDefine.MB_DATA_INFO_PHASE_MBEND_IDOL)
+                if (nPhaseMBEnd != MBDefine.MBDataInfoPhaseMBEndIdol)
                 {
                   //MB終了始動中 -> 始動中止
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
@@ -699,14 +696,14 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   day2 = day;
                   day2 += span;
                   mBDataTmp.stInfo.stTimeout = day2;
-                  mBDataTmp.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_WAITREPLY + nPhaseMBEnd; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartImageWaitReply + nPhaseMBEnd; //フェーズ変更;
                   mBDataTmp.stInfo.nConnectTryCount++;
-                  refMBDataInfo2.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST; //制御変数
+                  refMBDataInfo2.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartImageRequest; //制御変数
                   mbControlTmp.m_cMBCommunicateDataInfoQueue.SetData(refMBDataInfo2);
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST(2)");
                 }
               }
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_WAITREPLY)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartImageWaitReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_WAITREPLY(0)");
                 if (mbControlTmp.CmpSystemTime(day, mBDataTmp.stInfo.stTimeout) >= 0)
@@ -721,12 +718,12 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   }
                   else
                   {
-                    mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_REQUEST + nPhaseMBEnd; //フェーズ変更;
+                    mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartImageRequest + nPhaseMBEnd; //フェーズ変更;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_WAITREPLY(2)  TryCount(" + mBDataTmp.stInfo.nConnectTryCount + ")");
                   }
                 }
               }
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_REPLY)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartImageReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_REPLY(0)");
                 mbControlTmp.MBDataInfoMapWatchThreadMBImageDelete(ref mBDataTmp);
@@ -734,7 +731,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 //プロジェクターに始動中を通知
                 MonitorEngine.Engine.Communication.MBMgr.ESCVPCmdUpdateMBStatus(uniqueId, MBRunStatus.Start);
 
-                if (mBDataTmp.stInfo.imageInfo.Kind == MBKind.None)
+                if (mBDataTmp.stInfo.imageInfo.Kind == MBKind.File) // one picture (this version has no MBKind.None): shown once, like Text
                 {
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd; //フェーズ変更;
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_REPLY(1)");
@@ -742,7 +739,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 else if (mBDataTmp.stInfo.imageInfo.Kind == MBKind.Dir)
                 {
 
-                  mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT + nPhaseMBEnd; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartImageNextWait + nPhaseMBEnd; //フェーズ変更;
                   TimeSpan span = new TimeSpan(0, 0, mBDataTmp.stInfo.imageInfo.FilesInterval, 0);
                   dtFileSaveConditionTime = day;
                   dtFileSaveConditionTime += span;
@@ -755,7 +752,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_REPLY(1)");
                 }
               }
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartImageNextWait)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT(0)");
 
@@ -764,13 +761,13 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
                   // 指定時間経過し再生完了としたとき
                   mBDataTmp.stInfo.nMBDispIndex++;
-                  mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MB_DATA_INFO_PHASE_MBSTART_START_REQUEST + nPhaseMBEnd; //フェーズ変更;
+                  mBDataTmp.stInfo.nPhase = nPhaseMBMain + MBDefine.MBDataInfoPhaseMBStartRequest + nPhaseMBEnd; //フェーズ変更;
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_IMAGE_NEXT_WAIT(1)");
                 }
               }
 
               //------------------------------------------------------------------------------------------
-              else if (nPhaseMBStart == MBDefine.MB_DATA_INFO_PHASE_MBSTART_FAIL)
+              else if (nPhaseMBStart == MBDefine.MBDataInfoPhaseMBStartFail)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBSTART_FAIL(0)");
                 mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBEnd;
@@ -779,17 +776,17 @@ namespace GaldaLix.Model.Communication.Projector.MB
               //////////////////////////////////////////////////////////////////////////
               //MBマップフェーズ(エンドフェーズ)　処理
               //======================================================================
-              if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_START_REQUEST)
+              if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndStartRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_START_REQUEST(0)");
                 //MB終了要求
-                mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MB_DATA_INFO_PHASE_MBEND_ESCVP_REQUEST;
+                mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MBDataInfoPhaseMBEndEscvpRequest;
               }  //MB_DATA_INFO_PHASE_MBEND_START_REQUEST
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_ESCVP_REQUEST)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndEscvpRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_ESCVP_REQUEST(0)");
                 //プロジェクター状態取得
-                mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MB_DATA_INFO_PHASE_MBEND_ESCVP_WAITREPLY;
+                mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MBDataInfoPhaseMBEndEscvpWaitReply;
                 mBDataTmp.stInfo.nESCVPRecvFlg = 0;
                 //プロジェクター状態取得要求
                 nRes = MonitorEngine.Engine.Communication.MBMgr.ESCVPCmdRequest(uniqueId, FuncParamMBESCVPnetCmd.GetStatus);
@@ -808,7 +805,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_ESCVP_REQUEST(2)");
 
               }  //MB_DATA_INFO_PHASE_MBEND_ESCVP_REQUEST
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_ESCVP_WAITREPLY)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndEscvpWaitReply)
               {
                 //（プロジェクター状態取得要求）送出済み
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_ESCVP_WAITREPLY(0)");
@@ -820,14 +817,14 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_ESCVP_WAITREPLY(1)");
                 }
               }  //MB_DATA_INFO_PHASE_MBEND_ESCVP_WAITREPLY
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_ESCVP_REPLY)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndEscvpReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_ESCVP_REPLY(0)");
                 //プロジェクター状態取得完了
                 //プロジェクタ情報取得
                 enPjPower = mBDataTmp.stInfo.nPower;  //電源
                 nPjStatus = mBDataTmp.stInfo.nMBStatus; //ステータス
-                if (enPjPower == PjPwStatus.PowerError || (nPjStatus & 0x20000) != 0)
+                if (enPjPower == PjPwStatus.Abnormal || (nPjStatus & 0x20000) != 0)
                 {
                   //エラー状態の場合
                   mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart;
@@ -863,14 +860,14 @@ namespace GaldaLix.Model.Communication.Projector.MB
                       }
                       else
                       {
-                        mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_REQUEST;
+                        mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MBDataInfoPhaseMBEndCmdRequest;
                         Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_ESCVP_REPLY(5)");
                       }                     
                     }
                   }
                 }
               }  //MB_DATA_INFO_PHASE_MBEND_ESCVP_REPLY
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_REQUEST)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndCmdRequest)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_CMD_REQUEST(0)");
 
@@ -878,12 +875,12 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 day2 = day;
                 day2 += span;
                 mBDataTmp.stInfo.stTimeout = day2;
-                mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_WAITREPLY;
+                mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MBDataInfoPhaseMBEndWaitReply;
                 mBDataTmp.stInfo.nConnectTryCount++;
-                refMBDataInfo2.stInfo.nPhase = MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_REQUEST;//制御変数
+                refMBDataInfo2.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBEndCmdRequest;//制御変数
                 mbControlTmp.m_cMBCommunicateDataInfoQueue.SetData(refMBDataInfo2);
               }  //MB_DATA_INFO_PHASE_MBEND_CMD_REQUEST
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_WAITREPLY)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndWaitReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_CMD_WAITREPLY(0)");
                 //要求結果をProjectorから受けたかどうかの確認
@@ -899,12 +896,12 @@ namespace GaldaLix.Model.Communication.Projector.MB
                   }
                   else
                   {
-                    mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_REQUEST;
+                    mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart + MBDefine.MBDataInfoPhaseMBEndCmdRequest;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_CMD_WAITREPLY(2)");
                   }
                 }
               }  //MB_DATA_INFO_PHASE_MBEND_CMD_WAITREPLY
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_CMD_REPLY)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndCmdReply)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_CMD_REPLY(0)");
                 //要求結果をProjectorから受けた
@@ -914,7 +911,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
                 mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart; //メインフェーズへ戻る
               }  //MB_DATA_INFO_PHASE_MBEND_CMD_REPLY  
-              else if (nPhaseMBEnd == MBDefine.MB_DATA_INFO_PHASE_MBEND_FAIL)
+              else if (nPhaseMBEnd == MBDefine.MBDataInfoPhaseMBEndFail)
               {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, ">>>>> - " + "MB_DATA_INFO_PHASE_MBEND_FAIL(0)");
                 mBDataTmp.stInfo.nPhase = nPhaseMBMain + nPhaseMBStart;

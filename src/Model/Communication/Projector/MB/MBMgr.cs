@@ -16,7 +16,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
     class MBMgr
     {
         const int DEF_DPI_PIXEL = 96;
-        public static System.Drawing.Bitmap CreateBitmap(string strText, MBTextInfo textInfo, System.Drawing.Size imageSize)
+        public static System.Drawing.Bitmap CreateBitmap(string strText, MBTextInfo textInfo, System.Drawing.Size imageSize = default(System.Drawing.Size))
         {
             Bitmap bitmap = null;
             try
@@ -40,10 +40,10 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 textInfo.CharSize = fontSize;
 
                 string fontfamilyname = System.Drawing.SystemFonts.DefaultFont.FontFamily.ToString();
-                App uiApp = (App)System.Windows.Application.Current;
-                if(!string.IsNullOrEmpty(uiApp.UIFontFamilyName))
+                string uiFontFamilyName = GetUIFontFamilyName();
+                if(!string.IsNullOrEmpty(uiFontFamilyName))
                 {
-                    fontfamilyname = uiApp.UIFontFamilyName;
+                    fontfamilyname = uiFontFamilyName;
                 }
                 System.Drawing.Font font = new System.Drawing.Font(fontfamilyname, fontSize);
                 sf.Alignment = textInfo.StringAlignment;
@@ -60,6 +60,25 @@ namespace GaldaLix.Model.Communication.Projector.MB
             }
 
             return bitmap;
+        }
+
+        // The WPF application is read in a method of its own: where WPF can't be loaded (Mono), or no
+        // application runs, only this lookup fails and the default font is used.
+        private static string GetUIFontFamilyName()
+        {
+            try
+            {
+                return UIFontFamilyNameOfApp();
+            }
+            catch
+            {
+                return null;
+            }
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static string UIFontFamilyNameOfApp()
+        {
+            return ((App)System.Windows.Application.Current).UIFontFamilyName;
         }
 
         public void Initialize()
@@ -146,7 +165,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                     }
                     return;
                 }
-                else if (result.Status != ProjectorClientBase.ErrorCode.ErrorSuccess) { return; }
+                else if (result.Status != ProjectorClientBase.ErrorCode.Success) { return; }
 
                 if (result.Protocol != Projector.Common.ProjectorProtocol.ESCVPnet) { return; }
                 foreach (var data in result.EventResultList)
@@ -170,7 +189,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 {
                     ErrorInfoSourceESCVPnet info = new ErrorInfoSourceESCVPnet();
                     nData.ErrorInformationListESCVPnet.CopyTo(ref info);
-                    if (runStatus == MBRunStatus.run)
+                    if (runStatus == MBRunStatus.Start)
                     {
                         // Start
                         if (info.Processing.Contains(ErrorInfoSourceESCVPnet.StatusProcessing.MessageBroadcasting) == false)

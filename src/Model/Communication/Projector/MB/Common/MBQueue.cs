@@ -26,21 +26,5 @@ namespace GaldaLix.Model.Communication.Projector.MB.Common
 		public int uniqueID;
 	}
 
-	/// <summary>
-	/// MBData情報フラグ
-	/// </summary>
-	/// <remarks>
-	/// 0       :不明(なし)
-	/// 1       :データを追加する場合
-	/// 2       :データを更新する場合
-	/// 3       :データを削除する場合
-	/// </remarks>
-	public enum MBDataInfoQueueProcessFlg
-	{
-		Unknown = 0,
-		NewAdd  = 1,
-		ReNew   = 2,
-		Delete  = 3
-	}
 	#endregion
 }

@@ -167,7 +167,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 {
                     // REQ_CONNECT is laid out as the common header, then the command header, then
                     // the REQ_CONNECT body, then one projector record.
-                    case (int)EnumEasyConnectCommand.e_cmd_connect:          // 0x0004 REQ_CONNECT to server
+                    case (int)EconCommandID.Reqconnect:          // 0x0004 REQ_CONNECT to server
                         {
                             EconCommandReqconnect stReqConnect = new EconCommandReqconnect();
                             stReqConnect.EncPassword = new Byte[8];
@@ -241,7 +241,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
 
                     // Header only with datasize 0, so the command is exactly one common header
                     // long.
-                    case (int)EnumEasyConnectCommand.e_cmd_disconnect:       // 0x0006 proj -> server
+                    case (int)EconCommandID.Reqrestart:       // 0x0006 proj -> server
                         {
                             stHeader.commandID = (UInt32)nCmdID;
                             stHeader.datasize  = (UInt32)0;
@@ -250,7 +250,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         break;
                     // A common header, then a command header with recordCount 0 and no record,
                     // then the EconCommandServercontrol exactly as default-constructed here.
-                    case (int)EnumEasyConnectCommand.e_cmd_servercontrol:    // 0x0016 server -> proj
+                    case (int)EconCommandID.Servercontrol:    // 0x0016 server -> proj
                         {
                             EconCommandServercontrol stEconCommandServercontrol = new EconCommandServercontrol();
                             stHeader.commandID = (UInt32)nCmdID;
@@ -375,7 +375,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 {
                     // The body starts with a projector record, read right after the common header.
                     // SetAnalysisData then parses from the offset just past that record.
-                    case (uint)EnumEasyConnectCommand.e_cmd_capability:           //  0x0015
+                    case (uint)EconCommandID.Capability:           //  0x0015
                         GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 Kind(e_cmd_capability)."));
 
                         // 追加情報分のサイズ取得
@@ -401,27 +401,27 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                             this.m_stSupportEncodingJpeg = stAnalysis.SupportEncodingJpeg;
                         }
 
-                        m_nCmdID = (int)EnumEasyConnectCommand.e_cmd_capability;
+                        m_nCmdID = (int)EconCommandID.Capability;
 
                         break;
                     // The connected, client-error, disconnect-client and finish-restart replies
                     // have no body parsed here. Only m_nCmdID is set, and nAnalysisCmdSize still
                     // covers their whole declared body.
-                    case (uint)EnumEasyConnectCommand.e_cmd_connected:            //  CMD_CONNECTEDの返答
+                    case (uint)EconCommandID.Connected:            //  CMD_CONNECTEDの返答
                         GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 Kind(e_cmd_connected)."));
-                        m_nCmdID = (int)EnumEasyConnectCommand.e_cmd_connected;
+                        m_nCmdID = (int)EconCommandID.Connected;
                         break;
 
-                    case (uint)EnumEasyConnectCommand.e_cmd_clienterror:          // CMD_CLIENTERRの返答
+                    case (uint)EconCommandID.Clienterror:          // CMD_CLIENTERRの返答
                         GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 Kind(e_cmd_clienterror)."));
-                        m_nCmdID = (int)EnumEasyConnectCommand.e_cmd_clienterror;
+                        m_nCmdID = (int)EconCommandID.Clienterror;
                         break;
 
-                    case (uint)EnumEasyConnectCommand.e_cmd_disconclient:         // 0x0008 server -> proj
+                    case (uint)EconCommandID.Disconclient:         // 0x0008 server -> proj
                         GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 Kind(e_cmd_disconclient)."));
-                        m_nCmdID = (int)EnumEasyConnectCommand.e_cmd_disconclient;
+                        m_nCmdID = (int)EconCommandID.Disconclient;
                         break;
-                    case (uint)EnumEasyConnectCommand.e_cmd_servercontrol:        // 0x0016 server ->proj
+                    case (uint)EconCommandID.Servercontrol:        // 0x0016 server ->proj
                         GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 Kind(e_cmd_servercontrol)."));
                         // 追加情報分のサイズ取得
                         if (GaldaLix.Common.Tools.BytesToStruct(ref this.m_stEconCommandServerControl, ref szDataBuff, nDataBuffSize, ref uResAnalysisSize) <= 0)
@@ -430,11 +430,11 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                             GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 End(3)."));
                             return 3;
                         }
-                        m_nCmdID = (int)EnumEasyConnectCommand.e_cmd_servercontrol;
+                        m_nCmdID = (int)EconCommandID.Servercontrol;
                         break;
-                    case (uint)EnumEasyConnectCommand.e_cmd_finishrestart:        // 0x0007 server ->proj
+                    case (uint)EconCommandID.Finishrestart:        // 0x0007 server ->proj
                         GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_COMMU_MB, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_TRACE, string.Format(">>>>>3 Kind(e_cmd_finishrestart)."));
-                        m_nCmdID = (int)EnumEasyConnectCommand.e_cmd_finishrestart;
+                        m_nCmdID = (int)EconCommandID.Finishrestart;
                         break;
                     // Unknown IDs are only logged. m_nCmdID stays 0, but the method returns 0 and
                     // reports the full size.

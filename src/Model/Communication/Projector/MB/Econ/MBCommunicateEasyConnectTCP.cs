@@ -30,7 +30,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
         //===================================================================================================
         //====================================== ThreadClass ==============================================
         //===================================================================================================
-        public MBCommunicateEasyConnectTCP() : base()
+        public MBCommunicateEasyConnectTCP() : base(null)
         {
         }
         /// <summary>

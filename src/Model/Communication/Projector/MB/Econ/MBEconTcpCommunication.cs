@@ -172,7 +172,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         comuInfo.stInfo.easyConnectTCP = new MBCommunicateEasyConnectTCP();
                         comuInfo.stInfo.easyConnectTCP.tcpClient = aceeptTcpClient;
                         comuInfo.stInfo.easyConnectTCP.m_ulPrjIP = ulPrjIP;
-                        nErrCode = MonitorEngine.Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.SetMBEasyConnectInfoMapOneData(ulPrjIP, ref comuInfo, MBCommunicateThreadInfoFlg.EasyConnectTCP);
+                        nErrCode = MonitorEngine.Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.SetMBEasyConnectInfoMapOneData(ulPrjIP, ref comuInfo, MBCommunicateControl.SETMBEASYCONNECTINFOMAPONEDATA_MASK_EASYCONNECT);
                         if (nErrCode < 0)
                         {
                             Thread.Sleep(100);
@@ -270,11 +270,11 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 stMBDataInfo.stInfo.uniqueID = nUniqueID;
                 if (comuInfo.stInfo.nMBStartProcessFlg == MBStartProcessFlg.MBStart)
                 {
-                    stMBDataInfo.stInfo.nPhase = MBStatus.MBSTART_CMD_WAIT;
+                    stMBDataInfo.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartImageWaitReply;
                 }
                 else
                 {
-                    stMBDataInfo.stInfo.nPhase = MBStatus.MBEND_CMD_WAIT;
+                    stMBDataInfo.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBEndWaitReply;
                 }
                 nRet = MonitorEngine.Engine.Communication.MBMgr.MBControl.TimeoutChkSetMBDataInfoMap(ref stMBDataInfo);
                 if (nRet < 0)
@@ -412,7 +412,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         if (comuInfo.stInfo.pictureCtrlTCP != null)
                         {
                             comuInfo.stInfo.pictureCtrlTCP = null;
-                            nRet = MonitorEngine.Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.SetMBEasyConnectInfoMapOneData(mbCommuEconTCP.m_ulPrjIP, ref comuInfo, MBCommunicateThreadInfoFlg.PictureCtrlTCP);
+                            nRet = MonitorEngine.Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.SetMBEasyConnectInfoMapOneData(mbCommuEconTCP.m_ulPrjIP, ref comuInfo, MBCommunicateControl.SETMBEASYCONNECTINFOMAPONEDATA_MASK_PICTURECTRL);
                         }
                         comuInfo.stInfo.pictureCtrlTCP = new MBCommunicatePictureCtrlTCP();
                         if (comuInfo.stInfo.pictureCtrlTCP == null)
@@ -420,7 +420,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                             Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, "Alloc Error!!", "EasyConnetCommunicateThreadRun");
                             break;
                         }
-                        nRet = MonitorEngine.Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.SetMBEasyConnectInfoMapOneData(mbCommuEconTCP.m_ulPrjIP, ref comuInfo, MBCommunicateThreadInfoFlg.PictureCtrlTCP);
+                        nRet = MonitorEngine.Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.SetMBEasyConnectInfoMapOneData(mbCommuEconTCP.m_ulPrjIP, ref comuInfo, MBCommunicateControl.SETMBEASYCONNECTINFOMAPONEDATA_MASK_PICTURECTRL);
                         nRet = comuInfo.stInfo.pictureCtrlTCP.Run(true, nUniqueID, mbCommuEconTCP.m_ulPrjIP, mbCommuEconTCP.m_ulMyIP, MonitorEngine.Engine.DataMgr.RegistryInfo.MBInfo.m_nPictureControlPort);
                         if (nRet < 0)
                         {
@@ -512,7 +512,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                             ulTotalRecvSize = 0;
                         }
 
-                        if (nRecvRet == EasyConnectCmdID.EASYCONNECT_CMD_ID_APP_DISCONCLIENT)
+                        if (nRecvRet == (int)EconCommandID.Disconclient)
                         {
                             Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, "RecvCmd Error!!(e_cmd_disconclient)", "EasyConnetCommunicateThreadRun");
                             break;
@@ -521,7 +521,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         if (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_IDOL)
                         {
                             Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "ProcessStatus : STATUS_IDOL", "EasyConnetCommunicateThreadRun");
-                            if (nRecvRet == EasyConnectCmdID.EASYCONNECT_CMD_ID_POJ_CONNECTED)
+                            if (nRecvRet == (int)EconCommandID.Connected)
                             {
                                 Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "RecvCmd : e_cmd_connected", "EasyConnetCommunicateThreadRun");
                                 if (comuInfo.stInfo.nMBStartProcessFlg == MBStartProcessFlg.MBStart)
@@ -538,7 +538,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                                     Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "NextProcessStatus : DISCONNECT_SEND", "EasyConnetCommunicateThreadRun");
                                 }
                             }
-                            else if (nRecvRet == EasyConnectCmdID.EASYCONNECT_CMD_ID_APP_CLIENTERROR)
+                            else if (nRecvRet == (int)EconCommandID.Clienterror)
                             {
                                 Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, "RecvCmd Error!!(e_cmd_clienterror)", "EasyConnetCommunicateThreadRun");
                                 break;
@@ -547,7 +547,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         else if (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_PICTURE_CONNECT)
                         {
                             Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "ProcessStatus : PICTURE_CONNECT", "EasyConnetCommunicateThreadRun");
-                            if (nRecvRet == EasyConnectCmdID.EASYCONNECT_CMD_ID_APP_CLIENTERROR)
+                            if (nRecvRet == (int)EconCommandID.Clienterror)
                             {
                                 Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, "RecvCmd Error!!(e_cmd_clienterror)", "EasyConnetCommunicateThreadRun");
                                 break;
@@ -556,7 +556,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         else if (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_SERVERCTRL_WAIT)
                         {
                             Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "ProcessStatus : SERVERCTRL_WAIT", "EasyConnetCommunicateThreadRun");
-                            if (nRecvRet == EasyConnectCmdID.EASYCONNECT_CMD_ID_POJ_SERVERCTRL)
+                            if (nRecvRet == (int)EconCommandID.Servercontrol)
                             {
                                 Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "RecvCmd : e_cmd_servercontrol", "EasyConnetCommunicateThreadRun");
                                 if (ulDataParam == 0)
@@ -581,7 +581,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         else if (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_DISCONNECT)
                         {
                             Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "ProcessStatus : DISCONNECT", "EasyConnetCommunicateThreadRun");
-                            if (nRecvRet == EasyConnectCmdID.EASYCONNECT_CMD_ID_APP_FINISHRESTART)
+                            if (nRecvRet == (int)EconCommandID.Finishrestart)
                             {
                                 Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "RecvCmd : e_cmd_finishrestart", "EasyConnetCommunicateThreadRun");
                                 break;
@@ -627,13 +627,13 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                     mbDataInfo.stInfo.uniqueID = nUniqueID;
                     if (comuInfo.stInfo.nMBStartProcessFlg == MBStartProcessFlg.MBStart)
                     {
-                        mbDataInfo.stInfo.nPhase = MBStatus.MBSTART_IMAGE_REPLY;
+                        mbDataInfo.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBStartImageReply;
                         Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "NextMBStatus : MBSTART_IMAGE_REPLY", "EasyConnetCommunicateThreadRun");
                     }
                     else
                     {
                         Common.Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, "NextMBStatus : MBEND_CMD_REPLY", "EasyConnetCommunicateThreadRun");
-                        mbDataInfo.stInfo.nPhase = MBStatus.MBEND_CMD_REPLY;
+                        mbDataInfo.stInfo.nPhase = MBDefine.MBDataInfoPhaseMBEndCmdReply;
                     }
                     MonitorEngine.Engine.Communication.MBMgr.MBControl.SetMBDataInfoValueFromCommunicateCtrl(ref mbDataInfo);
                 }
@@ -699,11 +699,11 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 switch (mbCommuEconTCP.m_cMBCommunicateEasyConnectCmd.AnalysisCmd(ref buff, (ulong)nRecvBuffSize, ref nOKDataSize))
                 {
                     case EasyConnectCmdAnalysisRetID.EASYCONNECT_CMD_ANALYSIS_RET_OK:				//問題なし
-                        if (mbCommuEconTCP.m_cMBCommunicateEasyConnectCmd.m_nCmdID == EasyConnectCmdID.EASYCONNECT_CMD_ID_POJ_CONNECTED)
+                        if (mbCommuEconTCP.m_cMBCommunicateEasyConnectCmd.m_nCmdID == (int)EconCommandID.Connected)
                         {
                             //処理なし．
                         }
-                        else if (mbCommuEconTCP.m_cMBCommunicateEasyConnectCmd.m_nCmdID == EasyConnectCmdID.EASYCONNECT_CMD_ID_POJ_SERVERCTRL)
+                        else if (mbCommuEconTCP.m_cMBCommunicateEasyConnectCmd.m_nCmdID == (int)EconCommandID.Servercontrol)
                         {
                             ulDataParam = mbCommuEconTCP.m_cMBCommunicateEasyConnectCmd.m_stEconCommandServerControl.parameter;
                         }
@@ -778,7 +778,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 }
 
                 cmd.Init(Common.Tools.IPAddressToUInt32(connectIPAdr, 0), Common.Tools.IPAddressToUInt32(connectIPAdrMask, 0), Common.Tools.IPAddressToUInt32(connectIPGateway, 0));
-                makeCmdInfo.nCmdID = EasyConnectCmdID.EASYCONNECT_CMD_ID_APP_DISCONNECT;
+                makeCmdInfo.nCmdID = (int)EconCommandID.Reqrestart;
                 nRet = cmd.MakeCmd(ref makeCmdInfo);
                 if (nRet < 0)
                 {

@@ -1,7 +1,7 @@
 using GaldaLix.Common;
 using GaldaLix.Model.Common;
 using GaldaLix.Model.Communication.Projector.MB.Common;
-using MonitorEngine;
+using static GaldaLix.Model.MonitorEngine;
 using System;
 using System.Linq;
 using System.Net;
@@ -88,6 +88,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 {
                     udpc = new UdpClient(new IPEndPoint(IPAddress.Any, Engine.DataMgr.RegistryInfo.MBInfo.m_nEasyConnectUDPPort));
                     udpc.EnableBroadcast = true;
+                    mbCommuEconUDP.udpClient = udpc; // commands to the projector go out from this port
                 }
                 catch (System.Exception e2)
                 {
@@ -177,7 +178,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 case (int)e_easyconnect_cmd_rc.e_cmd_ok:
                     Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.DelMBEasyConnectInfoMapBitRecvBuff(ulIP);
                         // What did you analyze command
-                        if (m_cMBCommunicateEasyConnectCmd.m_nCmdID == (int)e_easyconnect_cmd.e_cmd_capability)
+                        if (m_cMBCommunicateEasyConnectCmd.m_nCmdID == (int)EconCommandID.Capability)
                         {
                             Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("Ret[{0}]e_cmd_capability.", nRet));
                             // Analytical results reflected in MB data
@@ -214,7 +215,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         Engine.Communication.MBMgr.MBControl.m_cMBCommunicateControl.DelMBEasyConnectInfoMapBitRecvBuff(ulIP);
 
 						// Analytical command
-                        if (m_cMBCommunicateEasyConnectCmd.m_nCmdID == (int)e_easyconnect_cmd.e_cmd_capability)
+                        if (m_cMBCommunicateEasyConnectCmd.m_nCmdID == (int)EconCommandID.Capability)
                         {
                             Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("Re AnalysisCmd Ret[{0}]e_cmd_capability.", nRet));
                             // Analytical results reflected in MB data
@@ -272,7 +273,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 //MBDataInfo dataset data creation
                 MBDataInfo mbDatatmp = new MBDataInfo();
                 mbDatatmp.stInfo.uniqueID = uniqueID;
-                mbDatatmp.stInfo.nPhase = (int)EConAppDefine.MB_LOCK_STATUS.MB_LOCK_COMPLETE;
+                mbDatatmp.stInfo.nPhase = MBDefine.MBDataInfoPhaseCapabilityReply;
                 mbDatatmp.stInfo.byUniqueID = new byte[(int)e_easyconnect_control.e_uniqueid_size];
                 Tools.BlockCopy(m_cMBCommunicateEasyConnectCmd.m_byUniqueID, 0, mbDatatmp.stInfo.byUniqueID, 0, (int)e_easyconnect_control.e_uniqueid_size);
                 mbDatatmp.stInfo.byKeyword = new byte[(int)e_easyconnect_control.e_keyword_size];

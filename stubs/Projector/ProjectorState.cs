@@ -1,0 +1,60 @@
+/*
+ * Projector stand-in: the state one stand-in projector keeps. Every protocol server reads and
+ * changes this object; tests and the command line set it directly.
+ */
+using System;
+using System.Globalization;
+using System.IO;
+
+namespace GaldaLix.Stubs.Projector
+{
+    public class ProjectorState
+    {
+        /// <summary>ESC/VP.net power code: 01 standby, 02 warm-up, 03 on, 04 cool-down, 05 abnormal, 06 network standby.</summary>
+        public int Power = 0x01;
+        public bool AVMute = false;
+        /// <summary>ESC/VP.net source code (hex), e.g. "10" computer 1, "30" HDMI 1, "A0" HDMI 2.</summary>
+        public string Source = "30";
+        public int LampHours = 1200;
+        /// <summary>PWSTATUS warning and abnormality bits.</summary>
+        public uint Warning = 0;
+        public uint Abnormal = 0;
+        /// <summary>"T1".."T5".</summary>
+        public string TempLevel = "T1";
+        public string FilterLevel = "00";
+        public string Name = "STANDIN01";
+        public string Model = "Projector Stand-in";
+        public string Manufacturer = "Stand-in";
+        public string Serial = "SI0000000001";
+        public string Mac = "02:00:00:00:00:01";
+        public int IMType = 54;
+        /// <summary>Password of ESC/VP.net, PJLink and the web pages; empty = none.</summary>
+        public string Password = string.Empty;
+        public string WebUser = "EPSONWEB";
+        /// <summary>Only ESC/VP.net version 1 (plain password, HTTP Basic).</summary>
+        public bool V1Only = false;
+        /// <summary>If set, "WARNING ABNORMAL" (hex) is read from this file before each status reply.</summary>
+        public string ErrorFile = null;
+        /// <summary>What MBSTATUS? answers; null = the command is unknown (ERR).</summary>
+        public Func<string> MBStatus = null;
+
+        /// <summary>State of the network update pages: STANDBY, REBOOT, IDLING.</summary>
+        public string UpdateState = "STANDBY";
+        /// <summary>State the SMF box reports (0 finished, 1 updating, -1 failed).</summary>
+        public int SmfUpdateState = 0;
+        /// <summary>Last firmware file received over HTTP (projector or SMF upload).</summary>
+        public byte[] ReceivedFirmware = null;
+        public string ReceivedFirmwarePath = null;
+
+        public void ReloadErrorFile()
+        {
+            if (string.IsNullOrEmpty(ErrorFile) || !File.Exists(ErrorFile))
+            {
+                return;
+            }
+            string[] fields = File.ReadAllText(ErrorFile).Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            if (fields.Length >= 1) { Warning = uint.Parse(fields[0], NumberStyles.HexNumber); }
+            if (fields.Length >= 2) { Abnormal = uint.Parse(fields[1], NumberStyles.HexNumber); }
+        }
+    }
+}
