@@ -295,7 +295,7 @@ namespace GaldaLix.Stubs.Projector
                 }
                 Frame reply = new Frame { Version = 0x10, Type = TypeHello, Status = StatusOk };
                 reply.Headers.Add(Header(HeaderName, 1, Encoding.ASCII.GetBytes(State.Name)));
-                reply.Headers.Add(Header(HeaderIMType, (byte)State.IMType));
+                reply.Headers.Add(Header(HeaderIMType, (byte)State.HelloIMType));
                 reply.Headers.Add(Header(HeaderCommandType, 0x21));
                 byte[] data = reply.ToBytes();
                 try { Udp.SendTo(data, from); } catch (SocketException) { }

@@ -5,6 +5,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 
 namespace GaldaLix.Stubs.Projector
 {
@@ -38,13 +39,42 @@ namespace GaldaLix.Stubs.Projector
         /// <summary>What MBSTATUS? answers; null = the command is unknown (ERR).</summary>
         public Func<string> MBStatus = null;
 
-        /// <summary>State of the network update pages: STANDBY, REBOOT, IDLING.</summary>
+        /// <summary>State of the network update pages: STANDBY, REBOOT, IDLING, FINISHED.</summary>
         public string UpdateState = "STANDBY";
+        /// <summary>While IDLING: the job the page reports ("firmware", or "export" once the settings
+        /// were exported) and whether its file is there.</summary>
+        public string IdlingJob = "firmware";
+        public bool IdlingAvailable = false;
+        /// <summary>True while the projector runs its download mode (from changeState REBOOT until EXIT);
+        /// Hello then answers DownloadModeIMType.</summary>
+        public bool DownloadMode = false;
+        public int DownloadModeIMType = 70;
+        /// <summary>How long a restart into or out of the download mode takes.</summary>
+        public int RestartMilliseconds = 2000;
         /// <summary>State the SMF box reports (0 finished, 1 updating, -1 failed).</summary>
         public int SmfUpdateState = 0;
         /// <summary>Last firmware file received over HTTP (projector or SMF upload).</summary>
         public byte[] ReceivedFirmware = null;
         public string ReceivedFirmwarePath = null;
+
+        public int HelloIMType
+        {
+            get { return DownloadMode ? DownloadModeIMType : IMType; }
+        }
+
+        /// <summary>Restarts into the download mode (IDLING, no firmware yet) or back to normal (STANDBY).</summary>
+        public void Restart(bool downloadMode)
+        {
+            UpdateState = "REBOOT";
+            new Thread(() =>
+            {
+                Thread.Sleep(RestartMilliseconds);
+                IdlingJob = "firmware";
+                IdlingAvailable = false;
+                UpdateState = downloadMode ? "IDLING" : "STANDBY";
+                DownloadMode = downloadMode;
+            }) { IsBackground = true }.Start();
+        }
 
         public void ReloadErrorFile()
         {

@@ -133,11 +133,12 @@ namespace GaldaLix.Stubs.Projector
             NameValueCollection query = ParseQuery(context.Request.Url.Query);
             if (context.Request.HttpMethod == "POST")
             {
-                // firmware / configuration file sent after changeState DOWNLOAD
+                // firmware / configuration file uploaded while IDLING; changeState DOWNLOAD then writes it
                 State.ReceivedFirmware = ReadBody(context.Request);
                 State.ReceivedFirmwarePath = context.Request.Url.PathAndQuery;
-                State.UpdateState = "IDLING";
-                SendState(context, "\"firmware\":{\"available\":\"true\"}");
+                State.IdlingJob = "firmware";
+                State.IdlingAvailable = true;
+                SendState(context, IdlingJob());
                 return;
             }
             switch (query["q"])
@@ -150,21 +151,30 @@ namespace GaldaLix.Stubs.Projector
                         State.Mac, State.Model, State.Serial));
                     break;
                 case "getState":
-                    SendState(context, State.UpdateState == "IDLING"
-                        ? "\"firmware\":{\"available\":\"" + (State.ReceivedFirmware != null ? "true" : "false") + "\"}" : null);
+                    SendState(context, State.UpdateState == "IDLING" ? IdlingJob() : null);
                     break;
                 case "changeState":
                     string state = (query["state"] ?? string.Empty).ToUpper();
                     switch (state)
                     {
-                        case "REBOOT": State.UpdateState = "REBOOT"; SendState(context, null); break;
-                        case "DOWNLOAD": State.UpdateState = "IDLING"; SendState(context, "\"firmware\":{\"available\":\"false\"}"); break;
-                        case "EXIT": State.UpdateState = "STANDBY"; SendState(context, null, "EXIT"); break;
+                        // the projector restarts into its download mode
+                        case "REBOOT": State.Restart(true); SendState(context, null); break;
+                        // it writes the uploaded firmware
+                        case "DOWNLOAD": State.UpdateState = "FINISHED"; SendState(context, null, "DOWNLOADING"); break;
+                        case "EXIT":
+                            if (State.UpdateState != "STANDBY") { State.Restart(false); }
+                            SendState(context, null, "EXIT");
+                            break;
                         case "EXPORT":
                         case "DUMP":
                             byte[] dump = Encoding.ASCII.GetBytes(string.Format("NAME={0}\r\nSNO={1}\r\n", State.Name, State.Serial));
                             context.Response.ContentType = "application/octet-stream";
                             context.Response.OutputStream.Write(dump, 0, dump.Length);
+                            if (state == "EXPORT")
+                            {
+                                State.IdlingJob = "export";
+                                State.IdlingAvailable = true;
+                            }
                             break;
                         default: context.Response.StatusCode = 400; break;
                     }
@@ -184,6 +194,11 @@ namespace GaldaLix.Stubs.Projector
                 values[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : string.Empty;
             }
             return values;
+        }
+
+        private string IdlingJob()
+        {
+            return string.Format("\"{0}\":{{\"available\":\"{1}\"}}", State.IdlingJob, State.IdlingAvailable ? "true" : "false");
         }
 
         private void SendState(HttpListenerContext context, string extra, string state = null)

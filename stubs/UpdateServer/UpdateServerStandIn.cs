@@ -94,7 +94,7 @@ namespace GaldaLix.Stubs.UpdateServer
 
         public void Stop()
         {
-            try { listener?.Stop(); } catch (ObjectDisposedException) { }
+            try { listener?.Close(); } catch (ObjectDisposedException) { }
         }
 
         private void Loop()

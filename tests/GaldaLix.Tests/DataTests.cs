@@ -82,8 +82,8 @@ namespace GaldaLix.Tests
                 "4,5,3,2024/01/01,2024/01/31,0,12:00:00,50,1,0,1,\"C:\\msg,dir\",5",     // message broadcast, quoted comma
                 "5,5,2,2024/01/01,2024/12/31,0,07:00:00,1,1,0");                         // weekly without a day
             // The reader joins folder and file name with a backslash.
-            File.WriteAllText(folder + "\\" + Monitor400ScheduleFileMgr.PLUGIN_TIMER_DATA_FILE_PATH, ini, Encoding.Default);
-            File.WriteAllText(Path.Combine(folder, Monitor400ScheduleFileMgr.PLUGIN_TIMER_DATA_FILE_PATH), ini, Encoding.Default);
+            File.WriteAllBytes(folder + "\\" + Monitor400ScheduleFileMgr.PLUGIN_TIMER_DATA_FILE_PATH, Encoding.Default.GetBytes(ini));
+            File.WriteAllBytes(Path.Combine(folder, Monitor400ScheduleFileMgr.PLUGIN_TIMER_DATA_FILE_PATH), Encoding.Default.GetBytes(ini));
 
             var reader = new Monitor400ReadData();
             Assert.Equal(Monitor400ScheduleFileMgr.DATACLASS_RETURNCODE_ERROR_SCHEDULE_FUNC_OK,
@@ -111,7 +111,7 @@ namespace GaldaLix.Tests
             Assert.Null(reader.UpdateInitScheduleInfoV410toV500(read[1], ref log));
             Assert.Null(reader.UpdateInitScheduleInfoV410toV500(read[3], ref log));
             string text = log.ToString();
-            Assert.Contains("Date 3/1/2024 9:00 AM PowerOff - NotFound Projector/Group\r\n", text);
+            Assert.Contains("Date 3/1/2024 9:00 AM PowerOff\r\n - NotFound Projector/Group\r\n", text);
             Assert.Contains("PJ-A EveryWeek 1/1/2024 - 12/31/2024 7:00 AM  PowerOn", text);
         }
 

@@ -17,9 +17,9 @@ namespace GaldaLix.Tests
         [Fact]
         public void SearchRangeAndListAreParsedIntoUnicastConditions()
         {
-            var range = PJSearchCondition.CreateRange("127.0.0.1", "127.0.0.20");
+            var range = PJSearchCondition.CreateRange("127.0.0.2", "127.0.0.20");
             Assert.Equal(SearchKind.Unicast, range.Kind);
-            Assert.Equal("127.0.0.1", range.IPAddrRange.Single().RangeStart.ToString());
+            Assert.Equal("127.0.0.2", range.IPAddrRange.Single().RangeStart.ToString());
             Assert.Equal("127.0.0.20", range.IPAddrRange.Single().RangeEnd.ToString());
             Assert.Null(PJSearchCondition.CreateRange("127.0.0.20", "127.0.0.1"));
             Assert.Null(PJSearchCondition.CreateRange("127.0.0.1", "127.0.0"));

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using GaldaLix.Model;
+using GaldaLix.Model.Communication.Mail;
+using GaldaLix.Model.Communication.Projector.ESCVPnet;
+using GaldaLix.Model.Communication.UpdateWebServer;
+using GaldaLix.Model.Data.info;
+using GaldaLix.Stubs.Projector;
+using GaldaLix.Stubs.Smtp;
+using GaldaLix.Stubs.UpdateServer;
+using GaldaLix.ViewModel;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GaldaLix.Tests
+{
+    /// <summary>
+    /// The communication manager's watch, the error mails, and the update web server client
+    /// (latest firmware, release notes, firmware download, log upload), against the stand-ins.
+    /// </summary>
+    [Collection("ProjectorStandIn")]
+    public class CommunicationTests
+    {
+        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there.</summary>
+        private static NodeItemData AddProjector(int id, ProjectorStandIn pj)
+        {
+            var engine = MonitorEngine.engine;
+            if (engine.NodeRootItem == null)
+            {
+                engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
+                engine.MonitorNodeItems.Add(engine.NodeRootItem);
+            }
+            var info = new ItemInfo();
+            info.UniqueID = id;
+            info.basicInfo.ItemKind = MonitorItemKind.Projector;
+            info.basicInfo.IconIndex = -1;
+            info.basicInfo.DisplayName = "PJ" + id;
+            info.basicInfo.WatchStatus = FLG_ITEM_WATCH.ON;
+            info.projectorInfo.IpAddress = pj.Address.ToString();
+            info.projectorInfo.Protocol = PjProtocol.EscVp;
+            info.projectorInfo.RegMethod = PjRegMethod.Unicast;
+            info.projectorInfo.Password = string.Empty;
+            info.projectorInfo.SerialNumber = pj.State.Serial;
+            info.projectorInfo.IMType = pj.State.IMType;
+            var node = new NodeItemData(info);
+            node.SerialNumberRegistered = pj.State.Serial;
+            engine.NodeRootItem.AddChild(node);
+            return node;
+        }
+
+        /// <summary>One poll through the manager, waiting until its result has been analysed.</summary>
+        private static void Poll(NodeItemData node)
+        {
+            MonitorEngine.engine.Communication.UpdateProjectorDetailInfo(new List<NodeItemData> { node });
+            Assert.True(SpinWait.SpinUntil(() => node.AcquiringFlg == AcquiringFlg.Off, 15000));
+            Thread.Sleep(500);      // the watch thread takes this projector's next request once this one's task has ended
+        }
+
+        /// <summary>
+        /// The update web server stand-in, on the address the tests' App.config gives as the base URLs.
+        /// Started once: the app.config is read once per process.
+        /// </summary>
+        private static readonly UpdateServerStandIn UpdateServer = StartUpdateServer();
+
+        private static UpdateServerStandIn StartUpdateServer()
+        {
+            var server = new UpdateServerStandIn(new Uri(ConfigurationManager.AppSettings["UpdateWebServer.Production.Uri"]).Port);
+            server.AddFirmware(new FirmwareEntry
+            {
+                HeaderCode = "X5AB", CustomCode = "01", PackageNumber = 120, FirmwareIdentifier = "X5AB0120",
+                FileName = "X5AB0120.bin", Content = Encoding.ASCII.GetBytes("firmware 120"), Note = "Fixes lamp timer.",
+            });
+            server.AddFirmware(new FirmwareEntry
+            {
+                HeaderCode = "X5AB", CustomCode = "01", PackageNumber = 110, FirmwareIdentifier = "X5AB0110",
+                FileName = "X5AB0110.bin", Content = Encoding.ASCII.GetBytes("firmware 110"), Note = "First release.",
+            });
+            server.Start();
+            App.FWUpdateWebConnectServer = 0;       // production, as /FWServer 0 on the command line
+            return server;
+        }
+
+        [Fact]
+        public void WatchedProjectorTakesItsStatusFromThePoll()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.61"));
+            pj.State.Power = 0x03;
+            pj.State.AVMute = true;
+            pj.Start();
+            var node = AddProjector(61, pj);
+            engine.Communication.Initialize();
+            try
+            {
+                Poll(node);
+                Assert.Equal(PowerStatus.On, node.StatusPower);
+                Assert.Equal(AVMuteStatus.On, node.StatusAVMute);
+
+                pj.State.Power = 0x01;
+                pj.State.AVMute = false;
+                Poll(node);
+                Assert.Equal(PowerStatus.Off, node.StatusPower);
+                Assert.Equal(AVMuteStatus.Null, node.StatusAVMute);     // no mute state in standby
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+
+        [Fact]
+        public void ErrorOnTheProjectorIsMailedOnceAndItsRecoveryAgain()
+        {
+            var engine = MonitorEngine.engine;
+            var smtp = new SmtpStandIn();
+            smtp.Start();
+            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.62"));
+            pj.State.Power = 0x03;
+            pj.Start();
+            var node = AddProjector(62, pj);
+            engine.Communication.Initialize();
+            try
+            {
+                engine.Communication.SetMailEnvironment(new MailSetting
+                {
+                    MailNotificationFlag = true, MailSMTPServerAddress = "127.0.0.1", SMTPServerPort = smtp.Port,
+                    FromAddress = "monitor@example.com",
+                });
+                var recipient = new MailNotificationSetting { MailSendAddress = "admin@example.com" };
+                for (int i = 0; i < recipient.EventAbnormality.Length; i++)
+                {
+                    recipient.EventAbnormality[i] = true;   // errors only
+                }
+                engine.Communication.SetMailSettingList(new List<MailNotificationSetting> { recipient });
+                // The mailer batches for a minute; a short window keeps the test quick.
+                var mailMgr = (CommunicationMailMgr)engine.Communication.GetType().GetField("MailMgr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(engine.Communication);
+                var creator = mailMgr.CreateMailThread.CreateMailThreadObject;
+                creator.GetType().GetField("MailSendInterval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(creator, 200);
+                string fan = ErrorInfoSourceESCVPnet.StatusAbnormalString(ErrorInfoSourceESCVPnet.StatusAbnormal.FAN);
+
+                Poll(node);                                             // no error: no mail
+                pj.State.Abnormal = (uint)EnumProjectorESCVPnetTrouble.AbnormalityFan;
+                Poll(node);
+                Assert.True(SpinWait.SpinUntil(() => smtp.Messages.Count >= 1, 15000));
+                Poll(node);                                             // still failing: nothing new
+                pj.State.Abnormal = 0;
+                Poll(node);
+                Assert.True(SpinWait.SpinUntil(() => smtp.Messages.Count >= 2, 15000));
+                Thread.Sleep(1000);
+
+                var mails = smtp.Messages;
+                Assert.Equal(2, mails.Count);
+                Assert.Equal(new[] { "admin@example.com" }, mails[0].To);
+                Assert.Contains("PJ62", mails[0].Body);
+                Assert.Contains(Properties.Resources.LOC_OCCUR + "] " + Properties.Resources.LOC_ABNORMAL + " " + fan, mails[0].Body);
+                Assert.Contains("PJ62", mails[1].Body);
+                Assert.Contains(Properties.Resources.LOC_RECOVERY + "] " + Properties.Resources.LOC_ABNORMAL + " " + fan, mails[1].Body);
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+                smtp.Stop();
+            }
+        }
+
+        [Fact]
+        public void LatestFirmwareQueryReturnsTheServersNewestEntryForTheDevice()
+        {
+            var server = UpdateServer;
+            var query = new FirmwareQuery();
+            query.requestsTable.Add(new FirmwareQuery.Request { HeaderCode = "X5AB", CustomCode = "01", MinimumPackageNumber = 100 });
+            query.requestsTable.Add(new FirmwareQuery.Request { HeaderCode = "X5AB", CustomCode = "01", MinimumPackageNumber = 121 });
+            query.requestsTable.Add(new FirmwareQuery.Request { HeaderCode = "Z9ZZ", CustomCode = "07", MinimumPackageNumber = 0 });
+            var header = new CommonHeader();
+            header.SetAgent("EPM", "552");
+            var client = new HttpUpdateWebClient();
+            client.SetCompression(HttpUpdateWebClient.CompressionMethods.GZip);
+
+            string answer = client.GetLatestFWInfo(query.FirmwareQueryCreateJSON(header), out HttpStatusCode status);
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.True(query.FirmwareQueryParseJSON(answer));
+            var newest = query.responseTable.Single(r => r.RequestId == 0);
+            Assert.Equal(200, newest.StatusCode);
+            Assert.Equal(120, newest.FWPackageNumber);
+            Assert.Equal(server.BaseUri + "files/X5AB0120.bin", newest.FileUrl);
+            Assert.Equal(204, query.responseTable.Single(r => r.RequestId == 1).StatusCode);   // nothing newer
+            Assert.Equal(404, query.responseTable.Single(r => r.RequestId == 2).StatusCode);   // unknown device
+        }
+
+        [Fact]
+        public void ReleaseNotesAreReadForTheDevice()
+        {
+            Assert.NotNull(UpdateServer);           // started on first use
+            var result = MonitorEngine.engine.FWUpdateWebCheckReleaseInfo("X5AB", "01", out FirmwareReleaseInfo info);
+
+            Assert.Equal(FirmwareReleaseInfo.StatusCode.Success, result);
+            Assert.Equal(new[] { 120, 110 }, info.HistoryTable.Select(h => h.PackageNumber));
+            Assert.Equal("Fixes lamp timer.", info.HistoryTable[0].Note);
+            Assert.Equal(FirmwareReleaseInfo.StatusCode.NotFound,
+                         MonitorEngine.engine.FWUpdateWebCheckReleaseInfo("Z9ZZ", "07", out info));
+        }
+
+        [Fact]
+        public void FirmwareFileIsDownloadedAndItsSHA256Matches()
+        {
+            var server = UpdateServer;
+            string path = Path.Combine(Path.GetTempPath(), "comm_test_X5AB0120.bin");
+            File.Delete(path);
+            try
+            {
+                var status = MonitorEngine.engine.Communication.DownloadFirmwareFile(server.BaseUri + "files/X5AB0120.bin", path, CancellationToken.None);
+
+                Assert.Equal(FirmwareDownloadMgr.StatusCode.Success, status);
+                Assert.True(Common.Tools.CreateHashSHA256(path, out string hash));
+                string expected;
+                using (var sha = SHA256.Create())
+                {
+                    expected = string.Concat(sha.ComputeHash(Encoding.ASCII.GetBytes("firmware 120")).Select(b => b.ToString("x2")));
+                }
+                Assert.Equal(expected, hash.ToLowerInvariant());
+                Assert.Equal(FirmwareDownloadMgr.StatusCode.NotFound,
+                             MonitorEngine.engine.Communication.DownloadFirmwareFile(server.BaseUri + "files/none.bin", path + ".none", CancellationToken.None));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void StatusLogOfAProjectorReachesTheServerDecoded()
+        {
+            var engine = MonitorEngine.engine;
+            var server = UpdateServer;
+            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.63"));
+            pj.State.Power = 0x03;
+            pj.Start();
+            var node = AddProjector(63, pj);
+            var logMgr = engine.FWUpdateWebLogCollectionMgr;
+            // The collector posts once a minute; a short interval keeps the test quick.
+            logMgr.GetType().GetField("LogSendInterval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logMgr, 200);
+            engine.DataMgr.EnvironmentInfo.BasicInfo.FWUpdateWebPjLogNotification = true;
+            engine.Communication.Initialize();
+            logMgr.Initialize();
+            try
+            {
+                Poll(node);                                         // watched and connected, as the daily round finds it
+                node.IsNotifyWebLogCollectionStatusLog = true;
+                engine.Communication.WebLogCollectionSendCommand(node, LogCollection.LogType.StatusLog);
+                Assert.False(node.IsNotifyWebLogCollectionStatusLog);
+
+                Assert.True(SpinWait.SpinUntil(() => server.ReceivedLogs.Any(l => l.Json.Contains("PJ63")), 20000));
+                var log = server.ReceivedLogs.Single(l => l.Json.Contains("PJ63"));
+                Assert.Equal("status", log.Kind);
+                Assert.True(log.Compressed);
+                var device = JObject.Parse(log.Json)["Devices"][0];
+                Assert.Equal(pj.State.Serial, (string)device["DeviceSerial"]);
+                Assert.Equal("PJ63", (string)device["AgentInfo"]["DisplayName"]);
+            }
+            finally
+            {
+                logMgr.UnInitialize();
+                engine.Communication.UnInitialize();
+                engine.DataMgr.EnvironmentInfo.BasicInfo.FWUpdateWebPjLogNotification = false;
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+    }
+}
