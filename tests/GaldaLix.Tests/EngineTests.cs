@@ -259,8 +259,9 @@ namespace GaldaLix.Tests
             pj.State.Power = 0x03;
             pj.Start();
             var node = AddProjector(42, pj);
-            string path = Path.Combine(Path.GetTempPath(), "PJCONFDATA_engine_test.bin");
-            File.Delete(path);
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            string path = Path.Combine(folder, "PJCONFDATA_engine_test.bin");
+            const string saved = "PJCONFDATA_engine_test_*.bin";     // the export adds a time stamp to the name
             var info = new FWUpdateScheduleInfo
             {
                 FWUpdateScheduleID = 4201, Kind = FWUpdateScheduleKind.Kind.GetPJConfigFile,
@@ -273,7 +274,7 @@ namespace GaldaLix.Tests
                 engine.FWUpdateScRunCommunication(scItem);
 
                 Assert.Equal(FWUpdateScheduleStatus.Success, scItem.FWUpdateScStatus);
-                Assert.Contains("SNO=" + pj.State.Serial, File.ReadAllText(path));
+                Assert.Contains("SNO=" + pj.State.Serial, File.ReadAllText(Directory.GetFiles(folder, saved).Single()));
                 Assert.False(scItem.IsRunning);
                 Assert.Equal(NodeItemData.ProcessItem.Non, node.ProcessedItem);
             }
@@ -282,7 +283,7 @@ namespace GaldaLix.Tests
                 engine.Communication.UnInitialize();
                 engine.NodeRootItem.RemoveChild(node);
                 pj.Stop();
-                File.Delete(path);
+                Directory.Delete(folder, true);
             }
         }
     }

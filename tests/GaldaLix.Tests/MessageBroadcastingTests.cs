@@ -21,7 +21,9 @@ namespace GaldaLix.Tests
     [Collection("ProjectorStandIn")]
     public class MessageBroadcastingTests
     {
-        private const int ID = 7101;
+        // Each test registers its own projector: the engine's MB data outlives a test, kept per ID.
+        private static int LastID = 7100;
+        private readonly int ID = Interlocked.Increment(ref LastID);
 
         private static bool Until(Func<bool> condition, int ms = 30000)
         {
@@ -30,7 +32,7 @@ namespace GaldaLix.Tests
 
         /// <summary>Registers the stand-in as a watched ESC/VP.net projector and starts communication;
         /// returns when the MB peer's capability has been read, as the status poll does.</summary>
-        private static void Run(string ip, ProjectorStandIn standIn, Action<MBMgr, NodeItemData> test)
+        private void Run(string ip, ProjectorStandIn standIn, Action<MBMgr, NodeItemData> test)
         {
             MonitorEngine engine = MonitorEngine.engine;
             var info = new ItemInfo { UniqueID = ID };
