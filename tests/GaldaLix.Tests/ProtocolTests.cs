@@ -114,8 +114,12 @@ namespace GaldaLix.Tests
         }
 
         [Fact]
-        public void AWrongPasswordIsRefusedByEscVpNetAndPJLink()
+        public void AWrongPasswordIsRefusedAndAnAbsentProjectorIsANetworkError()
         {
+            // Nothing listens on 127.0.0.29: the refused connection is a network error, not a success.
+            Assert.Equal(ProjectorClientBase.ErrorCode.ErrorNetwork,
+                         SendEscVp("127.0.0.29", "", ESCVPnetCommandControlEvent.EventKind.PowerOn).Status);
+
             var standIn = StartStandIn("127.0.0.23", s => s.Password = "secret");
             try
             {

@@ -159,7 +159,9 @@ namespace GaldaLix.Model.Communication.Projector
             }
             catch (AggregateException ae )
             {
-                ae.ToString();
+                // 接続の失敗（拒否、到達不可）はタスクの例外として届く
+                ret = ErrorCode.ErrorNetwork;
+                Tools.DebugLog(logHeader, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_ERROR, " - AggregateException:[{0}]", ae.InnerException?.Message);
             }
             catch (Exception)
             {
