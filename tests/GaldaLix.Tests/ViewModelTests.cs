@@ -4,13 +4,13 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using GaldaLix.Model.Data.info;
 using GaldaLix.ViewModel;
+using GaldaLix.ViewModel.Control;
 using Xunit;
 using static GaldaLix.ViewModel.ErrorInfoSourceESCVPnet;
 
 namespace GaldaLix.Tests
 {
-    // NodeItemData and the other WPF-typed view models can't be loaded under Mono (no
-    // PresentationCore), so these tests reach the rules that run without it.
+    // The WPF-typed view models load under Mono beside the plain stand-ins of stubs/WpfForMono.
     public class ViewModelTests
     {
         private static ErrorHistory Entry(ErrorInfoSourceESCVPnet.ErrorLevel level, int status, DateTime start, DateTime end)
@@ -80,6 +80,128 @@ namespace GaldaLix.Tests
             kind = GaldaLix.ViewModel.ErrorLevel.Level.Abnormal;
             AnalysisFirstPriorityErrorInformation(new ErrorInfoSourceESCVPnet(), ref kind, ref text, ref tooltip, ref count, ref priority);
             Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Normal, kind);
+        }
+    
+        private static NodeItemData Projector(string name)
+        {
+            var info = new ItemInfo();
+            info.basicInfo.ItemKind = MonitorItemKind.Projector;
+            info.basicInfo.DisplayName = name;
+            info.basicInfo.IconIndex = -1;
+            info.basicInfo.WatchStatus = FLG_ITEM_WATCH.ON;
+            info.projectorInfo.Protocol = PjProtocol.EscVp;
+            return new NodeItemData(info);
+        }
+
+        private static ErrorInfoSourceESCVPnet Status(StatusWarning? warning = null, StatusAbnormal? abnormal = null)
+        {
+            var status = new ErrorInfoSourceESCVPnet();
+            if (warning.HasValue) status.Warnings.Add(warning.Value);
+            if (abnormal.HasValue) status.Abnormals.Add(abnormal.Value);
+            return status;
+        }
+
+        [Fact]
+        public void WorstErrorRollsUpThroughTheGroupsToTheRoot()
+        {
+            var root = new NodeItemData(MonitorItemKind.Root, "root", -1);
+            var group = new NodeItemData(MonitorItemKind.Group, "group", -1);
+            var nonGroup = new NodeItemData(MonitorItemKind.RootNonGroup, "none", -1);
+            NodeItemData pjA = Projector("A"), pjB = Projector("B"), pjC = Projector("C");
+            root.AddChild(group);
+            root.AddChild(nonGroup);
+            group.AddChild(pjA);
+            group.AddChild(pjB);
+            nonGroup.AddChild(pjC);
+            var raised = new List<GaldaLix.ViewModel.ErrorLevel.Level>();
+            root.NodeItemDataErrorEvent += level => raised.Add(level);
+
+            pjA.SetErrorInformation(Status(warning: StatusWarning.LAMP));
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Warning, group.ErrorInfoKind);
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Warning, raised[raised.Count - 1]);
+
+            // An error under the ungrouped holder outranks the group's warning at the root.
+            pjC.SetErrorInformation(Status(abnormal: StatusAbnormal.FAN));
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Abnormal, raised[raised.Count - 1]);
+
+            // A cleared projector gives the level back: the group keeps its other child's error.
+            pjB.SetErrorInformation(Status(abnormal: StatusAbnormal.TEMP));
+            pjC.SetErrorInformation(new ErrorInfoSourceESCVPnet());
+            pjA.SetErrorInformation(new ErrorInfoSourceESCVPnet());
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Abnormal, group.ErrorInfoKind);
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Abnormal, raised[raised.Count - 1]);
+
+            // Removing the projector in error from its group clears the group and the root.
+            group.RemoveChild(pjB);
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Normal, group.ErrorInfoKind);
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Normal, raised[raised.Count - 1]);
+
+            // A projector already in error carries its level into the group it is added to.
+            group.AddChild(pjB);
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Abnormal, group.ErrorInfoKind);
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Abnormal, raised[raised.Count - 1]);
+        }
+
+        [Fact]
+        public void ListRowColourFollowsTheLevelTheSelectionAndTheWatch()
+        {
+            var group = new NodeItemData(MonitorItemKind.Group, "group", -1);
+            NodeItemData pj = Projector("A");
+            group.AddChild(pj);
+            Assert.Equal((int)ListColorParams.PJAndGroupCommon, pj.ListColor);
+            Assert.Equal((int)ListColorParams.NormalHover, pj.ListColorHover);
+
+            pj.SetErrorInformation(Status(warning: StatusWarning.LAMP));
+            Assert.Equal((int)ListColorParams.Warning, pj.ListColor);
+            Assert.Equal((int)ListColorParams.WarningHover, pj.ListColorHover);
+            pj.IsSelected = true;
+            Assert.Equal((int)ListColorParams.WarningSelect, pj.ListColor);
+
+            // An error outranks the warning; the group's own row takes the worst colour too.
+            pj.SetErrorInformation(Status(StatusWarning.LAMP, StatusAbnormal.FAN));
+            Assert.Equal((int)ListColorParams.ErrorSelect, pj.ListColor);
+            Assert.Equal((int)ListColorParams.ErrorHover, pj.ListColorHover);
+            Assert.Equal((int)ListColorParams.Error, group.ListColor);
+
+            // Watch off clears the error and shows the row as not monitored.
+            pj.WatchStatus = FLG_ITEM_WATCH.OFF;
+            Assert.Equal(GaldaLix.ViewModel.ErrorLevel.Level.Normal, pj.ErrorInfoKind);
+            Assert.Equal((int)ListColorParams.NonMonitoringSelect, pj.ListColor);
+            Assert.Equal((int)ListColorParams.NonMonitoringHover, pj.ListColorHover);
+        }
+
+        [Fact]
+        public void MailNotificationTreeChecksFollowTheirChildrenAndParents()
+        {
+            var setting = new MailNotificationSetting();
+            for (int i = 0; i < setting.EventAbnormality.Length; i++)
+            {
+                setting.EventAbnormality[i] = true;
+            }
+            setting.EventAbnormality[(int)DEFINE.ERROR.LAMP_CUT] = false;
+
+            var model = new NotificationInfoViewModel(setting);
+            CheckableTreeViewModel errors = model.NotifyItemData[(int)NotificationInfoViewModel.Type.Error];
+            CheckableTreeViewModel lamp = errors.GetItemAtID((int)DEFINE.ERROR.LAMP_CUT).Parent;
+            CheckableTreeViewModel warnings = model.NotifyItemData[(int)NotificationInfoViewModel.Type.Warning];
+
+            // One unchecked lamp item leaves the lamp entry and the whole error tree mixed.
+            Assert.Null(lamp.IsCheck);
+            Assert.Null(errors.IsCheck);
+            Assert.False(warnings.IsCheck);
+
+            // Checking the lamp entry checks its items, so the error tree becomes all checked.
+            lamp.IsCheck = true;
+            Assert.True(errors.IsCheck);
+
+            // Checking a top entry checks every item below it, down to what is saved.
+            warnings.IsCheck = true;
+            MailNotificationSetting saved = model.GetMailNotificationNewData();
+            Assert.True(saved.EventAbnormality[(int)DEFINE.ERROR.LAMP_CUT]);
+            for (int i = 0; i < (int)DEFINE.WARRNING.MAX; i++)
+            {
+                Assert.True(saved.EventWarnings[i]);
+            }
         }
     }
 }
