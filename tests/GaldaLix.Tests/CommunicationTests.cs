@@ -29,33 +29,6 @@ namespace GaldaLix.Tests
     [Collection("ProjectorStandIn")]
     public class CommunicationTests
     {
-        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there.</summary>
-        private static NodeItemData AddProjector(int id, ProjectorStandIn pj)
-        {
-            var engine = MonitorEngine.engine;
-            if (engine.NodeRootItem == null)
-            {
-                engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
-                engine.MonitorNodeItems.Add(engine.NodeRootItem);
-            }
-            var info = new ItemInfo();
-            info.UniqueID = id;
-            info.basicInfo.ItemKind = MonitorItemKind.Projector;
-            info.basicInfo.IconIndex = -1;
-            info.basicInfo.DisplayName = "PJ" + id;
-            info.basicInfo.WatchStatus = FLG_ITEM_WATCH.ON;
-            info.projectorInfo.IpAddress = pj.Address.ToString();
-            info.projectorInfo.Protocol = PjProtocol.EscVp;
-            info.projectorInfo.RegMethod = PjRegMethod.Unicast;
-            info.projectorInfo.Password = string.Empty;
-            info.projectorInfo.SerialNumber = pj.State.Serial;
-            info.projectorInfo.IMType = pj.State.IMType;
-            var node = new NodeItemData(info);
-            node.SerialNumberRegistered = pj.State.Serial;
-            engine.NodeRootItem.AddChild(node);
-            return node;
-        }
-
         /// <summary>One poll through the manager, waiting until its result has been analysed.</summary>
         private static void Poll(NodeItemData node)
         {
@@ -96,7 +69,7 @@ namespace GaldaLix.Tests
             pj.State.Power = 0x03;
             pj.State.AVMute = true;
             pj.Start();
-            var node = AddProjector(61, pj);
+            var node = StandInTree.AddProjector(61, pj, PjRegMethod.Unicast);
             engine.Communication.Initialize();
             try
             {
@@ -127,7 +100,7 @@ namespace GaldaLix.Tests
             var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.62"));
             pj.State.Power = 0x03;
             pj.Start();
-            var node = AddProjector(62, pj);
+            var node = StandInTree.AddProjector(62, pj, PjRegMethod.Unicast);
             engine.Communication.Initialize();
             try
             {
@@ -248,7 +221,7 @@ namespace GaldaLix.Tests
             var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.63"));
             pj.State.Power = 0x03;
             pj.Start();
-            var node = AddProjector(63, pj);
+            var node = StandInTree.AddProjector(63, pj, PjRegMethod.Unicast);
             var logMgr = engine.FWUpdateWebLogCollectionMgr;
             // The collector posts once a minute; a short interval keeps the test quick.
             logMgr.GetType().GetField("LogSendInterval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logMgr, 200);

@@ -177,33 +177,6 @@ namespace GaldaLix.Tests
             }
         }
 
-        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there.</summary>
-        private static NodeItemData AddProjector(int id, ProjectorStandIn pj)
-        {
-            var engine = MonitorEngine.engine;
-            if (engine.NodeRootItem == null)
-            {
-                engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
-                engine.MonitorNodeItems.Add(engine.NodeRootItem);
-            }
-            var info = new ItemInfo();
-            info.UniqueID = id;
-            info.basicInfo.ItemKind = MonitorItemKind.Projector;
-            info.basicInfo.IconIndex = -1;
-            info.basicInfo.DisplayName = "PJ" + id;
-            info.basicInfo.WatchStatus = FLG_ITEM_WATCH.ON;
-            info.projectorInfo.IpAddress = pj.Address.ToString();
-            info.projectorInfo.Protocol = PjProtocol.EscVp;
-            info.projectorInfo.RegMethod = PjRegMethod.Auto;
-            info.projectorInfo.Password = string.Empty;
-            info.projectorInfo.MacAddress = pj.State.Mac;
-            info.projectorInfo.SerialNumber = pj.State.Serial;
-            info.projectorInfo.IMType = pj.State.IMType;
-            var node = new NodeItemData(info);
-            engine.NodeRootItem.AddChild(node);
-            return node;
-        }
-
         [Fact]
         public void DueScheduleTurnsTheProjectorOnThenSwitchesItsSource()
         {
@@ -212,7 +185,7 @@ namespace GaldaLix.Tests
             pj.State.Power = 0x01;
             pj.State.Source = "30";
             pj.Start();
-            var node = AddProjector(41, pj);
+            var node = StandInTree.AddProjector(41, pj, PjRegMethod.Auto);
             DateTime due = Tools.DateTimeToMonitorDateTime(DateTime.Now).AddMinutes(5);
             var schedule = new ScheduleInfo
             {
@@ -258,7 +231,7 @@ namespace GaldaLix.Tests
             var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.42"));
             pj.State.Power = 0x03;
             pj.Start();
-            var node = AddProjector(42, pj);
+            var node = StandInTree.AddProjector(42, pj, PjRegMethod.Auto);
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
             string path = Path.Combine(folder, "PJCONFDATA_engine_test.bin");
             const string saved = "PJCONFDATA_engine_test_*.bin";     // the export adds a time stamp to the name

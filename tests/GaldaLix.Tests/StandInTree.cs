@@ -1,0 +1,39 @@
+using GaldaLix.Model;
+using GaldaLix.Model.Data.info;
+using GaldaLix.Stubs.Projector;
+using GaldaLix.ViewModel;
+
+namespace GaldaLix.Tests
+{
+    /// <summary>Puts a projector stand-in into the engine's tree as a watched ESC/VP.net projector.</summary>
+    internal static class StandInTree
+    {
+        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there.</summary>
+        public static NodeItemData AddProjector(int id, ProjectorStandIn pj, PjRegMethod regMethod)
+        {
+            var engine = MonitorEngine.engine;
+            if (engine.NodeRootItem == null)
+            {
+                engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
+                engine.MonitorNodeItems.Add(engine.NodeRootItem);
+            }
+            var info = new ItemInfo();
+            info.UniqueID = id;
+            info.basicInfo.ItemKind = MonitorItemKind.Projector;
+            info.basicInfo.IconIndex = -1;
+            info.basicInfo.DisplayName = "PJ" + id;
+            info.basicInfo.WatchStatus = FLG_ITEM_WATCH.ON;
+            info.projectorInfo.IpAddress = pj.Address.ToString();
+            info.projectorInfo.Protocol = PjProtocol.EscVp;
+            info.projectorInfo.RegMethod = regMethod;
+            info.projectorInfo.Password = string.Empty;
+            info.projectorInfo.MacAddress = pj.State.Mac;
+            info.projectorInfo.SerialNumber = pj.State.Serial;
+            info.projectorInfo.IMType = pj.State.IMType;
+            var node = new NodeItemData(info);
+            node.SerialNumberRegistered = pj.State.Serial;
+            engine.NodeRootItem.AddChild(node);
+            return node;
+        }
+    }
+}
