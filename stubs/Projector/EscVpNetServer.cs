@@ -25,8 +25,7 @@ namespace GaldaLix.Stubs.Projector
 
         private readonly ProjectorState State;
         private readonly TcpServer Tcp;
-        private Socket Udp;
-        private Thread UdpThread;
+        private readonly Socket Udp;
 
         public EscVpNetServer(IPAddress address, ProjectorState state)
         {
@@ -40,8 +39,7 @@ namespace GaldaLix.Stubs.Projector
         public void Start()
         {
             Tcp.Start();
-            UdpThread = new Thread(ServeHello) { IsBackground = true };
-            UdpThread.Start();
+            new Thread(ServeHello) { IsBackground = true }.Start();
         }
 
         public void Stop()
@@ -202,15 +200,10 @@ namespace GaldaLix.Stubs.Projector
 
         private void ServeCommands(NetworkStream stream)
         {
-            StringBuilder line = new StringBuilder();
-            while (true)
+            string command;
+            while ((command = TcpServer.ReadLine(stream)) != null)
             {
-                int b = stream.ReadByte();
-                if (b < 0) { return; }
-                if (b != '\r') { line.Append((char)b); continue; }
-                string reply = Answer(line.ToString().Trim());
-                line.Clear();
-                byte[] data = Encoding.ASCII.GetBytes(reply);
+                byte[] data = Encoding.ASCII.GetBytes(Answer(command.Trim()));
                 stream.Write(data, 0, data.Length);
             }
         }

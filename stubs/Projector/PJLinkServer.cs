@@ -59,15 +59,9 @@ namespace GaldaLix.Stubs.Projector
             }
 
             bool first = true;
-            StringBuilder line = new StringBuilder();
-            while (true)
+            string command;
+            while ((command = TcpServer.ReadLine(stream)) != null)
             {
-                int b = stream.ReadByte();
-                if (b < 0) { return; }
-                if (b != '\r') { line.Append((char)b); continue; }
-                string command = line.ToString();
-                line.Clear();
-
                 int start = command.IndexOf('%');
                 string prefix = start > 0 ? command.Substring(0, start) : string.Empty;
                 if (digest != null && (first || prefix.Length > 0) && prefix != digest)

@@ -56,7 +56,6 @@ namespace GaldaLix.Stubs.Projector
         public int SmfUpdateState = 0;
         /// <summary>Last firmware file received over HTTP (projector or SMF upload).</summary>
         public byte[] ReceivedFirmware = null;
-        public string ReceivedFirmwarePath = null;
 
         public int HelloIMType
         {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 
 namespace GaldaLix.Stubs.Projector
@@ -39,6 +40,19 @@ namespace GaldaLix.Stubs.Projector
                 foreach (TcpClient client in Clients) { client.Close(); }
                 Clients.Clear();
             }
+        }
+
+        /// <summary>One CR-terminated line without its CR; null when the connection ends.</summary>
+        public static string ReadLine(Stream stream)
+        {
+            StringBuilder line = new StringBuilder();
+            int b;
+            while ((b = stream.ReadByte()) != '\r')
+            {
+                if (b < 0) { return null; }
+                line.Append((char)b);
+            }
+            return line.ToString();
         }
 
         private void AcceptLoop()

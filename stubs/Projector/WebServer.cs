@@ -104,7 +104,6 @@ namespace GaldaLix.Stubs.Projector
                     if (context.Request.HttpMethod != "POST") { context.Response.StatusCode = 405; break; }
                     State.SmfUpdateState = 1;
                     State.ReceivedFirmware = ReadBody(context.Request);
-                    State.ReceivedFirmwarePath = context.Request.Url.AbsolutePath;
                     State.SmfUpdateState = 0;
                     Send(context, "{}");
                     break;
@@ -135,7 +134,6 @@ namespace GaldaLix.Stubs.Projector
             {
                 // firmware / configuration file uploaded while IDLING; changeState DOWNLOAD then writes it
                 State.ReceivedFirmware = ReadBody(context.Request);
-                State.ReceivedFirmwarePath = context.Request.Url.PathAndQuery;
                 State.IdlingJob = "firmware";
                 State.IdlingAvailable = true;
                 SendState(context, IdlingJob());

@@ -37,7 +37,6 @@ namespace GaldaLix.Stubs.Smtp
         /// <summary>Reads the wire byte for byte, so 8-bit text survives until its charset is known.</summary>
         private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         private TcpListener listener;
-        private Thread acceptThread;
         private volatile bool stopping;
 
         public SmtpStandIn(IPAddress address = null, int port = 0)
@@ -59,8 +58,7 @@ namespace GaldaLix.Stubs.Smtp
             listener = new TcpListener(Address, Port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            acceptThread = new Thread(AcceptLoop) { IsBackground = true };
-            acceptThread.Start();
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
 
         public void Stop()

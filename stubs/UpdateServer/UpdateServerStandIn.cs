@@ -58,7 +58,6 @@ namespace GaldaLix.Stubs.UpdateServer
         private readonly List<FirmwareEntry> firmwares = new List<FirmwareEntry>();
         private readonly List<ReceivedLog> logs = new List<ReceivedLog>();
         private HttpListener listener;
-        private Thread thread;
 
         public UpdateServerStandIn(int port = 0)
         {
@@ -88,8 +87,7 @@ namespace GaldaLix.Stubs.UpdateServer
             listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", Port));
             listener.Start();
-            thread = new Thread(Loop) { IsBackground = true };
-            thread.Start();
+            new Thread(Loop) { IsBackground = true }.Start();
         }
 
         public void Stop()
