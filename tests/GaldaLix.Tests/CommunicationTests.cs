@@ -13,7 +13,6 @@ using GaldaLix.Model.Communication.Mail;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
 using GaldaLix.Model.Communication.UpdateWebServer;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Stubs.Projector;
 using GaldaLix.Stubs.Smtp;
 using GaldaLix.Stubs.UpdateServer;
 using GaldaLix.ViewModel;
@@ -65,10 +64,7 @@ namespace GaldaLix.Tests
         public void WatchedProjectorTakesItsStatusFromThePoll()
         {
             var engine = MonitorEngine.engine;
-            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.61"));
-            pj.State.Power = 0x03;
-            pj.State.AVMute = true;
-            pj.Start();
+            var pj = StandInTree.Start("127.0.0.61", s => { s.Power = 0x03; s.AVMute = true; });
             var node = StandInTree.AddProjector(61, pj, PjRegMethod.Unicast);
             engine.Communication.Initialize();
             try
@@ -97,9 +93,7 @@ namespace GaldaLix.Tests
             var engine = MonitorEngine.engine;
             var smtp = new SmtpStandIn();
             smtp.Start();
-            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.62"));
-            pj.State.Power = 0x03;
-            pj.Start();
+            var pj = StandInTree.Start("127.0.0.62", s => s.Power = 0x03);
             var node = StandInTree.AddProjector(62, pj, PjRegMethod.Unicast);
             engine.Communication.Initialize();
             try
@@ -218,9 +212,7 @@ namespace GaldaLix.Tests
         {
             var engine = MonitorEngine.engine;
             var server = UpdateServer;
-            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.63"));
-            pj.State.Power = 0x03;
-            pj.Start();
+            var pj = StandInTree.Start("127.0.0.63", s => s.Power = 0x03);
             var node = StandInTree.AddProjector(63, pj, PjRegMethod.Unicast);
             var logMgr = engine.FWUpdateWebLogCollectionMgr;
             // The collector posts once a minute; a short interval keeps the test quick.

@@ -3,12 +3,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using GaldaLix.Common;
 using GaldaLix.Model;
 using GaldaLix.Model.Data.info;
-using GaldaLix.Stubs.Projector;
 using GaldaLix.ViewModel;
 using Xunit;
 using ProcessPhase = GaldaLix.Model.MonitorScheduleRunQueueData.ProcessPhase;
@@ -181,10 +179,7 @@ namespace GaldaLix.Tests
         public void DueScheduleTurnsTheProjectorOnThenSwitchesItsSource()
         {
             var engine = MonitorEngine.engine;
-            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.41"));
-            pj.State.Power = 0x01;
-            pj.State.Source = "30";
-            pj.Start();
+            var pj = StandInTree.Start("127.0.0.41", s => { s.Power = 0x01; s.Source = "30"; });
             var node = StandInTree.AddProjector(41, pj, PjRegMethod.Auto);
             DateTime due = Tools.DateTimeToMonitorDateTime(DateTime.Now).AddMinutes(5);
             var schedule = new ScheduleInfo
@@ -228,9 +223,7 @@ namespace GaldaLix.Tests
         public void ScheduledConfigDataAcquisitionRunsAgainstTheProjectorsPages()
         {
             var engine = MonitorEngine.engine;
-            var pj = new ProjectorStandIn(IPAddress.Parse("127.0.0.42"));
-            pj.State.Power = 0x03;
-            pj.Start();
+            var pj = StandInTree.Start("127.0.0.42", s => s.Power = 0x03);
             var node = StandInTree.AddProjector(42, pj, PjRegMethod.Auto);
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
             string path = Path.Combine(folder, "PJCONFDATA_engine_test.bin");

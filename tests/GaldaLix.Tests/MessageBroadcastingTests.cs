@@ -32,23 +32,14 @@ namespace GaldaLix.Tests
 
         /// <summary>Registers the stand-in as a watched ESC/VP.net projector and starts communication;
         /// returns when the MB peer's capability has been read, as the status poll does.</summary>
-        private void Run(string ip, ProjectorStandIn standIn, Action<MBMgr, NodeItemData> test)
+        private void Run(ProjectorStandIn standIn, Action<MBMgr, NodeItemData> test)
         {
             MonitorEngine engine = MonitorEngine.engine;
-            var info = new ItemInfo { UniqueID = ID };
-            info.basicInfo.ItemKind = MonitorItemKind.Projector;
-            info.basicInfo.WatchStatus = FLG_ITEM_WATCH.ON;
-            info.projectorInfo.IpAddress = ip;
-            info.projectorInfo.Protocol = PjProtocol.EscVp;
-            info.projectorInfo.Password = "";
-            info.projectorDetailInfo.IsSupportMessageBroadcast = true;
-            var node = new NodeItemData(info);
-            var root = new NodeItemData(MonitorItemKind.Root, "root", -1);
-            root.AddChild(node);
-            NodeItemData oldRoot = engine.NodeRootItem;
-            engine.NodeRootItem = root;
-            engine.MonitorNodeItems.Add(root);
-            engine.DataMgr.ItemInfos[ID] = info;
+            var node = StandInTree.AddProjector(ID, standIn, PjRegMethod.Unconnect, info =>
+            {
+                info.projectorDetailInfo.IsSupportMessageBroadcast = true;
+                engine.DataMgr.ItemInfos[ID] = info;
+            });
             engine.NetworkAdapter.EnumNetworkAdapterInfo();
             engine.Communication.Initialize();
             standIn.Start();
@@ -65,8 +56,7 @@ namespace GaldaLix.Tests
             {
                 engine.Communication.UnInitialize();
                 standIn.Stop();
-                engine.MonitorNodeItems.Remove(root);
-                engine.NodeRootItem = oldRoot;
+                engine.NodeRootItem.RemoveChild(node);
                 engine.DataMgr.ItemInfos.Remove(ID);
             }
         }
@@ -83,7 +73,7 @@ namespace GaldaLix.Tests
         {
             var standIn = new ProjectorStandIn(IPAddress.Parse("127.0.0.31")) { MBPanelWidth = 1024, MBPanelHeight = 768 };
             standIn.State.Power = 0x03;
-            Run("127.0.0.31", standIn, (mb, node) =>
+            Run(standIn, (mb, node) =>
             {
                 Assert.True(mb.SetMBItemData(ID, MBRunStatus.Start, Text("Meeting at 10:00"), true));
                 Assert.True(Until(() => standIn.MB.PictureJpeg != null));
@@ -104,7 +94,7 @@ namespace GaldaLix.Tests
         {
             var standIn = new ProjectorStandIn(IPAddress.Parse("127.0.0.32"));
             standIn.State.Power = 0x03;
-            Run("127.0.0.32", standIn, (mb, node) =>
+            Run(standIn, (mb, node) =>
             {
                 standIn.State.MBStatus = () => "00 00";     // MB resource not held by the projector
                 var data = new MBDataInfo();

@@ -21,14 +21,6 @@ namespace GaldaLix.Tests
     [Collection("ProjectorStandIn")]
     public class ProtocolTests
     {
-        private static ProjectorStandIn StartStandIn(string ip, Action<ProjectorState> setUp)
-        {
-            var standIn = new ProjectorStandIn(IPAddress.Parse(ip));
-            setUp(standIn.State);
-            standIn.Start();
-            return standIn;
-        }
-
         private static ProjectorClientEvent SendEscVp(string ip, string password, params ESCVPnetCommandControlEvent.EventKind[] events)
         {
             var client = new ProjectorClient(1, new ESCVPnetClient(IPAddress.Parse(ip), password));
@@ -50,7 +42,7 @@ namespace GaldaLix.Tests
         public void StatusPollThroughTheSendWatchThreadReadsTheStandInsState()
         {
             // Version 1 projector with a password: plain login.
-            var standIn = StartStandIn("127.0.0.21", s => { s.V1Only = true; s.Password = "pw1"; s.Power = 0x03; s.LampHours = 1500; s.Source = "A0"; s.Warning = ESCVPnetErrorStatus.FLG_ITEM_WARNING_HIGHTEMP; });
+            var standIn = StandInTree.Start("127.0.0.21", s => { s.V1Only = true; s.Password = "pw1"; s.Power = 0x03; s.LampHours = 1500; s.Source = "A0"; s.Warning = ESCVPnetErrorStatus.FLG_ITEM_WARNING_HIGHTEMP; });
             var thread = new SendWatchThread(1);
             try
             {
@@ -87,7 +79,7 @@ namespace GaldaLix.Tests
         public void PowerMuteAndSourceChangeTheStandInOverEscVpNetAndPJLink()
         {
             // Version 2 projector with a password: digest login; PJLink with class 1 authentication.
-            var standIn = StartStandIn("127.0.0.22", s => s.Password = "secret");
+            var standIn = StandInTree.Start("127.0.0.22", s => s.Password = "secret");
             try
             {
                 var escvp = SendEscVp("127.0.0.22", "secret", ESCVPnetCommandControlEvent.EventKind.PowerOn,
@@ -120,7 +112,7 @@ namespace GaldaLix.Tests
             Assert.Equal(ProjectorClientBase.ErrorCode.ErrorNetwork,
                          SendEscVp("127.0.0.29", "", ESCVPnetCommandControlEvent.EventKind.PowerOn).Status);
 
-            var standIn = StartStandIn("127.0.0.23", s => s.Password = "secret");
+            var standIn = StandInTree.Start("127.0.0.23", s => s.Password = "secret");
             try
             {
                 var escvp = SendEscVp("127.0.0.23", "wrong", ESCVPnetCommandControlEvent.EventKind.PowerOn);
@@ -138,7 +130,7 @@ namespace GaldaLix.Tests
         [Fact]
         public void ASearchOverAnIpRangeFindsTheStandInWithItsNameAndIMType()
         {
-            var standIn = StartStandIn("127.0.0.24", s => { s.Name = "HALL-PJ"; s.IMType = 33; });
+            var standIn = StandInTree.Start("127.0.0.24", s => { s.Name = "HALL-PJ"; s.IMType = 33; });
             var thread = new ProjectorSearchThread();
             try
             {
@@ -172,7 +164,7 @@ namespace GaldaLix.Tests
         [Fact]
         public void ProjectorInformationIsReadOverHttpWithDigestAndBasicAndAWrongPasswordGivesMinus5()
         {
-            var standIn = StartStandIn("127.0.0.25", s => { s.Password = "webpass"; s.Serial = "SN-25"; });
+            var standIn = StandInTree.Start("127.0.0.25", s => { s.Password = "webpass"; s.Serial = "SN-25"; });
             try
             {
                 foreach (var auth in new[] { HTTPAuthenticate.Type.Digest, HTTPAuthenticate.Type.Basic })
@@ -198,7 +190,7 @@ namespace GaldaLix.Tests
         [Fact]
         public void AnSmfFirmwareFileIsUploadedThroughHttpFWUpdateClient()
         {
-            var standIn = StartStandIn("127.0.0.26", s => { });
+            var standIn = StandInTree.Start("127.0.0.26", s => { });
             string file = Path.Combine(Path.GetTempPath(), "proto-smf-" + Guid.NewGuid().ToString("N") + ".zip");
             try
             {

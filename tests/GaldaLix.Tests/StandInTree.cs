@@ -1,3 +1,5 @@
+using System;
+using System.Net;
 using GaldaLix.Model;
 using GaldaLix.Model.Data.info;
 using GaldaLix.Stubs.Projector;
@@ -5,11 +7,21 @@ using GaldaLix.ViewModel;
 
 namespace GaldaLix.Tests
 {
-    /// <summary>Puts a projector stand-in into the engine's tree as a watched ESC/VP.net projector.</summary>
+    /// <summary>Starts projector stand-ins and puts them into the engine's tree as watched ESC/VP.net projectors.</summary>
     internal static class StandInTree
     {
-        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there.</summary>
-        public static NodeItemData AddProjector(int id, ProjectorStandIn pj, PjRegMethod regMethod)
+        /// <summary>A projector stand-in on a loopback address, started with the state set up.</summary>
+        public static ProjectorStandIn Start(string ip, Action<ProjectorState> setUp)
+        {
+            var standIn = new ProjectorStandIn(IPAddress.Parse(ip));
+            setUp(standIn.State);
+            standIn.Start();
+            return standIn;
+        }
+
+        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there;
+        /// setUp adds to its record before the node is made.</summary>
+        public static NodeItemData AddProjector(int id, ProjectorStandIn pj, PjRegMethod regMethod, Action<ItemInfo> setUp = null)
         {
             var engine = MonitorEngine.engine;
             if (engine.NodeRootItem == null)
@@ -30,6 +42,7 @@ namespace GaldaLix.Tests
             info.projectorInfo.MacAddress = pj.State.Mac;
             info.projectorInfo.SerialNumber = pj.State.Serial;
             info.projectorInfo.IMType = pj.State.IMType;
+            setUp?.Invoke(info);
             var node = new NodeItemData(info);
             node.SerialNumberRegistered = pj.State.Serial;
             engine.NodeRootItem.AddChild(node);
