@@ -131,6 +131,7 @@ namespace GaldaLix.View.Control.Main
         /// </summary>
         public void UpdateItemSelection()
         {
+            bool isReset = false;
             if (sourceNode != null)
             {
                 List<NodeItemData> current = (listView.ItemsSource as IEnumerable<NodeItemData>)?.ToList() ?? new List<NodeItemData>();
@@ -139,6 +140,7 @@ namespace GaldaLix.View.Control.Main
                 {
                     List<object> selected = listView.SelectedItems.Cast<object>().ToList();
                     SetItemsSource(latest);
+                    isReset = true;
                     foreach (object item in selected)
                     {
                         if (latest.Contains(item as NodeItemData))
@@ -148,7 +150,11 @@ namespace GaldaLix.View.Control.Main
                     }
                 }
             }
-            RefreshItemFilter();
+            // 結果が変わりうるフィルタ（エラー一覧・追加フィルタ）だけ再評価する（新しい一覧は設定時に評価済み）
+            if (!isReset && (listViewMode == MainListViewMode.ListViewError || itemFilter != null))
+            {
+                RefreshItemFilter();
+            }
 
             // 表示されていない項目の選択を外す
             foreach (object item in listView.SelectedItems.Cast<object>().ToList())
