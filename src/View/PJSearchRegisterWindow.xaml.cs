@@ -7,6 +7,7 @@ using GaldaLix.Common;
 using GaldaLix.Model;
 using GaldaLix.Model.Communication.Projector.Common;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
+using GaldaLix.Model.Communication.Projector.PJLink;
 using GaldaLix.Model.Communication.Projector.Search;
 using GaldaLix.Model.Data.info;
 using GaldaLix.View.Common;
@@ -23,9 +24,6 @@ namespace GaldaLix.View
     /// </summary>
     public partial class PJSearchRegisterWindow : Window
     {
-        private const int PortESCVPnet = 3629;
-        private const int PortPJLink = 4352;
-
         private readonly MainWindow MainWindow;
         private readonly ObservableCollection<NodeItemData> NodeItems;
         private NodeItemData ParentItem;
@@ -200,7 +198,7 @@ namespace GaldaLix.View
             }
 
             NodeItemData node;
-            if (RegistProjector(protocol, ip, (protocol == PjProtocol.PJLink) ? PortPJLink : PortESCVPnet, name, PjRegMethod.Unicast, out node))
+            if (RegistProjector(protocol, ip, (protocol == PjProtocol.PJLink) ? PJLinkClient.PJLinkPort : ESCVPnetCommunication.ESCVPnetPort, name, PjRegMethod.Unicast, out node))
             {
                 MainWindow.PollingAllProjector(new List<NodeItemData>() { node });
                 textRegistIP.Text = string.Empty;
