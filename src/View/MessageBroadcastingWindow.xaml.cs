@@ -160,9 +160,7 @@ namespace GaldaLix.View
             {
                 return targets;
             }
-            IEnumerable<NodeItemData> projectors = (SelectedItem.Kind == MonitorItemKind.Projector)
-                ? new List<NodeItemData>() { SelectedItem } : (IEnumerable<NodeItemData>)SelectedItem.NodesProjector;
-            foreach (NodeItemData projector in projectors)
+            foreach (NodeItemData projector in MainWindow.ProjectorsOf(new NodeItemData[] { SelectedItem }))
             {
                 if (projector.Protocol == PjProtocol.EscVp && projector.IsSupportMessageBroadcast)
                 {
