@@ -169,7 +169,7 @@ namespace GaldaLix.View
             {
                 string name = string.IsNullOrEmpty(item.ProjectorName) ? item.IpAddress : item.ProjectorName;
                 NodeItemData node;
-                if (!RegistProjector(item.Protocol, item.IpAddress, item.Port, name, PjRegMethod.Auto, out node))
+                if (!RegistProjector(item.Protocol, item.IpAddress, item.Port, name, out node))
                 {
                     break;
                 }
@@ -198,7 +198,7 @@ namespace GaldaLix.View
             }
 
             NodeItemData node;
-            if (RegistProjector(protocol, ip, (protocol == PjProtocol.PJLink) ? PJLinkClient.PJLinkPort : ESCVPnetCommunication.ESCVPnetPort, name, PjRegMethod.Unicast, out node))
+            if (RegistProjector(protocol, ip, (protocol == PjProtocol.PJLink) ? PJLinkClient.PJLinkPort : ESCVPnetCommunication.ESCVPnetPort, name, out node))
             {
                 MainWindow.PollingAllProjector(new List<NodeItemData>() { node });
                 textRegistIP.Text = string.Empty;
@@ -209,7 +209,7 @@ namespace GaldaLix.View
         /// <summary>
         /// プロジェクターを1台登録する（DB登録 → 画面へ追加 → DB書き込み）
         /// </summary>
-        private bool RegistProjector(PjProtocol protocol, string ipAddress, int port, string name, PjRegMethod regMethod, out NodeItemData node)
+        private bool RegistProjector(PjProtocol protocol, string ipAddress, int port, string name, out NodeItemData node)
         {
             node = null;
             if (!MainWindow.NodeItemCheckCountMaxRegisteredDatabase())
@@ -230,7 +230,6 @@ namespace GaldaLix.View
             newItem.projectorInfo.Protocol = protocol;
             newItem.projectorInfo.IpAddress = ipAddress;
             newItem.projectorInfo.Port = port;
-            newItem.projectorInfo.RegMethod = regMethod;
             newItem.projectorInfo.ProjectorName = name;
 
             node = MainWindow.NodeItemAddProjector(newItem, ParentID);

@@ -1,5 +1,5 @@
 /*
- * Projector stand-in: PJLink on TCP 4352 (class 2). Greets with "PJLINK 0" or, with a password,
+ * Projector stand-in: PJLink on TCP 4352 (class 2; a command of another class gets ERR1). Greets with "PJLINK 0" or, with a password,
  * "PJLINK 1 <random>" and then wants MD5(random + password) before the first command
  * ("PJLINK ERRA" otherwise). Commands are answered from ProjectorState.
  */
@@ -15,6 +15,8 @@ namespace GaldaLix.Stubs.Projector
     class PJLinkServer
     {
         public const int Port = 4352;
+        /// <summary>The PJLink class spoken; commands of class 1 up to it are taken, others get ERR1.</summary>
+        private const char Class = '2';
         private readonly ProjectorState State;
         private readonly TcpServer Tcp;
 
@@ -78,7 +80,8 @@ namespace GaldaLix.Stubs.Projector
                 string pjClass = command.Substring(start + 1, 1);
                 string name = command.Substring(start + 2, 4);
                 string param = command.Substring(start + 6).Trim();
-                Write(stream, "%" + pjClass + name + "=" + Answer(name, param));
+                bool known = pjClass[0] >= '1' && pjClass[0] <= Class;
+                Write(stream, "%" + pjClass + name + "=" + (known ? Answer(name, param) : "ERR1"));
             }
         }
 
@@ -131,7 +134,7 @@ namespace GaldaLix.Stubs.Projector
                 case "INF1": return State.Manufacturer;
                 case "INF2": return State.Model;
                 case "INFO": return State.Model;
-                case "CLSS": return "2";
+                case "CLSS": return Class.ToString();
                 case "SNUM": return State.Serial;
                 case "SVER": return "1.00";
                 default: return "ERR1";

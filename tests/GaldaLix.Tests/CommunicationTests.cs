@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using GaldaLix.Model;
 using GaldaLix.Model.Communication.Mail;
+using GaldaLix.Model.Communication.Projector;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
 using GaldaLix.Model.Communication.UpdateWebServer;
 using GaldaLix.Model.Data.info;
@@ -78,6 +79,70 @@ namespace GaldaLix.Tests
                 Poll(node);
                 Assert.Equal(PowerStatus.Off, node.StatusPower);
                 Assert.Equal(AVMuteStatus.Null, node.StatusAVMute);     // no mute state in standby
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+
+        [Fact]
+        public void NewProjectorIsTakenInWithItsSerialAndAReplacedOneIsFlaggedUntilItsSerialIsTaken()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = StandInTree.Start("127.0.0.64", s => { s.Power = 0x03; s.Serial = "SN-64"; });
+            var node = StandInTree.AddProjector(64, pj, new ProjectorItemInfo().RegMethod);     // a new item's default
+            engine.Communication.Initialize();
+            try
+            {
+                Poll(node);             // found by its IP and taken in once
+                Assert.True(SpinWait.SpinUntil(() => node.RegMethod == PjRegMethod.Unicast, 15000));
+                Assert.Equal("SN-64", node.SerialNumberRegistered);
+                Poll(node);
+                Assert.False(node.IsNotifyReplaceEquipment());
+
+                pj.State.Serial = "SN-64B";
+                Poll(node);
+                Assert.True(node.IsNotifyReplaceEquipment());
+                engine.ProjectorReplaceEquipment(new List<NodeItemData> { node }, false);
+                Assert.Equal("SN-64B", node.SerialNumberRegistered);
+                Assert.False(node.IsNotifyReplaceEquipment());
+                Poll(node);
+                Assert.False(node.IsNotifyReplaceEquipment());
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+
+        [Fact]
+        public void PJLinkInputIsSwitchedWithTheClassLearntAtRegistration()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = StandInTree.Start("127.0.0.65", s => s.Source = "30");
+            var node = StandInTree.AddProjector(65, pj, PjRegMethod.Unicast, info =>
+            {
+                info.projectorInfo.Protocol = PjProtocol.PJLink;
+                info.projectorInfo.IsPJInfoReAcquisition = true;    // as "update registration information" leaves it
+            });
+            engine.Communication.Initialize();
+            try
+            {
+                Poll(node);
+                Assert.True(SpinWait.SpinUntil(() => node.PJLinkClass == 2, 15000));
+                Assert.Equal(pj.State.Model, node.ModelNumber);
+
+                ProjectorClientEvent result = null;
+                var done = new ManualResetEvent(false);
+                engine.Communication.PJLinkSendInputSource(node, "32", r => { result = r; done.Set(); });
+                Assert.True(done.WaitOne(15000));
+                Assert.Equal("OK", result.EventResultList.Single().Result);
+                Assert.Equal("A0", pj.State.Source);
             }
             finally
             {

@@ -44,7 +44,10 @@ namespace GaldaLix.Tests
             info.projectorInfo.IMType = pj.State.IMType;
             setUp?.Invoke(info);
             var node = new NodeItemData(info);
-            node.SerialNumberRegistered = pj.State.Serial;
+            if (regMethod != PjRegMethod.Unconnect)     // a new item has no registered serial yet
+            {
+                node.SerialNumberRegistered = pj.State.Serial;
+            }
             engine.NodeRootItem.AddChild(node);
             return node;
         }

@@ -381,6 +381,7 @@ namespace GaldaLix.Model.Communication
             {
                 if (result.Status == ProjectorClientBase.ErrorCode.Success)
                 {
+                    cData.PJLinkClass = result.client.PJLink.PJLinkClass;
                     foreach (ProjectorClientEventData evData in result.EventResultList)
                     {
                         string res = evData.Result;

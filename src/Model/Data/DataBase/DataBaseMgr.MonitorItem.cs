@@ -49,7 +49,7 @@ namespace GaldaLix.Model.Data.DataBase
         {
             string sqlCmd = string.Format("SELECT {0} FROM {1} WHERE {2} <> @unusedKind ORDER BY {0};",
                 DBTableItemBasicInfo[1], DBTableItemBasicInfo[0], DBTableItemBasicInfo[3]);
-            return ReadDBMonitorItemIDList(sqlCmd, itemIDs, new SqlParameter("@unusedKind", (int)MonitorItemKind.Null));
+            return ReadDBMonitorItemIDList(sqlCmd, itemIDs, new SqlParameter("@unusedKind", (object)(int)MonitorItemKind.Null));
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace GaldaLix.Model.Data.DataBase
         {
             string sqlCmd = string.Format("SELECT {0} FROM {1} WHERE {2} = @unusedKind OR {2} IS NULL ORDER BY {0};",
                 DBTableItemBasicInfo[1], DBTableItemBasicInfo[0], DBTableItemBasicInfo[3]);
-            return ReadDBMonitorItemIDList(sqlCmd, itemIDs, new SqlParameter("@unusedKind", (int)MonitorItemKind.Null));
+            return ReadDBMonitorItemIDList(sqlCmd, itemIDs, new SqlParameter("@unusedKind", (object)(int)MonitorItemKind.Null));
         }
 
         private int ReadDBMonitorItemIDList(string sqlCmd, List<int> itemIDs, params SqlParameter[] sqlParams)
