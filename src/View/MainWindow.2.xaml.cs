@@ -530,7 +530,7 @@ namespace GaldaLix.View
 
                 // スタートアップ レジストリの登録/削除の処理
                 bool bStartMonitor = engine.DataMgr.EnvironmentInfo.BasicInfo.OsStartApplicationAutomaticStart;
-                string startAppName = string.Format("{0}.lnk", "Mivolix Projector Management");
+                string startAppName = string.Format("{0}.lnk", App.ApplicationProductName);
                 if (bStartMonitor == true)
                 {
                     engine.CreateStartUp(startAppName, true);

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows;
 using GaldaLix.Common;
 using GaldaLix.Model;
@@ -27,7 +26,7 @@ namespace GaldaLix.View
                 Tools.DebugLog_Exception(LOG_TYPE.LOG_TYPE_VIEW, LOG_LEVEL.LOG_LEVEL_ERROR, "VersionInfomationWindow", ex);
             }
             textProductName.Text = productName;
-            textVersion.Text = string.Format("{0} {1}", Properties.Resources.LOC_APP_VERSION, Assembly.GetExecutingAssembly().GetName().Version);
+            textVersion.Text = string.Format("{0} {1}", Properties.Resources.LOC_APP_VERSION, App.ApplicationVersion);
         }
 
         private void ClickLicenseButton(object sender, RoutedEventArgs e)

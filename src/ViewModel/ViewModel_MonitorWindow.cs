@@ -593,6 +593,7 @@ namespace GaldaLix.ViewModel
                     if (previewSource == null) CreatePreviewBMP();
                 }
             }
+            IsEnableMBStart = (typefile ? filepath : typefolder ? folderpath : text) != String.Empty;
         }
 
         public void CreatePreviewBMP()

@@ -894,7 +894,7 @@ namespace GaldaLix.Model.Data.info
                 isExist =
                     File.Exists(
                         Environment.GetFolderPath(Environment.SpecialFolder.CommonStartup)
-                        + @"\Epson Projector Management.lnk");
+                        + @"\" + App.ApplicationProductName + ".lnk");
             }
             catch
             {
