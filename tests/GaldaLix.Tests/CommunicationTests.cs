@@ -273,32 +273,45 @@ namespace GaldaLix.Tests
         }
 
         [Fact]
-        public void StatusLogOfAProjectorReachesTheServerDecoded()
+        public void StatusEventAndConfigLogsReachTheServerWithTheProjectorsValues()
         {
             var engine = MonitorEngine.engine;
             var server = UpdateServer;
-            var pj = StandInTree.Start("127.0.0.63", s => s.Power = 0x03);
-            var node = StandInTree.AddProjector(63, pj, PjRegMethod.Unicast);
+            var pj = StandInTree.Start("127.0.0.63", s => { s.Power = 0x03; s.LampHours = 1234; });
+            var node = StandInTree.AddProjector(63, pj, PjRegMethod.Unicast, info =>
+            {
+                info.projectorInfo.CustomCode = "01";           // a web-update projector
+                info.projectorInfo.PackageNumber = "110";
+            });
             var logMgr = engine.FWUpdateWebLogCollectionMgr;
             // The collector posts once a minute; a short interval keeps the test quick.
             logMgr.GetType().GetField("LogSendInterval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logMgr, 200);
             engine.DataMgr.EnvironmentInfo.BasicInfo.FWUpdateWebPjLogNotification = true;
             engine.Communication.Initialize();
             logMgr.Initialize();
+            Func<string, JToken> device = kind =>
+            {
+                Assert.True(SpinWait.SpinUntil(() => server.ReceivedLogs.Any(l => l.Kind == kind && l.Json.Contains("PJ63")), 20000), kind);
+                var log = server.ReceivedLogs.Single(l => l.Kind == kind && l.Json.Contains("PJ63"));
+                Assert.True(log.Compressed);
+                var pjLog = JObject.Parse(log.Json)["Devices"][0];
+                Assert.Equal(pj.State.Serial, (string)pjLog["DeviceSerial"]);
+                Assert.Equal("PJ63", (string)pjLog["AgentInfo"]["DisplayName"]);
+                return pjLog;
+            };
             try
             {
-                Poll(node);                                         // watched and connected, as the daily round finds it
-                node.IsNotifyWebLogCollectionStatusLog = true;
-                engine.Communication.WebLogCollectionSendCommand(node, LogCollection.LogType.StatusLog);
+                Poll(node);                                         // the first poll asks for the config log
+                engine.FWUpdateWebLogCollectionGetProjectorStatusLog();     // the dispatcher's daily round
                 Assert.False(node.IsNotifyWebLogCollectionStatusLog);
+                Assert.Equal("1234", (string)device("status")["UsageInfo"]["TotalLampHours"]);
+                Assert.Equal("1234", (string)device("config")["UsageInfo"]["TotalLampHours"]);
 
-                Assert.True(SpinWait.SpinUntil(() => server.ReceivedLogs.Any(l => l.Json.Contains("PJ63")), 20000));
-                var log = server.ReceivedLogs.Single(l => l.Json.Contains("PJ63"));
-                Assert.Equal("status", log.Kind);
-                Assert.True(log.Compressed);
-                var device = JObject.Parse(log.Json)["Devices"][0];
-                Assert.Equal(pj.State.Serial, (string)device["DeviceSerial"]);
-                Assert.Equal("PJ63", (string)device["AgentInfo"]["DisplayName"]);
+                pj.State.Abnormal = (uint)EnumProjectorESCVPnetTrouble.AbnormalityFan;
+                Poll(node);                                         // the error is seen ...
+                Poll(node);                                         // ... and its event log goes behind the next poll
+                string status = (string)device("event")["StatusInfo"]["StatusString"];
+                Assert.Equal(pj.State.Abnormal.ToString("X8"), status.Split(' ')[2]);
             }
             finally
             {

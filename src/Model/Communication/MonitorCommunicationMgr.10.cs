@@ -83,6 +83,12 @@ namespace GaldaLix.Model.Communication
 
             sendItem.RequestResultEvent += (result) =>
             {
+                if (result.Status == ProjectorClientBase.ErrorCode.ErrorTimeout)
+                {
+                    // 同じプロジェクタの別要求(ポーリング等)が送信中: 空きを待って再送
+                    this.SendWatchThreads[0].SendWatchObject.AddSendWatchItem(sendItem);
+                    return;
+                }
                 if (result.IsNetworkError())
                 {
                     Tools.DebugLog("[WebLogCollection]", LOG_TYPE.LOG_TYPE_COMMU_UPDATESVR, LOG_LEVEL.LOG_LEVEL_TRACE, "[{0}] - NetworkError[{1}].", node.ID, result.Status);
