@@ -1,7 +1,8 @@
 /*
  * Projector stand-in: ESC/VP.net on TCP 3629 (binary Password/Connect handshake with no, plain or
  * digest password, then "TAG?" queries and "TAG VALUE" commands answered from ProjectorState,
- * "ERR" for anything else) and the Hello replies on UDP 3629.
+ * "ERR" for anything else; the end of an automatic correction is pushed as IMEVENT=2D to every
+ * logged-in session) and the Hello replies on UDP 3629.
  */
 using System;
 using System.Collections.Generic;
@@ -26,6 +27,8 @@ namespace GaldaLix.Stubs.Projector
         private readonly ProjectorState State;
         private readonly TcpServer Tcp;
         private readonly Socket Udp;
+        /// <summary>Logged-in sessions, for the events pushed to them.</summary>
+        private readonly List<Stream> Sessions = new List<Stream>();
 
         public EscVpNetServer(IPAddress address, ProjectorState state)
         {
@@ -200,12 +203,62 @@ namespace GaldaLix.Stubs.Projector
 
         private void ServeCommands(NetworkStream stream)
         {
-            string command;
-            while ((command = TcpServer.ReadLine(stream)) != null)
+            lock (Sessions) { Sessions.Add(stream); }
+            try
             {
-                byte[] data = Encoding.ASCII.GetBytes(Answer(command.Trim()));
-                stream.Write(data, 0, data.Length);
+                string command;
+                while ((command = TcpServer.ReadLine(stream)) != null)
+                {
+                    Write(stream, Answer(command.Trim()));
+                }
             }
+            finally
+            {
+                lock (Sessions) { Sessions.Remove(stream); }
+            }
+        }
+
+        private static void Write(Stream stream, string text)
+        {
+            byte[] data = Encoding.ASCII.GetBytes(text);
+            lock (stream) { stream.Write(data, 0, data.Length); }
+        }
+
+        /// <summary>Sends an event the projector raises by itself to every logged-in session.</summary>
+        private void Push(string line)
+        {
+            lock (Sessions)
+            {
+                foreach (Stream session in Sessions)
+                {
+                    try { Write(session, line + "\r:"); } catch (IOException) { }
+                }
+            }
+        }
+
+        /// <summary>Starts an automatic correction of an IMACSTATUS type: only on a projector that is on and has it,
+        /// one run at a time.</summary>
+        private bool StartCorrection(string type)
+        {
+            lock (State)
+            {
+                bool running;
+                if (State.Power != 0x03 || !State.Corrections.TryGetValue(type, out running) || running) { return false; }
+                State.Corrections[type] = true;
+            }
+            EndCorrectionLater(type, State.CorrectionMilliseconds);
+            return true;
+        }
+
+        /// <summary>Ends a running correction after a while and pushes IMEVENT=2D TYPE 00 (the event calls refresh mode 05).</summary>
+        private void EndCorrectionLater(string type, int milliseconds)
+        {
+            new Thread(() =>
+            {
+                Thread.Sleep(milliseconds);
+                lock (State) { State.Corrections[type] = false; }
+                Push(string.Format("IMEVENT=2D {0} 00", type == "04" ? "05" : type));
+            }) { IsBackground = true }.Start();
         }
 
         /// <summary>Answer one command line (without its CR).</summary>
@@ -216,14 +269,20 @@ namespace GaldaLix.Stubs.Projector
             int q = command.IndexOf('?');
             if (q >= 0)
             {
-                string value = Query(command.Substring(0, q).Trim(), command.Substring(q + 1).Trim());
-                return value == null ? Error : command.Substring(0, q).Trim() + "=" + value + "\r:";
+                string tag = command.Substring(0, q).Trim(), argument = command.Substring(q + 1).Trim();
+                State.ReloadErrorFile();
+                State.Logs.Record(State);
+                string report = State.Logs.Answer(State, tag, argument);
+                if (report != null) { return report + "\r:"; }
+                string value = Query(tag, argument);
+                return value == null ? Error : tag + "=" + value + "\r:";
             }
             string[] parts = command.Split(new[] { ' ' }, 2);
             string param = parts.Length > 1 ? parts[1].Trim() : string.Empty;
             switch (parts[0])
             {
                 case "PWR":
+                case "IMPWR":
                     if (param == "ON") { State.Power = 0x03; return ":"; }
                     if (param == "OFF") { State.Power = 0x01; return ":"; }
                     return Error;
@@ -238,14 +297,50 @@ namespace GaldaLix.Stubs.Projector
                         return ":";
                     }
                     return Error;
+                case "SPOWER":
+                    if (param == "ON" || param == "OFF") { State.SmartPower = param == "ON"; return ":"; }
+                    if (param == "00" || param == "01") { State.SmartPowerMode = param; return ":"; }
+                    return Error;
+                case "IMLIGHTCALIB": return StartCorrection("01") ? ":" : Error;
+                case "IMCOLORCALIB": return StartCorrection("02") ? ":" : Error;
+                case "IMMULTIPJFUNC": return param == "02 01" && StartCorrection("03") ? ":" : Error;
+                case "IMSTOPREFRESH":
+                    lock (State)
+                    {
+                        bool refreshing;
+                        if (!State.Corrections.TryGetValue("04", out refreshing) || !refreshing) { return Error; }
+                    }
+                    EndCorrectionLater("04", 1000);     // the stop comes a moment after the reply, as an event of its own
+                    return ":";
                 default:
                     return Error;
             }
         }
 
+        /// <summary>A temperature as IMAIRTEMP/IMMAXOPTEMP give it: hex in half-degree steps.</summary>
+        private static string HalfDegrees(double celsius)
+        {
+            return ((int)Math.Round(celsius * 2)).ToString("X2");
+        }
+
+        /// <summary>IMFUNC? ITEM: 0C the screen (2) and colour (4) corrections as a decimal sum; 0E light source and
+        /// 11 refresh mode "01" or "00"; 0F and 10 the power-supply voltage and intake air logs, which it keeps.</summary>
+        private string Function(string item)
+        {
+            Func<string, bool> has = State.Corrections.ContainsKey;
+            switch (item)
+            {
+                case "0C": return ((has("03") ? 2 : 0) | (has("02") ? 4 : 0)).ToString("D2");
+                case "0E": return has("01") ? "01" : "00";
+                case "11": return has("04") ? "01" : "00";
+                case "0F":
+                case "10": return "01";
+                default: return null;
+            }
+        }
+
         private string Query(string tag, string argument)
         {
-            State.ReloadErrorFile();
             switch (tag)
             {
                 case "PWR": return State.Power.ToString("X2");
@@ -258,6 +353,21 @@ namespace GaldaLix.Stubs.Projector
                 case "NWMAC": return State.Mac.Replace(":", "");
                 case "NWPNAME": return State.Name;
                 case "MBSTATUS": return State.MBStatus == null ? null : State.MBStatus();
+                case "IMNWPNAME": return State.Name;
+                case "PJINFO": return State.Model;
+                case "LSTYPE": return State.LightSource;
+                case "SOURCELIST": return string.Join(" ", State.Sources.Select(s => s.Key + " " + s.Value));
+                case "IMAIRTEMP": return HalfDegrees(State.AirTemp);
+                case "IMMAXOPTEMP": return HalfDegrees(State.MaxOperatingTemp);
+                case "IMFUNC": return Function(argument);
+                case "IMACSTATUS":
+                    bool running;
+                    lock (State)
+                    {
+                        if (!State.Corrections.TryGetValue(argument, out running)) { return null; }
+                    }
+                    // 00 ready, 01 running, 02 not possible now (the projector is not on)
+                    return argument + " " + (running ? "01" : State.Power == 0x03 ? "00" : "02");
                 default: return null;
             }
         }

@@ -3,8 +3,11 @@
  *   ProjectorStandIn.exe 127.0.0.x [--password PW] [--v1] [--name NAME] [--imtype N] [--serial SNO]
  *                        [--mac MAC] [--power HEX] [--source HEX] [--lamp HOURS]
  *                        [--warning HEX] [--abnormal HEX] [--error-file PATH] [--http-port N]
+ *                        [--package N] [--custom CC] [--air-temp CELSIUS]
  * The error file holds "WARNING ABNORMAL" in hex and is read again before each status reply, so
- * error states can be changed while it runs. Runs until Enter is pressed or the input ends.
+ * error states can be changed while it runs. The package number and custom code are those of the
+ * installed firmware (with the serial's first four characters they name it to the update web
+ * server). Runs until Enter is pressed or the input ends.
  */
 using System;
 using System.Globalization;
@@ -44,6 +47,9 @@ namespace GaldaLix.Stubs.Projector
                     case "--abnormal": state.Abnormal = uint.Parse(value, NumberStyles.HexNumber); break;
                     case "--error-file": state.ErrorFile = value; break;
                     case "--http-port": standIn.HttpPort = int.Parse(value); break;
+                    case "--package": state.Package = value; break;
+                    case "--custom": state.Custom = value; break;
+                    case "--air-temp": state.AirTemp = double.Parse(value, CultureInfo.InvariantCulture); break;
                     default: Console.Error.WriteLine("unknown option " + args[i - 1]); return 2;
                 }
             }

@@ -3,8 +3,11 @@
  * changes this object; tests and the command line set it directly.
  */
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Threading;
 
 namespace GaldaLix.Stubs.Projector
@@ -29,6 +32,27 @@ namespace GaldaLix.Stubs.Projector
         public string Serial = "SI0000000001";
         public string Mac = "02:00:00:00:00:01";
         public int IMType = 54;
+        /// <summary>LSTYPE: "00" lamp, "01" laser.</summary>
+        public string LightSource = "00";
+        /// <summary>SOURCELIST: the inputs this projector has, by ESC/VP.net source code, with their names (no spaces).</summary>
+        public Dictionary<string, string> Sources = new Dictionary<string, string> { { "10", "Computer1" }, { "30", "HDMI1" }, { "A0", "HDMI2" } };
+        /// <summary>Intake air temperature and the highest operating temperature of the model (°C, half-degree steps).</summary>
+        public double AirTemp = 25.0;
+        public double MaxOperatingTemp = 40.0;
+        public int OperationHours = 1500;
+        /// <summary>Standby setting: SPOWER ON|OFF and SPOWER 00|01 (automatic power-saving switch).</summary>
+        public bool SmartPower = false;
+        public string SmartPowerMode = "00";
+        /// <summary>The automatic corrections this projector has, by IMACSTATUS type ("01" light source, "02" colour,
+        /// "03" screen, "04" refresh mode), and whether each runs now; a run lasts CorrectionMilliseconds.</summary>
+        public Dictionary<string, bool> Corrections = new Dictionary<string, bool> { { "02", false }, { "03", false } };
+        public int CorrectionMilliseconds = 3000;
+        /// <summary>Installed firmware: the version (revision), package number and custom code getProjectorInfo reports.</summary>
+        public string Revision = "1.00";
+        public string Package = "100";
+        public string Custom = "01";
+        /// <summary>The projector's own logs (LOGINFO, GETLOG, SMACLOG, SMTEMPHIST, the Android log).</summary>
+        public readonly ProjectorLogs Logs = new ProjectorLogs();
         /// <summary>Password of ESC/VP.net, PJLink and the web pages; empty = none.</summary>
         public string Password = string.Empty;
         /// <summary>User name of the web pages: the one the program sends (MonitorCommunicationMgr.Web_UserName).</summary>
@@ -56,6 +80,8 @@ namespace GaldaLix.Stubs.Projector
         public int SmfUpdateState = 0;
         /// <summary>Last firmware file received over HTTP (projector or SMF upload).</summary>
         public byte[] ReceivedFirmware = null;
+        /// <summary>The SMF box's Android log: null while none was asked for, empty while it is made, then the zip.</summary>
+        public byte[] AndroidLog = null;
 
         public int HelloIMType
         {
@@ -74,6 +100,28 @@ namespace GaldaLix.Stubs.Projector
                 UpdateState = downloadMode ? "IDLING" : "STANDBY";
                 DownloadMode = downloadMode;
             }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Writes the last received firmware file. Without the maker's library the program analyses a firmware
+        /// file as a zip whose META-INF/com/android/metadata entry has a "post-build-incremental" line, dot-separated
+        /// with the build number last (MonitorEngine.SmfFwFileAnalysis); the projector then reports that version, and
+        /// the build number as its package. Other files (e.g. a configuration file) change neither.</summary>
+        public void InstallFirmware()
+        {
+            try
+            {
+                using (ZipArchive zip = new ZipArchive(new MemoryStream(ReceivedFirmware)))
+                using (StreamReader reader = new StreamReader(zip.GetEntry("META-INF/com/android/metadata").Open()))
+                {
+                    string version = reader.ReadToEnd().Split('\n').Select(l => l.Trim().Split(new[] { '=' }, 2))
+                        .Where(kv => kv.Length == 2 && kv[0] == "post-build-incremental").Select(kv => kv[1]).First();
+                    Revision = version;
+                    Package = version.Split('.').Last();
+                }
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public void ReloadErrorFile()

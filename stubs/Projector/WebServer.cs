@@ -1,8 +1,10 @@
 /*
- * Projector stand-in: the projector's HTTP pages (port 80: /nwupdate/cgi-bin/nwdownload.dll with
- * q=getProjectorInfo, getState, changeState and the firmware upload by POST; Basic or Digest
- * authentication when a password is set) and the SMF box's pages (port 49160: /smf/deviceinfo,
- * /smf/firmupdatestate, /smf/firmupload).
+ * Projector stand-in: the projector's HTTP pages (port 80: the web control page at /,
+ * /nwupdate/cgi-bin/nwdownload.dll with q=getProjectorInfo, getState, changeState and the firmware
+ * upload by POST; Basic or Digest authentication when a password is set, except for the upload in
+ * the download mode, which the program sends without) and the SMF box's pages (port 49160:
+ * /smf/deviceinfo, /smf/firmupdatestate, /smf/firmupload, and the Android log: create_androidlog,
+ * get_androidlogstate, download_androidlog).
  */
 using System;
 using System.Collections.Specialized;
@@ -100,6 +102,26 @@ namespace GaldaLix.Stubs.Projector
                 case "/smf/firmupdatestate":
                     Send(context, "{\"updateState\":" + State.SmfUpdateState + "}");
                     break;
+                case "/smf/create_androidlog":
+                    State.AndroidLog = new byte[0];
+                    new Thread(() =>
+                    {
+                        Thread.Sleep(State.RestartMilliseconds);
+                        State.AndroidLog = State.Logs.AndroidLog(State);
+                    }) { IsBackground = true }.Start();
+                    Send(context, "{}");
+                    break;
+                case "/smf/get_androidlogstate":
+                    // 1 being made, 0 ready, -1 none asked for
+                    byte[] log = State.AndroidLog;
+                    Send(context, "{\"logCreateState\":" + (log == null ? -1 : log.Length == 0 ? 1 : 0) + "}");
+                    break;
+                case "/smf/download_androidlog":
+                    byte[] zip = State.AndroidLog;
+                    if (zip == null || zip.Length == 0) { context.Response.StatusCode = 404; break; }
+                    context.Response.ContentType = "application/zip";
+                    context.Response.OutputStream.Write(zip, 0, zip.Length);
+                    break;
                 case "/smf/firmupload":
                     if (context.Request.HttpMethod != "POST") { context.Response.StatusCode = 405; break; }
                     State.SmfUpdateState = 1;
@@ -115,12 +137,14 @@ namespace GaldaLix.Stubs.Projector
 
         private void HandleProjector(HttpListenerContext context)
         {
-            if (context.Request.Url.AbsolutePath != "/nwupdate/cgi-bin/nwdownload.dll")
+            string path = context.Request.Url.AbsolutePath;
+            if (path != "/" && path != "/nwupdate/cgi-bin/nwdownload.dll")
             {
                 context.Response.StatusCode = 404;
                 return;
             }
-            if (State.Password.Length > 0 && !Authorized(context.Request))
+            bool upload = context.Request.HttpMethod == "POST" && State.DownloadMode;
+            if (State.Password.Length > 0 && !upload && !Authorized(context.Request))
             {
                 context.Response.StatusCode = 401;
                 context.Response.AddHeader("WWW-Authenticate", State.V1Only
@@ -129,6 +153,15 @@ namespace GaldaLix.Stubs.Projector
                 return;
             }
 
+            if (path == "/")
+            {
+                byte[] page = Encoding.UTF8.GetBytes(string.Format(
+                    "<html><head><title>{0}</title></head><body><h1>{0}</h1><p>{1}, serial {2}, firmware {3}</p><p>Power {4:X2}, source {5}</p></body></html>",
+                    WebUtility.HtmlEncode(State.Name), WebUtility.HtmlEncode(State.Model), State.Serial, State.Revision, State.Power, State.Source));
+                context.Response.ContentType = "text/html";
+                context.Response.OutputStream.Write(page, 0, page.Length);
+                return;
+            }
             NameValueCollection query = ParseQuery(context.Request.Url.Query);
             if (context.Request.HttpMethod == "POST")
             {
@@ -142,11 +175,13 @@ namespace GaldaLix.Stubs.Projector
             switch (query["q"])
             {
                 case "getProjectorInfo":
+                    // the MAC in the form NWMAC? gives it, which the program stores and compares with
                     Send(context, string.Format(
                         "{{\"projector\":{{\"feature\":{{\"name\":\"nwdownload\",\"mac\":\"{0}\",\"pjname\":\"{1}\",\"serial\":\"{2}\"," +
+                        "\"package\":\"{4}\",\"custom\":\"{5}\"," +
                         "\"dump\":{{\"available\":\"true\"}},\"version\":{{\"p\":{{\"series\":\"S\",\"model\":\"{1}\"," +
-                        "\"destination\":\"D\",\"e_model\":\"E\",\"revision\":\"1.00\"}}}}}}}}}}",
-                        State.Mac, State.Model, State.Serial));
+                        "\"destination\":\"D\",\"e_model\":\"E\",\"revision\":\"{3}\"}}}}}}}}}}",
+                        State.Mac.Replace(":", ""), State.Model, State.Serial, State.Revision, State.Package, State.Custom));
                     break;
                 case "getState":
                     SendState(context, State.UpdateState == "IDLING" ? IdlingJob() : null);
@@ -158,7 +193,11 @@ namespace GaldaLix.Stubs.Projector
                         // the projector restarts into its download mode
                         case "REBOOT": State.Restart(true); SendState(context, null); break;
                         // it writes the uploaded firmware
-                        case "DOWNLOAD": State.UpdateState = "FINISHED"; SendState(context, null, "DOWNLOADING"); break;
+                        case "DOWNLOAD":
+                            State.InstallFirmware();
+                            State.UpdateState = "FINISHED";
+                            SendState(context, null, "DOWNLOADING");
+                            break;
                         case "EXIT":
                             if (State.UpdateState != "STANDBY") { State.Restart(false); }
                             SendState(context, null, "EXIT");

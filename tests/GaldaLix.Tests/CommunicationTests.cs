@@ -13,6 +13,7 @@ using GaldaLix.Model.Communication.Mail;
 using GaldaLix.Model.Communication.Projector;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
 using GaldaLix.Model.Communication.UpdateWebServer;
+using GaldaLix.Model.Data.DataBase;
 using GaldaLix.Model.Data.info;
 using GaldaLix.Stubs.Smtp;
 using GaldaLix.Stubs.UpdateServer;
@@ -147,6 +148,74 @@ namespace GaldaLix.Tests
             finally
             {
                 engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+
+        [Fact]
+        public void ColourCalibrationIsStartedAndReportedUntilTheProjectorEndsIt()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = StandInTree.Start("127.0.0.71", s => { s.Power = 0x03; s.CorrectionMilliseconds = 4000; });
+            var node = StandInTree.AddProjector(71, pj, PjRegMethod.Unicast);
+            node.IsPJInfoReAcquisition = true;      // "update registration information"
+            // No log collection for the update web server in between (it would hold the connection for a while).
+            engine.DataMgr.EnvironmentInfo.BasicInfo.FWUpdateWebPjLogNotification = false;
+            engine.Communication.Initialize();
+            try
+            {
+                // The registration read learns the corrections; the poll after it, that colour calibration can run.
+                engine.Communication.UpdateProjectorDetailInfo(new List<NodeItemData> { node });
+                Assert.True(SpinWait.SpinUntil(() => node.IsEnableAutoCorrectionType(AutoCorrectionType.Color) && node.AcquiringFlg == AcquiringFlg.Off, 15000));
+                Thread.Sleep(500);
+
+                Assert.True(engine.Communication.RunAutoCorrection(node, AutoCorrectionType.Color));
+                Poll(node);
+                Assert.Equal(NodeItemData.ProcessItem.AutoCorrectionColor, node.ProcessedItem);
+                Assert.False(engine.Communication.RunAutoCorrection(node, AutoCorrectionType.Screen));   // one at a time
+                // The projector reports the end by itself.
+                Assert.True(SpinWait.SpinUntil(() => node.ProcessedItem == NodeItemData.ProcessItem.Non, 15000));
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+
+        [Fact]
+        public void PolledIntakeTemperatureBecomesATemperatureHistoryRow()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = StandInTree.Start("127.0.0.72", s => { s.Power = 0x03; s.AirTemp = 31.5; });
+            var node = StandInTree.AddProjector(72, pj, PjRegMethod.Unicast);
+            node.IsPJInfoReAcquisition = true;
+            // Without LocalDB the temperature store keeps its rows in the queue its writer empties into the database.
+            var storeField = engine.DataMgr.GetType().GetField("TemperatureDataBaseMgr", BindingFlags.NonPublic | BindingFlags.Instance);
+            var store = new TemperatureDataBaseMgr(Path.GetTempPath());
+            store.GetType().GetMethod("InitialieQueue", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(store, null);
+            var rows = (DataBaseDataQueue)store.GetType().GetField("ProjectorTempepratureDatas", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(store);
+            storeField.SetValue(engine.DataMgr, store);
+            engine.DataMgr.EnvironmentInfo.BasicInfo.GetTemperatureInfo = true;
+            engine.Communication.Initialize();
+            try
+            {
+                // The registration read finds the model's temperature limit, so the poll after it asks for the temperature.
+                engine.Communication.UpdateProjectorDetailInfo(new List<NodeItemData> { node });
+                Assert.True(SpinWait.SpinUntil(() => rows.GetDataCount() > 0, 15000));
+
+                Assert.True(rows.GetData(out int key, out object row));
+                var temperature = (TemperatureInfo)((DataBaseMgrItem)row).data;
+                Assert.Equal(72, temperature.ItemID);
+                Assert.Equal(31.5, temperature.Temperature);
+                Assert.Equal(40.0, node.SpecEnvTempMax);
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                storeField.SetValue(engine.DataMgr, null);
                 engine.NodeRootItem.RemoveChild(node);
                 pj.Stop();
             }
