@@ -222,6 +222,63 @@ namespace GaldaLix.Tests
         }
 
         [Fact]
+        public void SavedLogsZipHoldsTheProjectorInfoItsSupportLogsAndItsConfigDump()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = StandInTree.Start("127.0.0.66", s => { s.Power = 0x03; s.Abnormal = (uint)EnumProjectorESCVPnetTrouble.AbnormalityFan; });
+            var node = StandInTree.AddProjector(66, pj, PjRegMethod.Unicast);
+            node.IsPJInfoReAcquisition = true;      // the registration read learns the light source and the dump support
+            string stage = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string zipPath = stage + ".zip";
+            engine.DataMgr.EnvironmentInfo.BasicInfo.FWUpdateWebPjLogNotification = false;   // no log upload holding the connection
+            engine.Communication.Initialize();
+            try
+            {
+                engine.Communication.UpdateProjectorDetailInfo(new List<NodeItemData> { node });
+                Assert.True(SpinWait.SpinUntil(() => node.IsSupportPjConfigDumpData && node.AcquiringFlg == AcquiringFlg.Off, 15000));
+                Thread.Sleep(500);
+
+                // MainWindow.SaveLog's sequence: projector information, support logs, configuration dump, then the zip.
+                var cancel = new CancellationTokenSource();
+                var dbField = engine.DataMgr.GetType().GetField("DataBaseMgr", BindingFlags.NonPublic | BindingFlags.Instance);
+                dbField.SetValue(engine.DataMgr, new DataBaseMgr(stage));     // the password column goes through it (no LocalDB here)
+                Assert.Equal(0, engine.LogSaveProjectorInfo(new List<NodeItemData> { node }, Path.Combine(stage, "ProjectorInfo.csv"), cancel));
+                dbField.SetValue(engine.DataMgr, null);
+                var supportLog = engine.Communication.GetProjectorSupportLog(node, cancel.Token, true, true, true, true);
+                Assert.Equal(ESCVPnetProjectorSupportLog.Status.Success, supportLog.ResultStatus);
+                string serviceLog = string.Empty;
+                Assert.True(supportLog.GetLogServiceLog((ESCVPnetLightSourceType)node.LSType, ref serviceLog));
+                File.WriteAllText(Path.Combine(stage, "ServiceLog.txt"), serviceLog);
+                Assert.True(engine.LogSaveProjectorConfigDumpData(node, Path.Combine(stage, "PJSERVICEDATA.bin"), cancel.Token));
+                Assert.True(Common.Tools.DoZip(stage, zipPath));
+
+                using (var zip = System.IO.Compression.ZipFile.OpenRead(zipPath))
+                {
+                    Func<string, string> read = prefix =>
+                    {
+                        using (var reader = new StreamReader(zip.Entries.Single(e => e.Name.StartsWith(prefix)).Open()))
+                        {
+                            return reader.ReadToEnd();
+                        }
+                    };
+                    string info = read("ProjectorInfo.csv").Split(new[] { "\r\n" }, StringSplitOptions.None)[1];
+                    Assert.Contains(",PJ66,,127.0.0.66,", info);
+                    Assert.Contains("," + pj.State.Serial + ",", info);
+                    Assert.Contains(((uint)EnumProjectorESCVPnetTrouble.AbnormalityFan).ToString("X8"), read("ServiceLog.txt"));
+                    Assert.Contains("SNO=" + pj.State.Serial, read("PJSERVICEDATA"));
+                }
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+                Directory.Delete(stage, true);
+                File.Delete(zipPath);
+            }
+        }
+
+        [Fact]
         public void ErrorOnTheProjectorIsMailedOnceAndItsRecoveryAgain()
         {
             var engine = MonitorEngine.engine;

@@ -353,6 +353,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                             " - File Write.");
 
                         System.IO.File.WriteAllBytes(filePath, responseData);
+                        result = true;
                     }
                 }
                 client.Dispose();
