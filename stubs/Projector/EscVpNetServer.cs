@@ -350,7 +350,7 @@ namespace GaldaLix.Stubs.Projector
                 case "PWSTATUS":
                     return string.Format("{0:X2} {1:X8} {2:X8} {3} {4}", State.Power, State.Warning, State.Abnormal, State.TempLevel, State.FilterLevel);
                 case "SNO": return State.Serial;
-                case "NWMAC": return State.Mac.Replace(":", "");
+                case "NWMAC": return State.Mac;
                 case "NWPNAME": return State.Name;
                 case "MBSTATUS": return State.MBStatus == null ? null : State.MBStatus();
                 case "IMNWPNAME": return State.Name;

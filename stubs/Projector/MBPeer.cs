@@ -153,7 +153,7 @@ namespace GaldaLix.Stubs.Projector
         {
             MemoryStream body = new MemoryStream();
             // record: unique ID (MAC, 6), keyword (16), IP (4)
-            byte[] mac = State.Mac.Split(':', '-').Select(h => Convert.ToByte(h, 16)).ToArray();
+            byte[] mac = Enumerable.Range(0, 6).Select(i => Convert.ToByte(State.Mac.Substring(i * 2, 2), 16)).ToArray();
             body.Write(mac, 0, 6);
             body.Write(new byte[16], 0, 16);
             body.Write(Address.GetAddressBytes(), 0, 4);

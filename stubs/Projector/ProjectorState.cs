@@ -30,7 +30,8 @@ namespace GaldaLix.Stubs.Projector
         public string Model = "Projector Stand-in";
         public string Manufacturer = "Stand-in";
         public string Serial = "SI0000000001";
-        public string Mac = "02:00:00:00:00:01";
+        /// <summary>MAC as NWMAC? gives it (12 hex digits), the form the program stores and compares with.</summary>
+        public string Mac = "020000000001";
         public int IMType = 54;
         /// <summary>LSTYPE: "00" lamp, "01" laser.</summary>
         public string LightSource = "00";

@@ -175,13 +175,12 @@ namespace GaldaLix.Stubs.Projector
             switch (query["q"])
             {
                 case "getProjectorInfo":
-                    // the MAC in the form NWMAC? gives it, which the program stores and compares with
                     Send(context, string.Format(
                         "{{\"projector\":{{\"feature\":{{\"name\":\"nwdownload\",\"mac\":\"{0}\",\"pjname\":\"{1}\",\"serial\":\"{2}\"," +
                         "\"package\":\"{4}\",\"custom\":\"{5}\"," +
                         "\"dump\":{{\"available\":\"true\"}},\"version\":{{\"p\":{{\"series\":\"S\",\"model\":\"{1}\"," +
                         "\"destination\":\"D\",\"e_model\":\"E\",\"revision\":\"{3}\"}}}}}}}}}}",
-                        State.Mac.Replace(":", ""), State.Model, State.Serial, State.Revision, State.Package, State.Custom));
+                        State.Mac, State.Model, State.Serial, State.Revision, State.Package, State.Custom));
                     break;
                 case "getState":
                     SendState(context, State.UpdateState == "IDLING" ? IdlingJob() : null);

@@ -99,7 +99,7 @@ namespace GaldaLix.Tests
             try
             {
                 Poll(node);             // found by its IP and taken in once
-                Assert.True(SpinWait.SpinUntil(() => node.RegMethod == PjRegMethod.Unicast, 15000));
+                Assert.Equal(PjRegMethod.Unicast, node.RegMethod);
                 Assert.Equal("SN-64", node.SerialNumberRegistered);
                 Poll(node);
                 Assert.False(node.IsNotifyReplaceEquipment());
@@ -135,7 +135,7 @@ namespace GaldaLix.Tests
             try
             {
                 Poll(node);
-                Assert.True(SpinWait.SpinUntil(() => node.PJLinkClass == 2, 15000));
+                Assert.Equal(2, node.PJLinkClass);
                 Assert.Equal(pj.State.Model, node.ModelNumber);
 
                 ProjectorClientEvent result = null;
@@ -166,9 +166,8 @@ namespace GaldaLix.Tests
             try
             {
                 // The registration read learns the corrections; the poll after it, that colour calibration can run.
-                engine.Communication.UpdateProjectorDetailInfo(new List<NodeItemData> { node });
-                Assert.True(SpinWait.SpinUntil(() => node.IsEnableAutoCorrectionType(AutoCorrectionType.Color) && node.AcquiringFlg == AcquiringFlg.Off, 15000));
-                Thread.Sleep(500);
+                Poll(node);
+                Assert.True(node.IsEnableAutoCorrectionType(AutoCorrectionType.Color));
 
                 Assert.True(engine.Communication.RunAutoCorrection(node, AutoCorrectionType.Color));
                 Poll(node);
@@ -234,9 +233,8 @@ namespace GaldaLix.Tests
             engine.Communication.Initialize();
             try
             {
-                engine.Communication.UpdateProjectorDetailInfo(new List<NodeItemData> { node });
-                Assert.True(SpinWait.SpinUntil(() => node.IsSupportPjConfigDumpData && node.AcquiringFlg == AcquiringFlg.Off, 15000));
-                Thread.Sleep(500);
+                Poll(node);
+                Assert.True(node.IsSupportPjConfigDumpData);
 
                 // MainWindow.SaveLog's sequence: projector information, support logs, configuration dump, then the zip.
                 var cancel = new CancellationTokenSource();

@@ -173,7 +173,7 @@ namespace GaldaLix.Tests
                     HTTPProjectorInfo info;
                     Assert.True(client.GetProjectorInfo(out info), auth.ToString());
                     Assert.Equal("SN-25", info.Serial);
-                    Assert.Equal(standIn.State.Mac.Replace(":", ""), info.Mac);
+                    Assert.Equal(standIn.State.Mac, info.Mac);
                 }
                 var refused = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.25", 54, standIn.State.WebUser, "nope", HTTPAuthenticate.Type.Digest);
                 HTTPProjectorInfo none;
@@ -200,7 +200,7 @@ namespace GaldaLix.Tests
                     writer.Write("pre-device=SMF-STANDIN\npost-build-incremental=1.2.3.4\n");
                 }
                 var client = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.26", 54, standIn.State.WebUser, "", HTTPAuthenticate.Type.Non);
-                int result = client.FirmwareUpdateExecution(standIn.State.Mac.Replace(":", ""), standIn.State.Serial, "", file, FWFileKind.SmfFwFile, CancellationToken.None, null);
+                int result = client.FirmwareUpdateExecution(standIn.State.Mac, standIn.State.Serial, "", file, FWFileKind.SmfFwFile, CancellationToken.None, null);
 
                 Assert.Equal((int)HTTPResult.SUCCESS, result);
                 Assert.Equal(File.ReadAllBytes(file), standIn.State.ReceivedFirmware);

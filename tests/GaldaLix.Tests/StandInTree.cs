@@ -39,7 +39,7 @@ namespace GaldaLix.Tests
             info.projectorInfo.Protocol = PjProtocol.EscVp;
             info.projectorInfo.RegMethod = regMethod;
             info.projectorInfo.Password = string.Empty;
-            info.projectorInfo.MacAddress = pj.State.Mac.Replace(":", "");     // as NWMAC? gives it
+            info.projectorInfo.MacAddress = pj.State.Mac;
             info.projectorInfo.SerialNumber = pj.State.Serial;
             info.projectorInfo.IMType = pj.State.IMType;
             setUp?.Invoke(info);
