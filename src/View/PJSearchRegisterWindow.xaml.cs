@@ -231,6 +231,8 @@ namespace GaldaLix.View
             newItem.projectorInfo.IpAddress = ipAddress;
             newItem.projectorInfo.Port = port;
             newItem.projectorInfo.ProjectorName = name;
+            // PJLinkは初回ポーリングで登録情報を取得する(登録情報の更新と同じ)
+            newItem.projectorInfo.IsPJInfoReAcquisition = (protocol == PjProtocol.PJLink);
 
             node = MainWindow.NodeItemAddProjector(newItem, ParentID);
             MainWindow.NodeItemWriteDatabase(node);

@@ -56,8 +56,6 @@ namespace GaldaLix.Stubs.Projector
         public readonly ProjectorLogs Logs = new ProjectorLogs();
         /// <summary>Password of ESC/VP.net, PJLink and the web pages; empty = none.</summary>
         public string Password = string.Empty;
-        /// <summary>User name of the web pages: the one the program sends (MonitorCommunicationMgr.Web_UserName).</summary>
-        public string WebUser = "EPSONWEB";
         /// <summary>Only ESC/VP.net version 1 (plain password, HTTP Basic).</summary>
         public bool V1Only = false;
         /// <summary>If set, "WARNING ABNORMAL" (hex) is read from this file before each status reply.</summary>

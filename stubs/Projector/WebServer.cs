@@ -251,7 +251,8 @@ namespace GaldaLix.Stubs.Projector
             }
         }
 
-        /// <summary>Basic: user and password (the password as the client cuts it, 15 characters); Digest (RFC 2617, MD5).</summary>
+        /// <summary>The password only, with the user name the request carries. Basic: the password as the client cuts it
+        /// (15 characters); Digest (RFC 2617, MD5).</summary>
         private bool Authorized(HttpListenerRequest request)
         {
             string header = request.Headers["Authorization"];
@@ -261,7 +262,8 @@ namespace GaldaLix.Stubs.Projector
             {
                 string pair = Encoding.ASCII.GetString(Convert.FromBase64String(header.Substring(6).Trim()));
                 string basicPassword = password.Length > 15 ? password.Substring(0, 15) : password;
-                return pair == State.WebUser + ":" + basicPassword;
+                int colon = pair.IndexOf(':');
+                return colon >= 0 && pair.Substring(colon + 1) == basicPassword;
             }
             if (!header.StartsWith("Digest ", StringComparison.OrdinalIgnoreCase) || State.V1Only) { return false; }
             var values = header.Substring(7).Split(',')
@@ -277,7 +279,7 @@ namespace GaldaLix.Stubs.Projector
             values.TryGetValue("nc", out nc);
             values.TryGetValue("cnonce", out cnonce);
             values.TryGetValue("qop", out qop);
-            if (user != State.WebUser || nonce != Nonce) { return false; }
+            if (nonce != Nonce) { return false; }
             string ha1 = MD5Hex(user + ":" + Realm + ":" + password);
             string ha2 = MD5Hex(request.HttpMethod + ":" + uri);
             string expected = qop == "auth"

@@ -425,10 +425,10 @@ namespace GaldaLix.Tests
             };
             try
             {
-                Poll(node);                                         // the first poll asks for the config log
-                engine.FWUpdateWebLogCollectionGetProjectorStatusLog();     // the dispatcher's daily round
+                engine.FWUpdateWebLogCollectionGetProjectorStatusLog();     // the dispatcher's daily round, due at start
                 Assert.False(node.IsNotifyWebLogCollectionStatusLog);
                 Assert.Equal("1234", (string)device("status")["UsageInfo"]["TotalLampHours"]);
+                Poll(node);                                         // the first poll asks for the config log
                 Assert.Equal("1234", (string)device("config")["UsageInfo"]["TotalLampHours"]);
 
                 pj.State.Abnormal = (uint)EnumProjectorESCVPnetTrouble.AbnormalityFan;

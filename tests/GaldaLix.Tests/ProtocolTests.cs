@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using GaldaLix.Model;
 using GaldaLix.Model.Communication.Projector;
 using GaldaLix.Model.Communication.Projector.Common;
 using GaldaLix.Model.Communication.Projector.ESCVPnet;
@@ -169,13 +170,13 @@ namespace GaldaLix.Tests
             {
                 foreach (var auth in new[] { HTTPAuthenticate.Type.Digest, HTTPAuthenticate.Type.Basic })
                 {
-                    var client = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.25", 54, standIn.State.WebUser, "webpass", auth);
+                    var client = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.25", 54, MonitorEngine.engine.Communication.Web_UserName, "webpass", auth);
                     HTTPProjectorInfo info;
                     Assert.True(client.GetProjectorInfo(out info), auth.ToString());
                     Assert.Equal("SN-25", info.Serial);
                     Assert.Equal(standIn.State.Mac, info.Mac);
                 }
-                var refused = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.25", 54, standIn.State.WebUser, "nope", HTTPAuthenticate.Type.Digest);
+                var refused = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.25", 54, MonitorEngine.engine.Communication.Web_UserName, "nope", HTTPAuthenticate.Type.Digest);
                 HTTPProjectorInfo none;
                 Assert.False(refused.GetProjectorInfo(out none));
                 // MonitorCommunicationMgr falls back from Digest to Basic on exactly this code.
@@ -199,7 +200,7 @@ namespace GaldaLix.Tests
                 {
                     writer.Write("pre-device=SMF-STANDIN\npost-build-incremental=1.2.3.4\n");
                 }
-                var client = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.26", 54, standIn.State.WebUser, "", HTTPAuthenticate.Type.Non);
+                var client = new HttpFWUpdateClient(HttpFWUpdateClient.FwUpdateType.PjFwUpdate, "127.0.0.26", 54, MonitorEngine.engine.Communication.Web_UserName, "", HTTPAuthenticate.Type.Non);
                 int result = client.FirmwareUpdateExecution(standIn.State.Mac, standIn.State.Serial, "", file, FWFileKind.SmfFwFile, CancellationToken.None, null);
 
                 Assert.Equal((int)HTTPResult.SUCCESS, result);

@@ -348,6 +348,29 @@ namespace GaldaLix.Model.Communication.Projector
         /// <param name="resultCommand">プロジェクタの結果事象</param>
         public void Send(string FUNC_NAME, List<ESCVPnetCommandControlEvent.EventKind> eventList, ref ProjectorClientEvent resultCommand)
         {
+            if (!ConnectESCVPnet(FUNC_NAME, ref resultCommand))
+            {
+                return;
+            }
+            Send(eventList, ref resultCommand);
+
+            // 正常に送受信できればTimerを開始して一定間隔で処理を行う
+            if (0 == resultCommand.Status)
+            {
+                TimerKeepConnectionStart();
+            }
+            else
+            {
+                Tools.DebugLog(FUNC_NAME, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE,
+                                "- Send Failed[{0}].", resultCommand.Status);
+            }
+        }
+        /// <summary>未接続ならESC/VP.netプロトコルで接続</summary>
+        /// <param name="FUNC_NAME">呼出しメソッド名</param>
+        /// <param name="resultCommand">プロジェクタの結果事象(接続失敗時はエラーを設定)</param>
+        /// <returns>接続済みならtrue</returns>
+        private bool ConnectESCVPnet(string FUNC_NAME, ref ProjectorClientEvent resultCommand)
+        {
             ESCVPnetClient.ErrorCodeESCVPnet retError = ESCVPnetClient.ErrorCodeESCVPnet.Success;
             if(ESCVPnet.Status == ESCVPnetClientStatus.StatusDissconnect)
             {
@@ -370,21 +393,10 @@ namespace GaldaLix.Model.Communication.Projector
                         resultCommand.Status = ProjectorClientBase.ErrorCode.ErrorNetworkAuth;
                     }
 
-                    return;
+                    return false;
                 }
             }
-            Send(eventList, ref resultCommand);
-
-            // 正常に送受信できればTimerを開始して一定間隔で処理を行う
-            if (0 == resultCommand.Status)
-            {
-                TimerKeepConnectionStart();
-            }
-            else
-            {
-                Tools.DebugLog(FUNC_NAME, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE,
-                                "- Send Failed[{0}].", resultCommand.Status);
-            }
+            return true;
         }
         /// <summary>プロジェクタコマンド送信(ESC/VP.net用)</summary>
         /// <param name="eventList">プロジェクタ設定事象リスト</param>
@@ -587,6 +599,10 @@ namespace GaldaLix.Model.Communication.Projector
             if (0 >= eventList.Count)
             {
                 resultCommand.Status = ProjectorClientBase.ErrorCode.ErrorArgument;
+                return;
+            }
+            if (!ConnectESCVPnet(FUNC_NAME, ref resultCommand))
+            {
                 return;
             }
 
