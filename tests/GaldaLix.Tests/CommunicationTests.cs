@@ -425,10 +425,12 @@ namespace GaldaLix.Tests
             };
             try
             {
-                engine.FWUpdateWebLogCollectionGetProjectorStatusLog();     // the dispatcher's daily round, due at start
+                engine.FWUpdateWebLogCollectionGetProjectorStatusLog();     // the dispatcher's daily round, due at start,
+                Poll(node);                                         // meets the first poll
+                Assert.False(node.IsErrorInformationNetworkError());
                 Assert.False(node.IsNotifyWebLogCollectionStatusLog);
                 Assert.Equal("1234", (string)device("status")["UsageInfo"]["TotalLampHours"]);
-                Poll(node);                                         // the first poll asks for the config log
+                Poll(node);                                         // the first poll that reads the power asks for the config log
                 Assert.Equal("1234", (string)device("config")["UsageInfo"]["TotalLampHours"]);
 
                 pj.State.Abnormal = (uint)EnumProjectorESCVPnetTrouble.AbnormalityFan;

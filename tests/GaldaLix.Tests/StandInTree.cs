@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Threading;
 using GaldaLix.Model;
 using GaldaLix.Model.Data.info;
 using GaldaLix.Stubs.Projector;
@@ -10,6 +11,14 @@ namespace GaldaLix.Tests
     /// <summary>Starts projector stand-ins and puts them into the engine's tree as watched ESC/VP.net projectors.</summary>
     internal static class StandInTree
     {
+        /// <summary>Mono completes socket connects and reads, and fires timers, on worker-pool threads, and adds threads past
+        /// the pool's minimum only slowly; while the engine's loops and the requests' waits hold the pool, a connect could
+        /// outlast its 2 s limit.</summary>
+        static StandInTree()
+        {
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         /// <summary>A projector stand-in on a loopback address, started with the state set up.</summary>
         public static ProjectorStandIn Start(string ip, Action<ProjectorState> setUp)
         {

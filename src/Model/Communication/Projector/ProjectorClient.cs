@@ -372,6 +372,8 @@ namespace GaldaLix.Model.Communication.Projector
         private bool ConnectESCVPnet(string FUNC_NAME, ref ProjectorClientEvent resultCommand)
         {
             ESCVPnetClient.ErrorCodeESCVPnet retError = ESCVPnetClient.ErrorCodeESCVPnet.Success;
+            // 確認と接続を一体で行い、同時の要求は先の接続を待つ
+            lock (ESCVPnet)
             if(ESCVPnet.Status == ESCVPnetClientStatus.StatusDissconnect)
             {
                 // ESC/VP.netプロトコルで接続
