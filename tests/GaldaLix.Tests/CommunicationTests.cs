@@ -90,6 +90,26 @@ namespace GaldaLix.Tests
         }
 
         [Fact]
+        public void RegisteringAWatchedProjectorAgainHandsBackItsClient()
+        {
+            var engine = MonitorEngine.engine;
+            var pj = StandInTree.Start("127.0.0.67", s => { });
+            var node = StandInTree.AddProjector(67, pj, PjRegMethod.Unicast);
+            engine.Communication.Initialize();
+            try
+            {
+                var client = engine.Communication.RegisterWatchProjector(node);     // as the round and the first poll both do
+                Assert.Same(client, engine.Communication.RegisterWatchProjector(node));
+            }
+            finally
+            {
+                engine.Communication.UnInitialize();
+                engine.NodeRootItem.RemoveChild(node);
+                pj.Stop();
+            }
+        }
+
+        [Fact]
         public void NewProjectorIsTakenInWithItsSerialAndAReplacedOneIsFlaggedUntilItsSerialIsTaken()
         {
             var engine = MonitorEngine.engine;

@@ -184,6 +184,7 @@ namespace GaldaLix.Model.Communication
                                         LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR,
                                         LOG_LEVEL.LOG_LEVEL_TRACE,
                                         "- WatchProjectors.ContainsKey");
+                        return WatchProjectors[item.ID];
                     }
 
                     pjClient = new ProjectorClient(item.ID, new ESCVPnetClient(IPAddress.Parse(item.IpAddress), item.Password));
