@@ -430,7 +430,9 @@ namespace GaldaLix.Common
                     Int32 size = writeByte.Length;
                     if (LogLineSize < size) size = LogLineSize;
 
-                    accessor.WriteArray(writePos, writeByte, 0, size);
+                    byte[] lineByte = new byte[LogLineSize];
+                    Array.Copy(writeByte, lineByte, size);
+                    accessor.WriteArray(writePos, lineByte, 0, LogLineSize);
                     accessor.Write(position, ++index);
                 }
             }
@@ -447,6 +449,8 @@ namespace GaldaLix.Common
         {
             try
             {
+                lock (lockOutput)
+                {
                 tempString.Clear();
                 tempString.AppendFormat("----- {0} Exception -----", title);
                 tempString.AppendLine();
@@ -468,6 +472,7 @@ namespace GaldaLix.Common
                 tempString.AppendFormat("---------------------------------------");
 
                 this.DebugLog(kind, funcName, tempString.ToString());
+                }
             }
             catch
             {
