@@ -472,10 +472,10 @@ namespace GaldaLix.Common
             try
             {
 
-                result = Regex.Replace(input, @"(?<celsius>\d?)C", "${celsius}℃");
+                result = Regex.Replace(input, @"(?<celsius>\d)C", "${celsius}℃");
                 result = Regex.Replace(result, @"(?<celsius>\d\d?)C", "${celsius}℃");
                 result = Regex.Replace(result, @"(?<celsius>\d\d\d?)C", "${celsius}℃");
-                result = Regex.Replace(result, @"(?<fahrenheit>\d?)F", "${fahrenheit}℉");
+                result = Regex.Replace(result, @"(?<fahrenheit>\d)F", "${fahrenheit}℉");
                 result = Regex.Replace(result, @"(?<fahrenheit>\d\d?)F", "${fahrenheit}℉");
                 result = Regex.Replace(result, @"(?<fahrenheit>\d\d\d?)F", "${fahrenheit}℉");
             }
