@@ -128,7 +128,7 @@ namespace GaldaLix.Model.Common
                     isEqual = false;
                     foreach (var networkInfo in networkIpInfoList)
                     {
-                        if (selectIpAddr.Equals(networkInfo.IpV4.IpAddr))
+                        if (networkInfo.IpV4 != null && selectIpAddr.Equals(networkInfo.IpV4.IpAddr))
                         {
                             ipAddrSubnetMask = networkInfo.IpV4.SubnetMask;
                             ipAddrGateway = networkInfo.IpV4.Gateway;
