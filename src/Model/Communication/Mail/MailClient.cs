@@ -77,29 +77,33 @@ namespace GaldaLix.Model.Communication.Mail
                 MailAddress fromAddress = new MailAddress(addressFrom);
                 MailAddress toAddress   = new MailAddress(addressTo);
 
-                MailMessage mailMessage = new MailMessage(fromAddress, toAddress);
-                mailMessage.Subject = sendData.Subject;            // 件名をセット
-                mailMessage.Body    = sendData.Body;               // 本文をセット
-
-                SmtpClient smtpClient = new SmtpClient(ServerAddress, ServerPort);
-                smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
-
-                if (SmptAuth.EnableSmtpAuth)
+                using (MailMessage mailMessage = new MailMessage(fromAddress, toAddress))
                 {
-                    // 認証情報を要求された
-                    smtpClient.Credentials = new NetworkCredential(SmptAuth.UserName, SmptAuth.Password);
-                }
+                    mailMessage.Subject = sendData.Subject;            // 件名をセット
+                    mailMessage.Body    = sendData.Body;               // 本文をセット
 
-                if (EnableSSL)
-                {
-                    // SSLを使用する
-                    smtpClient.EnableSsl = true;
-                }
-                Tools.DebugLog(LOG_TYPE.LOG_TYPE_MAIL, LOG_LEVEL.LOG_LEVEL_TRACE, String.Format("MailClient.SendMail SendTo[{0}]", addressTo));
+                    using (SmtpClient smtpClient = new SmtpClient(ServerAddress, ServerPort))
+                    {
+                        smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
 
-                // 送信
-                smtpClient.Send(mailMessage);
-                smtpClient.Dispose();
+                        if (SmptAuth.EnableSmtpAuth)
+                        {
+                            // 認証情報を要求された
+                            smtpClient.Credentials = new NetworkCredential(SmptAuth.UserName, SmptAuth.Password);
+                        }
+
+                        if (EnableSSL)
+                        {
+                            // SSLを使用する
+                            smtpClient.EnableSsl = true;
+                        }
+                        Tools.DebugLog(LOG_TYPE.LOG_TYPE_MAIL, LOG_LEVEL.LOG_LEVEL_TRACE, String.Format("MailClient.SendMail SendTo[{0}]", addressTo));
+
+                        // 送信
+                        smtpClient.Send(mailMessage);
+                        smtpClient.Dispose();
+                    }
+                }
             }
             catch (SmtpException ex)
             {
