@@ -73,7 +73,13 @@ namespace GaldaLix.Model.Communication.Mail
 
                             List<Task<int>> sendAsyncTasks = new List<Task<int>>();
 
-                            foreach (MailSendItem item in SendMailTasks)
+                            List<MailSendItem> sendItems;
+                            lock (SendMailTasks)
+                            {
+                                sendItems = new List<MailSendItem>(SendMailTasks);
+                            }
+
+                            foreach (MailSendItem item in sendItems)
                             {
                                 Task<int> task = Task.Run(() => asyncFuncParam(item));
                                 sendAsyncTasks.Add(task);
@@ -83,7 +89,10 @@ namespace GaldaLix.Model.Communication.Mail
                             Task.WaitAll(sendAsyncTasks.ToArray());
                             Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "MailSendThread - Send End.");
 
-                            SendMailTasks.Clear();
+                            lock (SendMailTasks)
+                            {
+                                SendMailTasks.RemoveRange(0, sendItems.Count);
+                            }
                         }
                         catch (Exception e)
                         {
@@ -115,9 +124,10 @@ namespace GaldaLix.Model.Communication.Mail
 
             IsThreadExit = true;
 
-            if (CancelTokenThreadExit != null)
+            CancellationTokenSource cancelSource = CancelTokenThreadExit;
+            if (cancelSource != null)
             {
-                CancelTokenThreadExit.Cancel();
+                try { cancelSource.Cancel(); } catch (ObjectDisposedException) { }
             }
         }
 
@@ -128,7 +138,10 @@ namespace GaldaLix.Model.Communication.Mail
         /// <returns>結果</returns>
         public bool AddSendMailData(MailSendItem item)
         {
-            SendMailTasks.Add(item);
+            lock (SendMailTasks)
+            {
+                SendMailTasks.Add(item);
+            }
             return true;
         }
     }
