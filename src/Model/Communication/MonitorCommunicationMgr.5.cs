@@ -147,7 +147,7 @@ namespace GaldaLix.Model.Communication
                                     string jsonString = "IMMSMINFO={\"items\":[";
                                     foreach (SMFDeviceInfoData dataItem in smfDevice.DeviceInfos)
                                     {
-                                        jsonString += "[\"" + dataItem.TagObject.Trim() + "\",\"" + dataItem.NameObject.Trim() + "\",\"" + (string.IsNullOrEmpty(dataItem.ValueObject.Trim()) ? "--" : dataItem.ValueObject.Trim()) + "\"],";
+                                        jsonString += "[\"" + dataItem.TagObject.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",\"" + dataItem.NameObject.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",\"" + (string.IsNullOrEmpty(dataItem.ValueObject.Trim()) ? "--" : dataItem.ValueObject.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"")) + "\"],";
                                     }
                                     jsonString += "]}";
                                     jsonString = jsonString.Replace("],]}", "]]}");
