@@ -581,6 +581,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
             }
             catch
             {
+                errorRetrun = ErrorCodeESCVPnet.ESCVPnetError;
             }
             return errorRetrun;
         }
