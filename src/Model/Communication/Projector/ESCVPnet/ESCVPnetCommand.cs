@@ -712,7 +712,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
             Forbidden = 0x43,
             RequestNotAllowed = 0x45,
 
-            ServiceUnavailable = 53,
+            ServiceUnavailable = 0x53,
             ProtocolVersionNotSupported = 0x55,
         }
 
