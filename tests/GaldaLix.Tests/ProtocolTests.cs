@@ -89,6 +89,9 @@ namespace GaldaLix.Tests
                 Assert.Equal(0x03, standIn.State.Power);
                 Assert.True(standIn.State.AVMute);
                 Assert.Equal("10", standIn.State.Source);
+                Assert.Equal(ProjectorClientBase.ErrorCode.Success,
+                             SendEscVp("127.0.0.22", "secret", ESCVPnetCommandControlEvent.EventKind.SourceDVideo).Status);
+                Assert.Equal("C4", standIn.State.Source);
 
                 var pjlink = SendPJLink("127.0.0.22", "secret",
                                         new PJLinkCommandControlEvent(1, PJLinkCommand.PJLINK_COMMAND_ID.POWER_OFF, ""),

@@ -2206,7 +2206,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                 case EventKind.SourceSDI: command = "SOURCE 60\r"; break;
                 case EventKind.SourceHDBaseT: command = "SOURCE 80\r"; break;
                 case EventKind.SourceDisplayPort: command = "SOURCE 70\r"; break;
-                case EventKind.SourceDVideo: command = "SOURCE C0\r"; break;
+                case EventKind.SourceDVideo: command = "SOURCE C4\r"; break;
                 case EventKind.SourceEasyMP: command = "SOURCE 50\r"; break;
                 case EventKind.SourceSDPlayer: command = "SOURCE 57\r"; break;			// USB DisplayX(SDプレーヤー)切り替え
                 case EventKind.SourceSpotlight: command = "SOURCE 58\r"; break;			// Spotlightへの切り替え
