@@ -108,6 +108,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     throw new System.Exception();
                 }
                 Data = data;
+                ret = true;
             }
             catch (System.Exception)
             {
@@ -157,7 +158,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
             Type = HeaderType.ProjectorIdentifier;
             // 1 equals HeaderAttributePjIdentifier.SerialNumber.
             Attribute = 1;
-            Data.Initialize();
+            Data = new byte[DefineDataBuffSize];
 
             return true;
         }
