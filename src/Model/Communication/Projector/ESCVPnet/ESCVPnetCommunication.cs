@@ -54,6 +54,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                 string TAGNAME_FUNC = "ESCVPnet.Search.UdpServer";
                 Tools.DebugLog(TAGNAME_FUNC, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "- Start.");
 
+                Task<UdpReceiveResult> task = null;
                 while (true)
                 {
                     string ipAddr = "";
@@ -68,11 +69,13 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                         CancellationTokenSource timeout = new CancellationTokenSource(TimeoutSearchReceive * 1000);
 
                         // サーチ受信
-                        Task<UdpReceiveResult> task = udpClient.ReceiveAsync();
+                        // A receive left pending by a timeout is waited on again, not replaced.
+                        if (task == null || task.IsFaulted || task.IsCanceled) { task = udpClient.ReceiveAsync(); }
                         task.Wait(timeout.Token);
 
                         ipAddr = task.Result.RemoteEndPoint.Address.ToString();
                         recvData = task.Result.Buffer.ToArray();
+                        task = null;
                     }
                     catch (AggregateException ex)
                     {
@@ -100,9 +103,9 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     }
                     catch (OperationCanceledException)
                     {
-                        // A timeout or cancellation ends the loop at once in a broadcast search,
-                        // but in a unicast search only after all datagrams have been sent.
-                        if (searchData.Kind == SearchKind.Unicast && !isUnicastSendEnd)
+                        // A timeout ends the loop at once in a broadcast search, but in a unicast
+                        // search only after all datagrams have been sent; cancellation always ends it.
+                        if (searchData.Kind == SearchKind.Unicast && !isUnicastSendEnd && !cancelToken.IsCancellationRequested)
                         {
                             Tools.DebugLog(TAGNAME_FUNC, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "- OperationCanceledException [continue]");
                             continue;
@@ -199,14 +202,17 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     // and the rest are still tried.
                     foreach (var item_ in MonitorEngine.Engine.NetworkAdapter.GetAdapterList())
                     {
+                        if (item_.IpV4 == null) { continue; }
                         Tools.DebugLog(TAGNAME, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "- Broadcast.Send[{0}].", item_.IpV4.IpAddr.ToString());
                         try
                         {
-                            UdpClient udpClient = new UdpClient(new IPEndPoint(item_.IpV4.IpAddr, ESCVPnetPort));
+                            using (UdpClient udpClient = new UdpClient(new IPEndPoint(item_.IpV4.IpAddr, ESCVPnetPort)))
+                            {
                             udpClient.EnableBroadcast = true;
                             udpClient.Connect(new IPEndPoint(IPAddress.Broadcast, ESCVPnetPort));
                             udpClient.Send(sendCmd, sendCmd.Length);
                             udpClient.Close();                            
+                            }
                         }
                         catch
                         {
