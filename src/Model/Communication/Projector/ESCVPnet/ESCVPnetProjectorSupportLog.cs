@@ -517,7 +517,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                         break;
                 }
 
-                if ((!checkHeader.Equals(string.Empty)) && (inRecv.Substring(0, checkHeader.Length).Equals(checkHeader, StringComparison.OrdinalIgnoreCase)))
+                if ((!checkHeader.Equals(string.Empty)) && (inRecv.StartsWith(checkHeader, StringComparison.OrdinalIgnoreCase)))
                 {
                     // Descriptive data
                     targetRecvData.RecvData = inRecv;
@@ -729,7 +729,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     string getHeader = getStr.Substring(0, 2);
                     string getBody = getStr.Substring(3);
                     long bodyNo = 0;
-                    if (long.TryParse(getHeader, out bodyNo))
+                    if (long.TryParse(getHeader, System.Globalization.NumberStyles.HexNumber, Appinfo.InvariantCulture, out bodyNo))
                     {
                         if (bodyNo == 0x12) // 0x12 Destination, when empty data is sent
                         {
@@ -836,6 +836,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     ret += "\t(Normal)                  \t: ";
                     var modeNormalDataLong = parseLine[46];
                     pos = modeNormalDataLong.IndexOf("\r\n", 0);
+                    if (pos < 0) pos = modeNormalDataLong.Length;
                     modeNormal = modeNormalDataLong.Substring(0, pos);
                     ret += modeNormal;
                     ret += "\r\n";
