@@ -4,6 +4,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Globalization;
     using System.Linq;
 
     /// <summary>
@@ -499,7 +500,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     }
                     else
                     {
-                        double hfreq = Convert.ToDouble(infreqInfo[0]);
+                        double hfreq = Convert.ToDouble(infreqInfo[0], CultureInfo.InvariantCulture);
                         setData = $"{hfreq:0.00}kHz";
                     }
                     this.Collection.Add(new StatusInfoItem(2, itemName, setData));
@@ -511,7 +512,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     }
                     else
                     {
-                        double vfreq = Convert.ToDouble(infreqInfo[1]);
+                        double vfreq = Convert.ToDouble(infreqInfo[1], CultureInfo.InvariantCulture);
                         setData = $"{vfreq:0.00}Hz";
                     }
                     this.Collection.Add(new StatusInfoItem(2, itemName, setData));
@@ -1396,7 +1397,7 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                 //------- Android TV Utility表示表記あり -------
                 this.Categorys.Add(new StatusInfoCategory(64, string.Empty, "Android TV"));
                 string[] arrData = recvData.RecvData.Split(new[] { '\r' }, StringSplitOptions.RemoveEmptyEntries);
-                for (int i = 0; i < arrData.Count(); i += 2)
+                for (int i = 0; i + 1 < arrData.Count(); i += 2)
                 {
                     itemName = arrData[i];
                     setData = arrData[i + 1];
