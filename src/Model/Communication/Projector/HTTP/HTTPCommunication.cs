@@ -98,13 +98,13 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                 }
 
 
-                // Wait blocks until the POST finishes. A cancelled token makes Wait throw
-                // OperationCanceledException, which reaches the general catch and gives
-                // NG_NETWORK. A faulted POST throws AggregateException and gives NG_NORESPONS.
-                Task<HttpResponseMessage> task = httpClient.PostAsync(url, content__);
+                // Wait blocks until the POST finishes. The token is passed to the POST, so a
+                // cancelled token ends it and Wait throws AggregateException, which gives
+                // NG_CANCEL. Any other faulted POST throws AggregateException and gives NG_NORESPONS.
+                Task<HttpResponseMessage> task = httpClient.PostAsync(url, content__, cancel);
 
                 // 送信ファイルをすべて送信
-                task.Wait(cancel);
+                task.Wait();
 
                 // Any non-2xx status is turned into a code and returned at once, leaving response
                 // untouched. Example: 401 gives NG_MONITOR_PW (-5), 503 gives NG_HTTP_503 (-8),
@@ -136,6 +136,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                             retry___ = UPDATE_PJ_RETCODE_NG_NETWORK;
                             break;
                     }
+                    task.Result.Dispose();
                     return retry___;
                 }
                 // response is assigned only on success, so after any failure the caller's variable
@@ -150,6 +151,10 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
             }
             catch (AggregateException)
             {
+                if (cancel.IsCancellationRequested)
+                {
+                    return UPDATE_PJ_RETCODE_NG_CANCEL;
+                }
                 return UPDATE_PJ_RETCODE_NG_NORESPONS;
             }
             catch (Exception e)
