@@ -315,8 +315,8 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                 // ヘッダー部の解析を行なう。
                 // サイズチェック。
                 m_nCmdID = 0;
-                m_byUniqueID.Initialize();
-                m_byKeyword.Initialize();
+                Array.Clear(m_byUniqueID, 0, m_byUniqueID.Length);
+                Array.Clear(m_byKeyword, 0, m_byKeyword.Length);
                 // Results from the previous call are cleared before any check. A reply that fails
                 // a check or has an unknown ID therefore leaves m_nCmdID and the panel size at 0
                 // rather than stale values.
