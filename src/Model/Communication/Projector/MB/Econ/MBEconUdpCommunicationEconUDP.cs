@@ -122,6 +122,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                     {
                         Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("Recv Exception Error!!({0}).", e.ToString()));
                         e.ToString();
+                        task = null;
                     }
                 }
                 if (udpc != null)
