@@ -63,6 +63,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
             catch (Exception e)
             {
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("Exception Error!!({0})", e.ToString()), "Run");
+                return -1;
             }
 
 
