@@ -757,7 +757,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
             }
 
             if (refMBDataInfo1.stInfo.imageInfo == null
-                || refMBDataInfo1.stInfo.imageInfo.Compare(ref refMBDataInfo2.stInfo.imageNextInfo) != 0)
+                || refMBDataInfo1.stInfo.imageInfo.Compare(ref refMBDataInfo2.stInfo.imageInfo) != 0)
             {
                 return -1;
             }
@@ -907,19 +907,19 @@ namespace GaldaLix.Model.Communication.Projector.MB
                         {//watch OFF
                             isEdit = false;
                         }
-                        if (tmpNodeItemData.IsErrorInformationAbnormal())
+                        if (null != tmpNodeItemData && tmpNodeItemData.IsErrorInformationAbnormal())
                         {
                             isEdit = false;
                         }
-                        if (tmpNodeItemData.IsErrorInformationNetworkError())
+                        if (null != tmpNodeItemData && tmpNodeItemData.IsErrorInformationNetworkError())
                         {
                             isEdit = false;
                         }
-                        if (tmpNodeItemData.IsProcessedItemAutoCorrection())
+                        if (null != tmpNodeItemData && tmpNodeItemData.IsProcessedItemAutoCorrection())
                         {//Auto correction中
                             isEdit = false;
                         }
-                        if (tmpNodeItemData.IsProcessedItemFWUpdate())
+                        if (null != tmpNodeItemData && tmpNodeItemData.IsProcessedItemFWUpdate())
                         {//FW更新中
                             isEdit = false;
                         }
@@ -1027,7 +1027,10 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
                 if (nidChild.Protocol == PjProtocol.EscVp && nidChild.IsSupportMessageBroadcast)
                 {
-                    refMBDataInfoInTmp = refMBDataInfoTmp;
+                    refMBDataInfoInTmp = new MBDataInfo();
+                    refMBDataInfoInTmp.stInfo = refMBDataInfoTmp.stInfo;
+                    refMBDataInfoInTmp.stInfo.byUniqueID = new byte[7];
+                    refMBDataInfoInTmp.stInfo.byKeyword = new byte[17];
 
                     refMBDataInfoInTmp.stInfo.uniqueID = nidChild.ID;
                     EditMBDataInfoMap(nProcessKind, refMBDataInfoInTmp, mbFileList, false);
@@ -1243,6 +1246,8 @@ namespace GaldaLix.Model.Communication.Projector.MB
 
 
             //	マップ上のKeyを検索
+            lock (this)
+            {
             if (m_MBDataInfoMap.ContainsKey(nUniqueID))
             {
                 //	受信データを解析し、リターン値を判定　＆　マップ上のデータ情報を変更
@@ -1395,6 +1400,7 @@ namespace GaldaLix.Model.Communication.Projector.MB
                                string.Format(" - Not Find.(ItemID[{0}])", nUniqueID),
                                MethodBase.GetCurrentMethod().Name);
 
+            }
             }
 
             return 0;
