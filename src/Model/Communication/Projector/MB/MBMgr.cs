@@ -33,8 +33,9 @@ namespace GaldaLix.Model.Communication.Projector.MB
                     bitmapHeight = imageSize.Height;
                 }
                 bitmap = new Bitmap(bitmapWidth,bitmapHeight);
-                Graphics g = Graphics.FromImage(bitmap);
-                System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
+                using (Graphics g = Graphics.FromImage(bitmap))
+                using (System.Drawing.StringFormat sf = new System.Drawing.StringFormat())
+                {
 
                 float fontSize = textInfo.CharSize * (DEF_DPI_PIXEL / g.DpiX); //convert to 96Dpi for WPF
                 textInfo.CharSize = fontSize;
@@ -45,13 +46,16 @@ namespace GaldaLix.Model.Communication.Projector.MB
                 {
                     fontfamilyname = uiFontFamilyName;
                 }
-                System.Drawing.Font font = new System.Drawing.Font(fontfamilyname, fontSize);
+                using (System.Drawing.Font font = new System.Drawing.Font(fontfamilyname, fontSize))
+                {
                 sf.Alignment = textInfo.StringAlignment;
                 sf.LineAlignment = System.Drawing.StringAlignment.Center;
 
                 g.FillRectangle(textInfo.GetBackBrush(), new System.Drawing.Rectangle(0, 0, bitmapWidth, bitmapHeight));
 
                 g.DrawString(strText, font, textInfo.GetCharBrush(), new System.Drawing.Rectangle(0, 0, bitmapWidth, bitmapHeight), sf);
+                }
+                }
             }
             catch (Exception e)
             {
