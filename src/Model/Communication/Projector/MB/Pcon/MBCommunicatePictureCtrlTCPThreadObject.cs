@@ -131,6 +131,7 @@ namespace GaldaLix.Model.Communication.Projector.MB.Pcon
                 catch (Exception e)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_MB, LOG_LEVEL.LOG_LEVEL_ERROR, String.Format("Exception Error!!({0})", e.ToString()), "PictureCtrlSendThreadRun");
+                    result = -4;
                 }
 
                 if (myStream != null)
