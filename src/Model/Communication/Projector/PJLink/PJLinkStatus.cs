@@ -157,6 +157,11 @@ namespace GaldaLix.Model.Communication.Projector.PJLink
                     return PJLinkErrorCode.UndefinedCommand;
                 }
 
+                if (response.Equals("0"))
+                {
+                    return PJLinkErrorCode.Success;
+                }
+
                 PJLinkStatus.ParseErrorString(response, ref code);
             }
             catch (System.Exception)
