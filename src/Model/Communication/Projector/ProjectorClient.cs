@@ -26,6 +26,19 @@ namespace GaldaLix.Model.Communication.Projector
             Sending,
         }
         public ClientWorkStatus WorkStatus = ClientWorkStatus.Usually;
+        private readonly object WorkStatusLock = new object();
+        private bool TryBeginWork(ClientWorkStatus status)
+        {
+            lock (WorkStatusLock)
+            {
+                if (ClientWorkStatus.Usually != WorkStatus)
+                {
+                    return (false);
+                }
+                WorkStatus = status;
+                return (true);
+            }
+        }
         /// <summary>リクエストコマンド送信間隔のタイマ時間</summary>
         public const int TimerKeepConnectionInterval = 1000 * 300;  // 300sec
 
@@ -239,6 +252,10 @@ namespace GaldaLix.Model.Communication.Projector
                 return (3);
             }
 
+            if (!TryBeginWork(ClientWorkStatus.Recving))
+            {
+                return (2);
+            }
             try
             {
                 WorkStatus = ClientWorkStatus.Recving;
@@ -305,8 +322,8 @@ namespace GaldaLix.Model.Communication.Projector
                                 break;
                             }
                         }
+                        return (0);
                     }
-                    return (0);
                 }
                 else if(Protocol == ProjectorProtocol.PJLink)
                 {
@@ -328,8 +345,12 @@ namespace GaldaLix.Model.Communication.Projector
                     resultCommand.EventResultList.Clear();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                resultCommand.Status = ProjectorClientBase.ErrorCode.ErrorNetwork;
+                resultCommand.EventResultList.Clear();
+                Tools.DebugLog_Exception(LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_ERROR,
+                                            "ProjectorClient.Recv Exception", ex);
             }
             finally
             {
@@ -417,7 +438,7 @@ namespace GaldaLix.Model.Communication.Projector
 
             bool loopSw = false;
             int count = 0;
-            while(ClientWorkStatus.Usually != WorkStatus)
+            while(!TryBeginWork(ClientWorkStatus.Sending))
             {
                 if (5 >= count)
                 {
@@ -610,7 +631,7 @@ namespace GaldaLix.Model.Communication.Projector
 
             bool loopSw = false;
             int count = 0;
-            while (ClientWorkStatus.Usually != WorkStatus)
+            while (!TryBeginWork(ClientWorkStatus.Sending))
             {
                 if (5 >= count)
                 {
@@ -751,7 +772,7 @@ namespace GaldaLix.Model.Communication.Projector
 
             bool loopSw = false;
             int count = 0;
-            while (ClientWorkStatus.Usually != WorkStatus)
+            while (!TryBeginWork(ClientWorkStatus.Sending))
             {
                 if (5 >= count)
                 {
