@@ -51,6 +51,7 @@ namespace GaldaLix.Model.Communication.Projector
         public long ThreadUniqueID { get; }
         private int TimeoutSocketSelect = 500000; // マイクロ秒
         private List<ProjectorClient> Projectors = null;    
+        private readonly object ProjectorsLock = new object();
 
         public delegate void RecvWatchEventDelegate(ProjectorClientEvent result);
         public event RecvWatchEventDelegate RecvWatchEvent = delegate (ProjectorClientEvent result) { };
@@ -69,7 +70,18 @@ namespace GaldaLix.Model.Communication.Projector
         {
             this.IsThreadExit = false;
             this.CancelTokenThreadExit = null;
-            Projectors = new List<ProjectorClient>();
+            lock (ProjectorsLock)
+            {
+                Projectors = new List<ProjectorClient>();
+            }
+        }
+
+        private List<ProjectorClient> ProjectorsSnapshot()
+        {
+            lock (ProjectorsLock)
+            {
+                return Projectors.ToList();
+            }
         }
 
         private ArrayList SocketSelectWatch()
@@ -77,7 +89,7 @@ namespace GaldaLix.Model.Communication.Projector
             ArrayList socketList = new ArrayList();
             try
             {
-                foreach (ProjectorClient item in Projectors)
+                foreach (ProjectorClient item in ProjectorsSnapshot())
                 {
                     if (item.ESCVPnet != null)
                     {
@@ -146,7 +158,7 @@ namespace GaldaLix.Model.Communication.Projector
                             List<Task> tasks = new List<Task>();
                             foreach (Socket sock in recvCheckList)
                             {
-                                foreach (ProjectorClient client in Projectors)
+                                foreach (ProjectorClient client in ProjectorsSnapshot())
                                 {
                                     if (sock.Equals(client.Socket))
                                     {
@@ -163,7 +175,7 @@ namespace GaldaLix.Model.Communication.Projector
 
                             foreach (Socket sock in recvErrorList)
                             {
-                                foreach (ProjectorClient client in Projectors)
+                                foreach (ProjectorClient client in ProjectorsSnapshot())
                                 {
                                     if (sock.Equals(client.Socket))
                                     {
@@ -184,8 +196,7 @@ namespace GaldaLix.Model.Communication.Projector
                         catch (Exception ex)
                         {
                             ex.ToString();
-                            IsThreadExit = true;
-                            break;
+                            continue;
                         }
                     }
                 }
@@ -213,17 +224,26 @@ namespace GaldaLix.Model.Communication.Projector
 
         public bool RecvWatchProjectorAdd(ProjectorClient client)
         {
-            Projectors.Add(client);
+            lock (ProjectorsLock)
+            {
+                Projectors.Add(client);
+            }
             return true;
         }
         public bool RecvWatchProjectorRemove(ProjectorClient client)
         {
-            Projectors.Remove(client);
+            lock (ProjectorsLock)
+            {
+                Projectors.Remove(client);
+            }
             return true;
         }
         public int RecvWatchProjectorCount()
         {
-            return Projectors.Count;
+            lock (ProjectorsLock)
+            {
+                return Projectors.Count;
+            }
         }
     }
 
@@ -309,7 +329,7 @@ namespace GaldaLix.Model.Communication.Projector
                 }
                 
                 System.Threading.Thread.Sleep(500);
-                if (SendWatchTasks.Count > 0 && SendingTasks.Count <= SimulataneousCount)
+                if (SendWatchTasks.Count > 0 && SendingTasks.Count < SimulataneousCount)
                 {
                     try
                     {
@@ -358,8 +378,9 @@ namespace GaldaLix.Model.Communication.Projector
                         lock (SendWatchTasks)
                         {
                             List<SendWatchItem> sendTasks = null;
-                            if (SendWatchTasks.Count > SimulataneousCount)
-                            { sendTasks = SendWatchTasks.GetRange(0, SimulataneousCount); }
+                            int available = SimulataneousCount - SendingTasks.Count;
+                            if (SendWatchTasks.Count > available)
+                            { sendTasks = SendWatchTasks.GetRange(0, available); }
                             else
                             { sendTasks = SendWatchTasks.ToList(); }
                             lock (SendingWatchTasks)
@@ -369,7 +390,15 @@ namespace GaldaLix.Model.Communication.Projector
                                 {
                                     Task<SendWatchItem> task = Task.Run(() =>
                                     {
-                                        return AsyncFuncParam(item, this.CancelTokenThreadExit);
+                                        try
+                                        {
+                                            return AsyncFuncParam(item, this.CancelTokenThreadExit);
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            ex.ToString();
+                                            return item;
+                                        }
                                     });
                                     SendingTasks.Add(task);
                                     SendingWatchTasks.Add(item);
