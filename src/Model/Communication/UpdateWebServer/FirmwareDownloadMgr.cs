@@ -35,8 +35,8 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
             Tools.DebugLog(FUNC_NAME, LOG_TYPE.LOG_TYPE_COMMU_UPDATESVR, LOG_LEVEL.LOG_LEVEL_TRACE, " - Start.");
             FWDownloadProc.FWDownloadResultDelegate FWDownloadResultDelegate = new FWDownloadProc.FWDownloadResultDelegate((result) => {
                 Tools.DebugLog(FUNC_NAME, LOG_TYPE.LOG_TYPE_COMMU_UPDATESVR, LOG_LEVEL.LOG_LEVEL_TRACE, " - Recv Event....");
-                tokenRecvFinEvent.Cancel();
                 resultCode = result;
+                tokenRecvFinEvent.Cancel();
             });
             lock (ListDownloadingProc) {
                 downloadInfo = ListDownloadingProc.Find(obj => { return (obj.URL == url) && (obj.SavePath == savePath); });
@@ -70,7 +70,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
                     Task awaitTask = Task.Run(() => {
                         try {
                             Tools.DebugLog(FUNC_NAME, LOG_TYPE.LOG_TYPE_COMMU_UPDATESVR, LOG_LEVEL.LOG_LEVEL_TRACE, " - Download Wait(Timeout.Infinite)....");
-                            Thread.Sleep(Timeout.Infinite);
+                            WaitHandle.WaitAny(new WaitHandle[] { tokenRecvFinEvent.Token.WaitHandle, cancelToken.WaitHandle });
                         }
                         catch (System.Exception) {
                         }
