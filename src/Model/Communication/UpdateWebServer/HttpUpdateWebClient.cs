@@ -352,7 +352,8 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
 
             try
             {
-                HttpClient client = CreateClient();
+                using (HttpClient client = CreateClient())
+                {
                 // The three-minute timeout covers sending and reading; when it expires the wait
                 // throws, and the catch maps it to a status code.
                 client.Timeout = new TimeSpan(0, 3, 0);     // 3分間タイムアウト
@@ -385,6 +386,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
                 // Non-success statuses such as 404 or 500 do not throw here; the body and that
                 // status are returned as they are, so callers must check statusCode themselves.
                 statusCode = response.StatusCode;
+                }
             }
             catch (Exception ex)
             {
@@ -412,7 +414,8 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
 
             try
             {
-                HttpClient client = CreateClient();
+                using (HttpClient client = CreateClient())
+                {
                 client.Timeout = new TimeSpan(0, 3, 0);     // 3分間タイムアウト
 
                 Task<HttpResponseMessage> response1 = client.GetAsync(requestURI);
@@ -429,7 +432,8 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
                 statusCode = response.StatusCode;
                 // Only the media type is kept, e.g. "application/json" from "application/json;
                 // charset=utf-8", so callers can check the format before parsing.
-                contentType = response.Content.Headers.ContentType.MediaType;
+                contentType = response.Content.Headers.ContentType?.MediaType ?? string.Empty;
+                }
             }
             catch (Exception ex)
             {
@@ -496,12 +500,13 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
             HttpStatusCode statusCode = HttpStatusCode.OK;
             try
             {
-                HttpClient client = CreateClient();
+                using (HttpClient client = CreateClient())
+                {
                 // Thirty minutes gives a firmware download ten times the three minutes allowed for
                 // queries.
                 client.Timeout = new TimeSpan(0, 30, 0);     // 30分間タイムアウト
 
-                Task<HttpResponseMessage> respMessage = client.GetAsync(downloadURI);
+                Task<HttpResponseMessage> respMessage = client.GetAsync(downloadURI, cancelToken);
                 // Wait(cancelToken) throws OperationCanceledException as soon as cancellation is
                 // requested, without waiting for the request; the check below covers a cancel that
                 // arrives just after the response.
@@ -549,6 +554,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
                         File.Delete(savePath);
                     }
                     catch { };
+                }
                 }
             }
             catch (OperationCanceledException ex)
