@@ -6,6 +6,7 @@
  * with GetAgent. Each GetHeader call stamps a fresh time that does not depend on the agent state.
  */
 using System;
+using System.Globalization;
 
 namespace GaldaLix.Model.Communication.UpdateWebServer
 {
@@ -57,7 +58,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
             // characters around the UTC time, which carries no fractional seconds.
             return new Header
             {
-                CreateDateTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ")
+                CreateDateTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture)
             };
         }
 
