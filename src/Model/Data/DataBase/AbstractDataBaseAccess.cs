@@ -201,15 +201,15 @@ namespace GaldaLix.Model.Data.DataBase
 
             try
             {
-                if (0 < DBOpenRequestCount)
-                {
-                    // 2重オープン時は無条件に成功終了とする
-                    DBOpenRequestCount++;
-                    return DBAccessRetCode.Success;
-                }
-
                 lock (openExclusion)
                 {
+                    if (0 < DBOpenRequestCount)
+                    {
+                        // 2重オープン時は無条件に成功終了とする
+                        DBOpenRequestCount++;
+                        return DBAccessRetCode.Success;
+                    }
+
                     if (string.IsNullOrEmpty(localDBInstanceName))
                     {
                         localDBInstanceName = "MSSQLLocalDB";
@@ -264,17 +264,17 @@ namespace GaldaLix.Model.Data.DataBase
 
             try
             {
-                DBOpenRequestCount--;
-                if (DBOpenRequestCount < 0)
-                    DBOpenRequestCount = 0;
-                if (0 < DBOpenRequestCount)
-                {
-                    // 2重オープン中のクローズ時は無条件に成功終了とする
-                    return DBAccessRetCode.Success;
-                }
-
                 lock (openExclusion)
                 {
+                    DBOpenRequestCount--;
+                    if (DBOpenRequestCount < 0)
+                        DBOpenRequestCount = 0;
+                    if (0 < DBOpenRequestCount)
+                    {
+                        // 2重オープン中のクローズ時は無条件に成功終了とする
+                        return DBAccessRetCode.Success;
+                    }
+
                     if ((sqlConnect != null) && (sqlConnect.State == ConnectionState.Open))
                     {
                         sqlConnect.Close();
@@ -503,16 +503,18 @@ namespace GaldaLix.Model.Data.DataBase
                     using (var sqlCmd = new SqlCommand(sqlCmdSentence, sqlConnect))
                     {
                         sqlCmd.Parameters.AddRange(sqlParams);
-                        var reader = sqlCmd.ExecuteReader();
-                        while (reader.Read())
+                        using (var reader = sqlCmd.ExecuteReader())
                         {
-                            if (!saveFunc(reader, objs))
+                            while (reader.Read())
                             {
-                                retCode = DBAccessRetCode.Fail;
+                                if (!saveFunc(reader, objs))
+                                {
+                                    retCode = DBAccessRetCode.Fail;
+                                }
                             }
-                        }
 
-                        reader.Close();
+                            reader.Close();
+                        }
                     }
                 }
 
@@ -770,7 +772,7 @@ namespace GaldaLix.Model.Data.DataBase
             string result = "";
             try
             {
-                result = value.ToString("yyyyMMdd");
+                result = value.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -806,7 +808,7 @@ namespace GaldaLix.Model.Data.DataBase
             string result = "";
             try
             {
-                result = value.ToString("HH:mm:00:000");
+                result = value.ToString("HH:mm:00:000", System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1180,6 +1182,7 @@ namespace GaldaLix.Model.Data.DataBase
             string backupFile = path + "\\" + DBFileName + ".bak";
             string backupDBFile = path + "\\" + DBFileName;
             string backupDBLogFile = path + "\\" + DBLogFileName;
+            bool isOpened = false;
 
 
             try
@@ -1204,6 +1207,7 @@ namespace GaldaLix.Model.Data.DataBase
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseAccess.BackupDB Open Error. [{0}]", retCode));
                     return false;
                 }
+                isOpened = true;
 
 
                 // DBファイル退避
@@ -1268,10 +1272,13 @@ namespace GaldaLix.Model.Data.DataBase
             }
             finally
             {
-                DBMgrRetCode ret = CloseDB();
-                if (ret != DBMgrRetCode.Success)
+                if (isOpened)
                 {
-                    Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseAccess.BackupDB CloseMonitorDB Error. [{0}]", ret));
+                    DBMgrRetCode ret = CloseDB();
+                    if (ret != DBMgrRetCode.Success)
+                    {
+                        Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseAccess.BackupDB CloseMonitorDB Error. [{0}]", ret));
+                    }
                 }
                 DemandDBBackGroundProcessStart(true);
             }
