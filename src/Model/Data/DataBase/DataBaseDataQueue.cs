@@ -64,7 +64,10 @@ namespace GaldaLix.Model.Data.DataBase
             {
                 if (dataQueue != null)
                 {
-                    dataQueue.Clear();
+                    lock (lockObject)
+                    {
+                        dataQueue.Clear();
+                    }
                 }
             }
             catch
