@@ -44,8 +44,10 @@ namespace GaldaLix.Model.Data.DataBase
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE
                         , String.Format("DataBaseMgr.ReadDBEnvironmentInfoMailEventInfoTable SqlCmd ret[{0}]", ret_DBAccess));
                 }
-
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception ex)
             {
@@ -226,7 +228,10 @@ namespace GaldaLix.Model.Data.DataBase
                         , String.Format("DataBaseMgr.PreWriteMailEventInfo SqlCmd ret[{0}]", ret_DBAccess));
                     retData = -1;
                 }
-                retData = returnnNo;
+                else
+                {
+                    retData = returnnNo;
+                }
             }
             catch (Exception ex)
             {
