@@ -20,6 +20,7 @@ namespace GaldaLix.Model.Data.DataBase
                 DBMgrRetCode retCode = DBMgrRetCode.Unknown;
                 List<int> FWUpdateScheduleIDs = new List<int>();
                 List<long> indexs = new List<long>();
+                bool deleteError = false;
                 retCode = OpenDB(true);
                 if (retCode != DBMgrRetCode.Success)
                 {
@@ -35,7 +36,7 @@ namespace GaldaLix.Model.Data.DataBase
                         if (DeleteDBFWScheduleItem(DBMgrMethodParam.FWScheduleRemove, false, index) != DBMgrRetCode.Success)
                         {
                             Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, $"{nameof(DataBaseMgr)}.OptimizationDBFWScheduleInfo DeleteDBFWScheduleItem(1) Error.");
-                            retBool = false;
+                            deleteError = true;
                         }
                     }
                 }
@@ -48,12 +49,12 @@ namespace GaldaLix.Model.Data.DataBase
                         if (DeleteDBFWScheduleItem(DBMgrMethodParam.FWScheduleRemove, false, -1, 0, id) != DBMgrRetCode.Success)
                         {
                             Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, $"{nameof(DataBaseMgr)}.OptimizationDBFWScheduleInfo DeleteDBFWScheduleItem(2) Error.");
-                            retBool = false;
+                            deleteError = true;
                         }
                     }
                 }
 
-                retBool = true;
+                retBool = !deleteError;
             }
             catch (Exception retEx )
             {
