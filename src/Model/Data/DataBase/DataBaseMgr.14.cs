@@ -18,7 +18,7 @@ namespace GaldaLix.Model.Data.DataBase
         */
         private bool OptimizationDBMonitorItem()
         {
-            bool ret = false;
+            bool ret = true;
             DBMgrRetCode dbRet = DBMgrRetCode.Unknown;
 
             Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE,
@@ -115,7 +115,6 @@ namespace GaldaLix.Model.Data.DataBase
                     }
                 }
 
-                ret = true;
 
             }
             catch (Exception ex)
