@@ -290,6 +290,7 @@ namespace GaldaLix.Model.Data.DataBase
             catch (Exception e)
             {
                 Tools.DebugLog_Exception(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, "DataBaseMgr.DBBackGroundProcessMonitorItemBasic", e);
+                return false;
             }
             return true;
         }
@@ -341,6 +342,7 @@ namespace GaldaLix.Model.Data.DataBase
             }
             catch
             {
+                return false;
             }
             return true;
         }
@@ -392,6 +394,7 @@ namespace GaldaLix.Model.Data.DataBase
             }
             catch
             {
+                return false;
             }
             return true;
         }
