@@ -33,6 +33,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.DeleteDBProjectorLampLogItemControl Param Error."), "DeleteDBProjectorLampLogItemControl");
                     result = DBMgrRetCode.Fail;
+                    return result;
                 }
 
                 result = OpenDB(true);
@@ -217,8 +218,10 @@ namespace GaldaLix.Model.Data.DataBase
                     result = DBMgrRetCode.Fail;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.ReadDBProjectorLampLogItem SqlCmd ret[{0}]", dbRet), "ReadDBProjectorLampLogItem");
                 }
-                
-                result = DBMgrRetCode.Success;
+                else
+                {
+                    result = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
@@ -478,8 +481,10 @@ namespace GaldaLix.Model.Data.DataBase
                 }
 
             }
-            catch
+            catch (Exception e)
             {
+                Tools.DebugLog_Exception(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, "DataBaseMgr.DBBackGroundProcessLampLog", e);
+                return false;
             }
 
             return true;
