@@ -210,8 +210,10 @@ namespace GaldaLix.Model.Data.DataBase
                         , String.Format(" SqlCmd ret[{0}]", ret_DBAccess));
                     ret = DBMgrRetCode.Fail;
                 }
-
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception ex)
             {
@@ -265,8 +267,10 @@ namespace GaldaLix.Model.Data.DataBase
                         , LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE
                         , String.Format(" SqlCmd ret[{0}]", ret_DBAccess));
                 }
-
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception ex)
             {
