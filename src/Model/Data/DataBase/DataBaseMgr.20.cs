@@ -815,7 +815,11 @@ namespace GaldaLix.Model.Data.DataBase
                     return false;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, "DataBaseMgr.DBBackGroundProcessSchedule Exception. [" + ex.Message + "]", System.Reflection.MethodBase.GetCurrentMethod().Name);
+                return false;
+            }
 
             return true;
         }
