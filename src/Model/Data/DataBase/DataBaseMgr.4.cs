@@ -169,7 +169,7 @@ namespace GaldaLix.Model.Data.DataBase
 					errRetCode = DBMgrRetCode.Fail;
 				}
 
-				errRetCode = DBMgrRetCode.Success;
+				if (errRetCode != DBMgrRetCode.Fail) errRetCode = DBMgrRetCode.Success;
 			}
 			catch (Exception ex)
 			{
@@ -289,6 +289,7 @@ namespace GaldaLix.Model.Data.DataBase
 			}
 			catch
 			{
+				return false;
 			}
 			return true;
 		}
