@@ -35,6 +35,8 @@ namespace GaldaLix.Model.Data.DataBase
                 string Val = null;
                 AbstractDataBaseAccess.DBMgrRetCode stat = DBMgrRetCode.Unknown;
 
+                bool queueWriteFailed = false;
+
                 //バックグラウンド処理の順次完了待ちを行い、他のSQLで処理中のデータが上書きされるのを回避する
                 if (!DemandDBBackGroundProcessStop(false)) {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR,
@@ -53,6 +55,7 @@ namespace GaldaLix.Model.Data.DataBase
 
                     //処理は継続する
                     ret = DBMgrRetCode.Fail;
+                    queueWriteFailed = true;
                 }
 
                 //全般的なステータスから DB Open
@@ -74,7 +77,9 @@ namespace GaldaLix.Model.Data.DataBase
 
                 ret = DBMgrRetCode.Fail; //とりあえず失敗にしとく
 
-                ret = DBMgrRetCode.Success;
+                if (stat == DBMgrRetCode.Success && !queueWriteFailed) {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception exp) {
                 ret = DBMgrRetCode.ExceptionError;
@@ -128,7 +133,9 @@ namespace GaldaLix.Model.Data.DataBase
 
                 ret = DBMgrRetCode.Fail; //とりあえず失敗にしとく
 
-                ret = DBMgrRetCode.Success;
+                if (stat == DBMgrRetCode.Success) {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception exp) {
                 ret = DBMgrRetCode.ExceptionError;
