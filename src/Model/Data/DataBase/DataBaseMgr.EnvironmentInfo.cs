@@ -125,7 +125,10 @@ namespace GaldaLix.Model.Data.DataBase
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.WriteDBEnvironmentInfoMailSettingInfoTable SqlCmd ret[{0}]", sqlRet), "WriteDBEnvironmentInfoMailSettingInfoTable");
                     retCode = DBMgrRetCode.Fail;
                 }
-                retCode = DBMgrRetCode.Success;
+                else
+                {
+                    retCode = DBMgrRetCode.Success;
+                }
             }
             catch (Exception ex)
             {
@@ -292,8 +295,10 @@ namespace GaldaLix.Model.Data.DataBase
                     retCode = DBMgrRetCode.Fail;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.ReadDBEnvironmentInfoMailSettingInfoTable SqlCmd ret[{0}]", sqlRet), "ReadDBEnvironmentInfoMailSettingInfoTable");
                 }
-
-                retCode = DBMgrRetCode.Success;
+                else
+                {
+                    retCode = DBMgrRetCode.Success;
+                }
             }
             catch (Exception ex)
             {
