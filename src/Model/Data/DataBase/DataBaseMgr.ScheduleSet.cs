@@ -133,6 +133,7 @@ namespace GaldaLix.Model.Data.DataBase
                 DBMgrRetCode lRet = DBMgrRetCode.Unknown;
 
                 List<Int32> uniqueIndexs = new List<Int32>();
+                ret = true;
 
                 lRet = OpenDB(true);
                 if (lRet != DBMgrRetCode.Success)
@@ -183,7 +184,6 @@ namespace GaldaLix.Model.Data.DataBase
                                    System.Reflection.MethodBase.GetCurrentMethod().Name);
                     ret = false;
                 }
-                ret = true;
             }
             catch (Exception ex)
             {
@@ -286,7 +286,10 @@ namespace GaldaLix.Model.Data.DataBase
                                    System.Reflection.MethodBase.GetCurrentMethod().Name);
                     retUniqueId = -1;
                 }
-                retUniqueId = parameter;
+                else
+                {
+                    retUniqueId = parameter;
+                }
             }
             catch (Exception ex)
             {
