@@ -65,8 +65,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.ReadDBProjectorErrorLogItem SqlCmd ret[{0}]", sqlRet), MethodBase.GetCurrentMethod().Name);
                 }
-
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
@@ -502,6 +504,7 @@ namespace GaldaLix.Model.Data.DataBase
             }
             catch
             {
+                return false;
             }
 
             return true;
