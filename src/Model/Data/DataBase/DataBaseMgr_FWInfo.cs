@@ -165,6 +165,7 @@ namespace GaldaLix.Model.Data.DataBase
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR,
                         string.Format("DataBaseMgr.DeleteDBItemFWInfoItem Param Error."));
                     ret = DBMgrRetCode.Fail;
+                    return ret;
                 }
 
                 // Open DB
@@ -377,7 +378,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     return false;
                 }
-                itemFWInfo.ItemIndex = itemIndex;
+                itemFWInfo.UniqueID = itemIndex;
                 itemFWInfo.Type = (string)sdr[DBTableItemFWInfo[5]];                    // itemFWInfoType
                 itemFWInfo.Series = (string)sdr[DBTableItemFWInfo[7]];                  // itemFWInfoSeries
                 itemFWInfo.Model = (string)sdr[DBTableItemFWInfo[9]];                   // itemFWInfoModel
