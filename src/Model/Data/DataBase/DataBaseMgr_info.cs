@@ -34,6 +34,7 @@ namespace GaldaLix.Model.Data.DataBase
                         "DeleteDBItemSmfFWInfoItem");
 
                     retData = DataBaseMgr.DBMgrRetCode.Fail;
+                    return retData;
                 }
 
                 // Monitor.dbファイルを開く
@@ -316,7 +317,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     return false;
                 }
-                itemSmfFWInfo.ItemIndex = itemMonitorID;
+                itemSmfFWInfo.UniqueID = itemMonitorID;
 
                 // Model
                 itemSmfFWInfo.Model = (string)sdr[DBTableItemSmfFWInfo[5]];
@@ -564,7 +565,7 @@ namespace GaldaLix.Model.Data.DataBase
         // DBメンテナンス
         public bool OptimizationDBProjectorErrorLog(int deleteOldMonths)
         {
-            bool retVal = false;
+            bool retVal = true;
 
             DataBaseMgr.DBMgrRetCode retData = DataBaseMgr.DBMgrRetCode.Unknown;
 
@@ -619,8 +620,6 @@ namespace GaldaLix.Model.Data.DataBase
 
                     retVal = false;
                 }
-
-                retVal = true;
             }
             catch (Exception ex)
             {
