@@ -626,7 +626,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                 }
 
-                ret = DBMgrRetCode.Success;
+                if (ret != DBMgrRetCode.Fail)
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
@@ -743,7 +746,10 @@ namespace GaldaLix.Model.Data.DataBase
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("TemperatureDataBaseMgr.WriteEnvBasicInfoTableRecordValue SqlCmd ret[{0}]", resultRetCode));
                     ret = DBMgrRetCode.Fail;
                 }
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
@@ -1047,7 +1053,7 @@ namespace GaldaLix.Model.Data.DataBase
                     else
                     {
                         // 無効と判定された情報を削除する
-                        if (DeleteDBTemperatureItem(uniquecKey) != DBMgrRetCode.Success)
+                        if (DeleteDBTemperatureItem(((TemperatureInfo)dataBaseMgrItem.data).ItemID) != DBMgrRetCode.Success)
                         {
                             ret = DBMgrRetCode.Fail;
                         }
@@ -1093,6 +1099,7 @@ namespace GaldaLix.Model.Data.DataBase
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("TemperatureDataBaseMgr.DeleteDBTemperatureItem Param Error."));
                     ret = DBMgrRetCode.Fail;
+                    return ret;
                 }
 
                 ret = OpenDB(true);
@@ -1330,7 +1337,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("TemperatureDataBaseMgr.ReadDBTemperatureItem SqlCmd ret[{0}]", resultRetCode));
                 }
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
 
             }
             catch (Exception e)
@@ -1397,7 +1407,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("TemperatureDataBaseMgr.GetProjectorTemperatureInfoCount SqlCmd ret[{0}]", resultRetCode));
                 }
-                ret = DBMgrRetCode.Success;
+                else
+                {
+                    ret = DBMgrRetCode.Success;
+                }
 
             }
             catch (Exception e)
@@ -1566,7 +1579,7 @@ namespace GaldaLix.Model.Data.DataBase
                 else
                 {
                     // 無効と判定された情報を削除する
-                    if (DeleteDBTemperatureItem(outuqKey) != DBMgrRetCode.Success)
+                    if (DeleteDBTemperatureItem(((TemperatureInfo)dataBaseMgrItem.data).ItemID) != DBMgrRetCode.Success)
                     {
                         return false;
 
@@ -1575,6 +1588,7 @@ namespace GaldaLix.Model.Data.DataBase
             }
             catch
             {
+                return false;
             }
             return true;
         }
