@@ -80,7 +80,7 @@ namespace GaldaLix.Model.Data
             CreateXmlElement(ele, @"OS", @"WIN");
             // T and Z are not format specifiers, so they are copied literally, giving an ISO 8601
             // style UTC timestamp taken when the object is built.
-            CreateXmlElement(ele, @"Date", System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+            CreateXmlElement(ele, @"Date", System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture));
 
         }
 
