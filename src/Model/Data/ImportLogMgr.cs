@@ -88,6 +88,8 @@ namespace GaldaLix.Model.Data {
 
                 if (targetItemIndex == -1) { return; }
 
+                ImportLogAddHeader(ref log);
+
                 string itemname = Monitor400ReadData.ConvertChartoString(prjItemInfos[targetItemIndex].basicInfo.GetDisplayName());
 
                 MakeScheduleInfoV400ImportLog(scheduleInfo, itemname, ref log);
