@@ -1384,6 +1384,7 @@ namespace GaldaLix.Model.Data
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR,
                         string.Format("MonitorDataMgr WriteScheduleItem SetDBScheduleItem Error. [{0}]", retInfo),
                         new System.Diagnostics.StackFrame().GetMethod().Name);
+                    return false;
                 }
                 ret = true;
             }
@@ -1584,6 +1585,7 @@ namespace GaldaLix.Model.Data
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR,
                         string.Format("MonitorDataMgr WriteFWScheduleItem SetDBFWScheduleItem Error. [{0}]", retInfo),
                         new System.Diagnostics.StackFrame().GetMethod().Name);
+                    return false;
                 }
                 ret = true;
             }
@@ -1866,7 +1868,7 @@ namespace GaldaLix.Model.Data
                     registryMgr.SetByteValue(RegistryMgr.MonitorKey, RegistryMgr.EnvironmentSettingKey, src);
                 }
 
-                ret = true;
+                ret = (src != null);
             }
             catch (Exception ex)
             {
