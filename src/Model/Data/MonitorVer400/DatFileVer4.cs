@@ -255,6 +255,7 @@ namespace GaldaLix.Model.Data.MonitorVer400
                 }
                 catch (Exception e)
                 {
+                    fileStreamData.Close();
                     GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_IMPORT, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_ERROR,"Excepcion has occured in FileStream Read", MethodBase.GetCurrentMethod().Name);
                     GaldaLix.Common.Tools.DebugLog(GaldaLix.Common.LOG_TYPE.LOG_TYPE_IMPORT, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_ERROR,string.Format("DatFileVer4.cs ReadData(string strDatFilePath) : {0}", e.ToString()
                         ), MethodBase.GetCurrentMethod().Name);
@@ -275,6 +276,10 @@ namespace GaldaLix.Model.Data.MonitorVer400
                 //解析
 
                 nErrorFlg = AssignByteDataToStruct(data);
+                if (nErrorFlg != DATACLASS_RETURNCODE_ERROR_SETTINGFILE_FUNC_OK)
+                {
+                    return nErrorFlg;
+                }
 
                 char[] settingFilePassword = m_sEnvDataV410.BasicInfo.GetAppPassword();
 
