@@ -72,6 +72,21 @@ namespace GaldaLix.Tests
         private const string TimerHeader = "TimerPlugin Infomation Data File for EMP Monitor V4.xx Version2.00";
 
         [Fact]
+        public void AnAutoFoundOldProjectorWithoutAnAddressIsImportedAsAuto()
+        {
+            var old = new ProjectorItemInfoV410
+            {
+                basicInfo = new BasicItemInfoV400 { id = 7, displayName = "PJ-B".ToCharArray() },
+                projectorAddInfoV400 = new ProjectorAddInfoV400 { name = "PJ-B".ToCharArray(), addFlg = (int)Monitor400ReadData.PJRegMethodV400.Auto },
+            };
+            var item = new ItemInfo();
+            var log = new StringBuilder();
+            Assert.True(new Monitor400ReadData().UpdatePrjDataV410toV500(old, ref item, ref log));
+            Assert.Equal(PjRegMethod.Auto, item.projectorInfo.RegMethod);
+            Assert.Equal("", item.projectorInfo.IpAddress);
+        }
+
+        [Fact]
         public void TimerIniBecomesSchedulesAndUnmatchedOnesGoToTheImportLog()
         {
             string folder = NewFolder();

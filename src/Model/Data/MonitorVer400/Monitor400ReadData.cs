@@ -979,7 +979,7 @@ namespace GaldaLix.Model.Data.MonitorVer400
                 {
                     if (false == Tools.StringToIPAddress(strProjectorIP))
                     {
-                        if (!(PjRegMethod.Auto == newPrjItemInfo.projectorInfo.RegMethod && strProjectorIP == string.Empty))
+                        if (!((int)PJRegMethodV400.Auto == oldPrjItemInfo.projectorAddInfoV400.addFlg && strProjectorIP == string.Empty))
                         {
                             return false;
                         }
