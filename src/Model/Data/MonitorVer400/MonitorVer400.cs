@@ -212,6 +212,7 @@ namespace GaldaLix.Model.Data.MonitorVer400
                     if (fstream.Length == 0)
                     {
                         DebugLog(LOG_TYPE.LOG_TYPE_IMPORT, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("{0} is Empty", PLUGIN_TIMER_DATA_FILE_PATH), "ReadData");
+                        fstream.Close();
                         return DATACLASS_RETURNCODE_ERROR_SCHEDULE_FILE_INVALID;
                     }
                 }
@@ -219,6 +220,7 @@ namespace GaldaLix.Model.Data.MonitorVer400
                 {// NG
                     DebugLog(LOG_TYPE.LOG_TYPE_IMPORT, LOG_LEVEL.LOG_LEVEL_ERROR, "Exception has occured in FileStream.Length", "ReadData");
                     DebugLog(LOG_TYPE.LOG_TYPE_IMPORT, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("Exception Error({0})!!", ex.ToString()), "ReadData");
+                    fstream.Close();
                     return DATACLASS_RETURNCODE_ERROR_SCHEDULE_FILE_INVALID;
                 }
 
@@ -232,6 +234,7 @@ namespace GaldaLix.Model.Data.MonitorVer400
                 {// NG
                     DebugLog(LOG_TYPE.LOG_TYPE_IMPORT, LOG_LEVEL.LOG_LEVEL_ERROR, "Excepcion has occured in FileStream Read", "ReadData");
                     DebugLog(LOG_TYPE.LOG_TYPE_IMPORT, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("Exception Error({0})!!", ex.ToString()), "ReadData");
+                    fstream.Close();
                     return DATACLASS_RETURNCODE_ERROR_SCHEDULE_FILE_OPEN;
                 }
 
