@@ -68,8 +68,14 @@ namespace GaldaLix.Model.Data
                 Microsoft.Win32.RegistryKey rKey = regKey.OpenSubKey(subKey);
                 if (rKey != null)
                 {
-                    retValue = (int)rKey.GetValue(valueName, defaultValue);
-                    rKey.Close();
+                    try
+                    {
+                        retValue = (int)rKey.GetValue(valueName, defaultValue);
+                    }
+                    finally
+                    {
+                        rKey.Close();
+                    }
                 }
             }
             catch (Exception e)
@@ -89,8 +95,14 @@ namespace GaldaLix.Model.Data
                 Microsoft.Win32.RegistryKey rKey = regKey.OpenSubKey(subKey);
                 if (rKey != null)
                 {
-                    retValue = (string)rKey.GetValue(valueName, defaultValue);
-                    rKey.Close();
+                    try
+                    {
+                        retValue = (string)rKey.GetValue(valueName, defaultValue);
+                    }
+                    finally
+                    {
+                        rKey.Close();
+                    }
                 }
             }
             catch (Exception e)
@@ -110,8 +122,14 @@ namespace GaldaLix.Model.Data
                 Microsoft.Win32.RegistryKey rKey = regKey.OpenSubKey(subKey);
                 if (rKey != null)
                 {
-                    retValue = (byte[])rKey.GetValue(valueName, defaultValue);
-                    rKey.Close();
+                    try
+                    {
+                        retValue = (byte[])rKey.GetValue(valueName, defaultValue);
+                    }
+                    finally
+                    {
+                        rKey.Close();
+                    }
                 }
             }
             catch (Exception e)
@@ -189,8 +207,10 @@ namespace GaldaLix.Model.Data
             bool bRet = false;
             try
             {
-                if (regKey.OpenSubKey(subKey) != null)
+                Microsoft.Win32.RegistryKey rKey = regKey.OpenSubKey(subKey);
+                if (rKey != null)
                 {
+                    rKey.Close();
                     bRet = true;
                 }
             }
@@ -207,7 +227,7 @@ namespace GaldaLix.Model.Data
         {
             try
             {
-                regKey.CreateSubKey(subKey);
+                using (regKey.CreateSubKey(subKey)) { }
             }
             catch (Exception e)
             {
