@@ -966,6 +966,10 @@ namespace GaldaLix.Model.Data.info
                 //-------------------------------------------
                 info.MailSetting = (MailSetting)this.MailSetting.Clone();
                 //-------------------------------------------
+                // プロキシ設定
+                //-------------------------------------------
+                info.ProxySetting = (ProxySetting)this.ProxySetting.Clone();
+                //-------------------------------------------
                 // E-Mail通知設定 内容
                 //-------------------------------------------
                 info.MailNotificationSettings = new List<MailNotificationSetting>();
