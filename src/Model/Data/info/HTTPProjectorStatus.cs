@@ -107,8 +107,7 @@ namespace GaldaLix.Model.Data.info
             this.Status = ePJDLState.ePJDLState_Unknwon;
             this.Param = -1;
             // Every call starts from the reset state, so an early false return leaves Status
-            // Unknwon and Param -1. The exception is when an exception interrupts the ERROR branch
-            // after Status was already set.
+            // Unknwon and Param -1.
             this.Init();
 
             if (String.IsNullOrEmpty(responseData))
@@ -286,7 +285,7 @@ namespace GaldaLix.Model.Data.info
                         // The code member is turned into text and parsed as an int; e.g. text "12"
                         // gives Param 12, while text such as "E12" fails TryParse and Param stays
                         // -1.
-                        string projecotrErrorCode = DynamicJsonHelper.GetMember(projectorErroresJson, "code").ToString();
+                        string projecotrErrorCode = Convert.ToString(DynamicJsonHelper.GetMember(projectorErroresJson, "code"));
                         if (!String.IsNullOrEmpty(projecotrErrorCode))
                         {
                             int convVal = -1;
