@@ -69,6 +69,7 @@ namespace GaldaLix.Model.Data.info
         {
             this.ItemIndex = PJVersionData.NothingItemIndex;
             this.UniqueID = PJVersionData.NothingItemIndex;
+            this.Type = string.Empty;
             this.Series = string.Empty;
             this.Model = string.Empty;
             this.Destination = string.Empty;
@@ -88,6 +89,7 @@ namespace GaldaLix.Model.Data.info
             {
                 this.ItemIndex = pjversiondata.ItemIndex;
                 this.UniqueID = pjversiondata.UniqueID;
+                this.Type = pjversiondata.Type;
                 this.Series = pjversiondata.Series;
                 this.Model = pjversiondata.Model;
                 this.Destination = pjversiondata.Destination;
