@@ -398,6 +398,8 @@ namespace GaldaLix.Model.Data.info
             viewInfo.CopyFrom(src.viewInfo);
             projectorInfo.CopyFrom(src.projectorInfo);
             projectorDetailInfo.CopyFrom(src.projectorDetailInfo);
+
+            ChildrenUniqueIDs = new HashSet<int>(src.ChildrenUniqueIDs);
         }
 
         public MonitorItemKind GetItemKind()
