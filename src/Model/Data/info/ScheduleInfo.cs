@@ -239,7 +239,7 @@ namespace GaldaLix.Model.Data.info
                         }
 
                         //DayOfWeek判定
-                        if (getDayOfWeekScheduled(checkDatetime) == false)
+                        if (scheduleInfo.getDayOfWeekScheduled(checkDatetime) == false)
                         {
                             return ScheduleRunStatus.None;
                         }
