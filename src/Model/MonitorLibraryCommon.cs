@@ -165,7 +165,13 @@ namespace GaldaLix.Model
                     callbackList.Add(fwData);
                 };
 
-                iRet = FWFileAnalysis(Marshal.StringToBSTR(filePath), outFWFileInfo, callback);
+                IntPtr pathPtr = Marshal.StringToBSTR(filePath);
+                try {
+                    iRet = FWFileAnalysis(pathPtr, outFWFileInfo, callback);
+                }
+                finally {
+                    Marshal.FreeBSTR(pathPtr);
+                }
 
                 if (iRet != 0) {
                     throw new Exception();
