@@ -92,7 +92,10 @@ namespace GaldaLix.Model
             {
                 if (dataQueue != null)
                 {
-                    dataQueue.Clear();
+                    lock (lockObject)
+                    {
+                        dataQueue.Clear();
+                    }
                 }
             }
             catch
