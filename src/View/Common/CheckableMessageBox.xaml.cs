@@ -180,14 +180,17 @@ namespace GaldaLix.View.Common
             {
                 // Converts the GDI icon to a WPF image by encoding it as PNG into memory and then
                 // decoding it.
-                System.IO.Stream stm = new System.IO.MemoryStream();
-                icon.ToBitmap().Save(stm, System.Drawing.Imaging.ImageFormat.Png);
-                // Rewinding is required, because after Save the position sits at the end and the
-                // decoder would find no data.
-                stm.Seek(0, System.IO.SeekOrigin.Begin);
-                // OnLoad decodes the pixels immediately rather than reading them from the stream
-                // later.
-                this.ViewModel.QuestionImage = BitmapFrame.Create(stm, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                using (System.IO.Stream stm = new System.IO.MemoryStream())
+                using (System.Drawing.Bitmap bmp = icon.ToBitmap())
+                {
+                    bmp.Save(stm, System.Drawing.Imaging.ImageFormat.Png);
+                    // Rewinding is required, because after Save the position sits at the end and the
+                    // decoder would find no data.
+                    stm.Seek(0, System.IO.SeekOrigin.Begin);
+                    // OnLoad decodes the pixels immediately rather than reading them from the stream
+                    // later.
+                    this.ViewModel.QuestionImage = BitmapFrame.Create(stm, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                }
             }
             catch (Exception exception)
             {
