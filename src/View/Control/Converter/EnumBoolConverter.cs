@@ -14,7 +14,7 @@ namespace GaldaLix.View.Control.Converter
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             String parameterString = parameter as String;
-            if (parameterString == null)
+            if (parameterString == null || value == null)
                 return DependencyProperty.UnsetValue;
 
             // A parameter that names no member of the value's enum type yields UnsetValue instead
