@@ -91,10 +91,11 @@ namespace GaldaLix.View.Control
                     // 入力禁止文字が存在するかをチェック
                     if (Regex.IsMatch(tb.Text, pattern))
                     {
+                        int removedBeforeCaret = Regex.Matches(tb.Text.Substring(0, caretIndex), pattern).Count;
                         tb.Text = Regex.Replace(tb.Text, pattern, "");
                         if (caretIndex > 0)
                         {
-                            caretIndex--;
+                            caretIndex -= removedBeforeCaret;
                         }
                     }
 
