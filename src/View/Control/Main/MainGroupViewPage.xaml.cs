@@ -2076,7 +2076,7 @@ namespace GaldaLix.View.Control.Main
             }
             else if (surface.Right < itemRect.Right)
             {
-                scrollViwer.ScrollToHorizontalOffset(itemRect.Right);
+                scrollViwer.ScrollToHorizontalOffset(itemRect.Right - surface.Width);
             }
             if (surface.Top > itemRect.Top)
             {
@@ -2084,7 +2084,7 @@ namespace GaldaLix.View.Control.Main
             }
             else if (surface.Bottom < itemRect.Bottom)
             {
-                scrollViwer.ScrollToVerticalOffset(itemRect.Bottom);
+                scrollViwer.ScrollToVerticalOffset(itemRect.Bottom - surface.Height);
             }
 
 
