@@ -100,7 +100,7 @@ namespace GaldaLix.View.Control
                     // カーソルの移動が必要かどうかのチェック
                     if (Regex.IsMatch(tb.Text, pattern))
                     {
-                        caretIndex--;
+                        caretIndex -= Regex.Matches(tb.Text.Substring(0, caretIndex), pattern).Count;
                     }
 
                     // 数字以外の文字を空文字に置き換える
