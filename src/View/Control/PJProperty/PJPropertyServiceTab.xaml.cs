@@ -89,7 +89,7 @@ namespace GaldaLix.View.Control.PJProperty
             {
                 // ESC/VP.net 以外は非対応
                 this.ViewModel.TextblockSupportText = TextUnknown;
-                this.comboBoxServiceType.IsEditable = false;
+                this.comboBoxServiceType.IsEnabled = false;
                 this.btnReload.IsEnabled = false;
                 this.btnSave.IsEnabled = false;
                 return;
@@ -283,8 +283,13 @@ namespace GaldaLix.View.Control.PJProperty
             {
                 if (e.Cancelled)
                 {
-                    // キャンセルされた場合は、UIを操作しない
-                    return;
+                    if (backgroupWorker == null)
+                    {
+                        // 画面終了でキャンセルされた場合は、UIを操作しない
+                        return;
+                    }
+                    // 通信タイムアウトの場合は応答なしとして表示
+                    throw new OperationCanceledException();
                 }
 
                 // CALC32 Start
