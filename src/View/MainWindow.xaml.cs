@@ -132,7 +132,8 @@ namespace GaldaLix.View
                     List<NodeItemData> listItem = new List<NodeItemData>();
                     listItem.Add(item);
                     result = NodeItemRemove(listItem, ref isShowMessage2, ref isVisibleCheckItemAll2, ref isShowErrorMessage2);
-                    if (1 == result)
+                    if (1 == result &&
+                        (MonitorItemKind.Projector == item.Kind || MonitorItemKind.Group == item.Kind))
                     {
                         break;
                     }
