@@ -60,7 +60,7 @@ namespace GaldaLix.View
             }
             catch(Exception ex)
             {
-
+                GaldaLix.Common.Tools.DebugLog_Exception(GaldaLix.Common.LOG_TYPE.LOG_TYPE_VIEW, GaldaLix.Common.LOG_LEVEL.LOG_LEVEL_ERROR, "SplashWindowThreadObject.Start", ex);
             }
 
             Init();
