@@ -42,7 +42,11 @@ namespace GaldaLix.View
                 return;
             }
 
-            ViewModel.SetNewPassword(ViewModel.NewPassword);
+            if (!ViewModel.SetNewPassword(ViewModel.NewPassword))
+            {
+                CustomMessage.Show(MSG_TYPE.ERROR, Properties.Resources.LOC_MSG_APPLICATION_INTERNAL_ERROR, MSG_BUTTON.OK, null, this);
+                return;
+            }
             DialogResult = true;
         }
     }

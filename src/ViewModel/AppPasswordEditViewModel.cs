@@ -108,19 +108,27 @@ namespace GaldaLix.ViewModel
         /// Set new application password.
         /// </summary>
         /// <param name="newPassword">New application password.</param>
-        public void SetNewPassword(string newPassword)
+        /// <returns>false when it could not be stored; the previous password then stays.</returns>
+        public bool SetNewPassword(string newPassword)
         {
+            string previousPassword = MonitorEngine.Engine.DataMgr.EnvironmentInfo.BasicInfo.ApplicationPassword;
             try
             {
                 // Set new application password.
                 MonitorEngine.Engine.DataMgr.EnvironmentInfo.BasicInfo.ApplicationPassword = newPassword;
-                MonitorEngine.Engine.SetApplicationPassword(newPassword);
-                MonitorEngine.Engine.DataMgr.SetRegKeyAppPassword(newPassword);
+                if (MonitorEngine.Engine.SetApplicationPassword(newPassword) &&
+                    MonitorEngine.Engine.DataMgr.SetRegKeyAppPassword(newPassword))
+                {
+                    return true;
+                }
+                MonitorEngine.Engine.SetApplicationPassword(previousPassword);
             }
             catch (Exception e)
             {
                 Tools.DebugLog_Exception(LOG_TYPE.LOG_TYPE_APPLICATION, LOG_LEVEL.LOG_LEVEL_ERROR, "SetNewPassword", e);
             }
+            MonitorEngine.Engine.DataMgr.EnvironmentInfo.BasicInfo.ApplicationPassword = previousPassword;
+            return false;
         }
 
         #region -------- Language

@@ -112,6 +112,10 @@ namespace GaldaLix.Tests
                 model.ConfirmPassword = "next";
                 Assert.True(model.CheckOldPassword());
                 Assert.True(model.CheckNewPassword());
+
+                // The database doesn't run here: the new password can't be stored, so the old one stays.
+                Assert.False(model.SetNewPassword("next"));
+                Assert.Equal("secret", basic.ApplicationPassword);
             }
             finally
             {
