@@ -605,6 +605,7 @@ namespace GaldaLix.ViewModel
                 case Model.Data.info.PjSource.AutoCorrection:
                     OperateMode = Operation.AutoCorrect;
                     OperateCommand = Schedule.ActionSource;
+                    this.autoCorrectColor = this.autoCorrectScreen = this.autoCorrectLightSource = this.autoCorrectRefreshMode = false;
                     if (Schedule.AutoCorrection == Model.Data.info.AutoCorrectionType.Color)
                     {
                         this.autoCorrectColor = true;

@@ -92,6 +92,41 @@ namespace GaldaLix.Tests
     }
 
     [Collection("MonitorEngine")]
+    public class ScheduleEditRuleTests
+    {
+        [Fact]
+        public void EditingAScreenCorrectionScheduleKeepsItAScreenCorrection()
+        {
+            var engine = MonitorEngine.engine;
+            if (engine.NodeRootItem == null)
+            {
+                engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
+                engine.MonitorNodeItems.Add(engine.NodeRootItem);
+            }
+            var info = new ItemInfo();
+            info.UniqueID = 81;
+            info.basicInfo.ItemKind = MonitorItemKind.Projector;
+            info.projectorInfo.AutoCorrection = AutoCorrectionType.Color | AutoCorrectionType.Screen;
+            var node = new NodeItemData(info);
+            engine.NodeRootItem.AddChild(node);
+            try
+            {
+                var schedule = new ScheduleInfo
+                {
+                    UniqueID = 9, UniqueItemID = 81, Kind = TimerKind.Date, EnableFlg = true, Time = DateTime.Today.AddHours(8),
+                    ActionSource = PjSource.AutoCorrection, AutoCorrection = AutoCorrectionType.Screen,
+                };
+                new ScheduleCreateEditViewModel(false, node, schedule).CommitSchedule();
+                Assert.Equal(AutoCorrectionType.Screen, schedule.AutoCorrection);
+            }
+            finally
+            {
+                engine.NodeRootItem.RemoveChild(node);
+            }
+        }
+    }
+
+    [Collection("MonitorEngine")]
     public class AppPasswordRuleTests
     {
         [Fact]
