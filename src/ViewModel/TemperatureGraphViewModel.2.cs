@@ -18,6 +18,7 @@ using OxyPlot.Axes;
 using OxyPlot.Series;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -168,6 +169,10 @@ namespace GaldaLix.ViewModel
         /// True while a fetch runs; read and written only under a lock on this instance.
         /// </summary>
         private bool updating = false;
+        /// <summary>
+        /// Guards history, timeBlocks and the chart rebuild between the fetch and the UI thread.
+        /// </summary>
+        private readonly object historyLock = new object();
         #endregion メンバ変数
 
         #region コンストラクタ
@@ -268,20 +273,24 @@ namespace GaldaLix.ViewModel
         /// <param name="series">シリーズ再生成フラグ</param>
         public void DataChange(bool axis = true, bool series = true)
         {
-            //軸生成
-            if (axis)
+            lock (historyLock)
+            lock (plotModel.SyncRoot)
             {
-                // Axes are rebuilt when the duration changes, because the visible range and the
-                // absolute limits depend on it.
-                InitAxes();
-            }
+                //軸生成
+                if (axis)
+                {
+                    // Axes are rebuilt when the duration changes, because the visible range and the
+                    // absolute limits depend on it.
+                    InitAxes();
+                }
 
-            //シリーズ生成
-            if (series)
-            {
-                // Series are rebuilt when data, unit or line style change; when the flag is false
-                // the existing series are kept and only redrawn.
-                SetSeries();
+                //シリーズ生成
+                if (series)
+                {
+                    // Series are rebuilt when data, unit or line style change; when the flag is false
+                    // the existing series are kept and only redrawn.
+                    SetSeries();
+                }
             }
 
             //再描画
@@ -963,6 +972,8 @@ namespace GaldaLix.ViewModel
 
             try
             {
+                lock (historyLock)
+                {
                 //本体から最新の情報取得
                 lastErrorIndex = -1;
 
@@ -1038,6 +1049,7 @@ namespace GaldaLix.ViewModel
                 // Runs after the series, so the axis moves to the new endDate and the plot is
                 // redrawn with the new data in one pass.
                 UpdateDateTimeAxis();
+                }
 
                 if (saveFunc != null)
                 {
@@ -1305,11 +1317,11 @@ namespace GaldaLix.ViewModel
                         csv.Append(",");
                         csv.Append(info.DateTime.ToString("HH:mm"));
                         csv.Append(",");
-                        csv.Append(info.TemperatureLevel);
+                        csv.Append(Convert.ToString(info.TemperatureLevel, CultureInfo.InvariantCulture));
                         csv.Append(",");
-                        csv.Append(info.Temperature);
+                        csv.Append(Convert.ToString(info.Temperature, CultureInfo.InvariantCulture));
                         csv.Append(",");
-                        csv.Append(toFahrenheit(info.Temperature));
+                        csv.Append(toFahrenheit(info.Temperature).ToString(CultureInfo.InvariantCulture));
                         csv.Append(",");
                         // Blocks that end before the sample are passed over and stay passed for
                         // later samples.
@@ -1361,9 +1373,11 @@ namespace GaldaLix.ViewModel
                 }
                 // Overwrites any existing file, and the UTF-8 encoding created with true writes a
                 // byte-order mark at the start.
-                StreamWriter sw = new StreamWriter(filename, false, new UTF8Encoding(true));
-                sw.Write(csv);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(filename, false, new UTF8Encoding(true)))
+                {
+                    sw.Write(csv);
+                    sw.Close();
+                }
                 return true;
             }
             catch (Exception e0)
