@@ -609,11 +609,18 @@ namespace GaldaLix.ViewModel
                 else if (pos == 1) textInfo.StringAlignment = System.Drawing.StringAlignment.Center;
                 else if (pos == 2) textInfo.StringAlignment = System.Drawing.StringAlignment.Far;
 
-                var bitmap = Model.Communication.Projector.MB.MBMgr.CreateBitmap(target, textInfo);
-
-                var hbitmap = bitmap.GetHbitmap();
-                preview = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hbitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                DeleteObject(hbitmap);
+                using (var bitmap = Model.Communication.Projector.MB.MBMgr.CreateBitmap(target, textInfo))
+                {
+                    var hbitmap = bitmap.GetHbitmap();
+                    try
+                    {
+                        preview = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hbitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hbitmap);
+                    }
+                }
                 NotifyPropertyChanged("previewSource");
             }
             catch (Exception ex)
