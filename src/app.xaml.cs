@@ -698,6 +698,7 @@ namespace GaldaLix
                     mutexUpdater.Close();
                     mutexUpdater = null;
                 }
+                Shutdown();
             }
         }
 
