@@ -51,9 +51,10 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
         public void UnInitialize()
         {
             this.IsThreadExit = true;
-            if (this.CancelTokenThreadExit != null)
+            CancellationTokenSource cancelSource = this.CancelTokenThreadExit;
+            if (cancelSource != null)
             {
-                this.CancelTokenThreadExit.Cancel();
+                try { cancelSource.Cancel(); } catch (System.ObjectDisposedException) { }
             }
 
             this.ControlTask.Wait();
