@@ -2639,7 +2639,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                         HTTPCommunication.BasicAuthentication(httpClient, UserName, Password);
                     }
 
-                    taskGetAsync = httpClient.GetAsync(host + dir);
+                    taskGetAsync = httpClient.GetAsync(host + dir, cancel);
                 }
 
                 taskGetAsync.Wait(cancel);
@@ -2661,7 +2661,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
 	                        val.ParseHttpResponseMessage(taskGetAsync.Result);
                             httpClient.DefaultRequestHeaders.Authorization = val.CreateAuthHeader(dir);
 
-                            taskGetAsync = httpClient.GetAsync(host + dir);
+                            taskGetAsync = httpClient.GetAsync(host + dir, cancel);
                         } // lock (lockHttpAuth)
 
                         taskGetAsync.Wait(cancel);
@@ -2846,7 +2846,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                             HTTPCommunication.BasicAuthentication(httpClient, UserName, Password);
                         }
 
-                        taskGetAsync = httpClient.GetAsync(host + dir);
+                        taskGetAsync = httpClient.GetAsync(host + dir, cancel);
                     } // lock (lockHttpAuth)
                     
                     taskGetAsync.Wait(cancel);
@@ -2863,7 +2863,7 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                                 val.ParseHttpResponseMessage(taskGetAsync.Result);
                                 httpClient.DefaultRequestHeaders.Authorization = val.CreateAuthHeader(dir);
 
-                                taskGetAsync = httpClient.GetAsync(host + dir);
+                                taskGetAsync = httpClient.GetAsync(host + dir, cancel);
                             } // lock (lockHttpAuth)
 
                             taskGetAsync.Wait(cancel);
