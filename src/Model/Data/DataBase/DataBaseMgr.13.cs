@@ -352,6 +352,7 @@ namespace GaldaLix.Model.Data.DataBase
             }
             catch
             {
+                return false;
             }
 
             return true;
