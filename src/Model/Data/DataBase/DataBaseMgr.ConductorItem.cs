@@ -23,6 +23,7 @@ namespace GaldaLix.Model.Data.DataBase
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.OptimizationDBProjectorLampLog Open Error. [{0}]", retCode), "OptimizationDBProjectorLampLog");
 					return false;
 				}
+				ret = true;
 				itemIDList.Clear();
 				if (GetNoMatchMonitorItemIDs(DataBaseMgr.DBTableIndex.ProjectorLampLogMain, itemIDList) != -1)
 				{
@@ -52,8 +53,6 @@ namespace GaldaLix.Model.Data.DataBase
 					Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_ERROR, string.Format("DataBaseMgr.OptimizationDBProjectorErrorLog DeleteDBOldProjectorLampLogItem Error."), "OptimizationDBProjectorLampLog");
 					ret = false;
 				}
-
-				ret = true;
 			}
 			catch (Exception eMain)
 			{
