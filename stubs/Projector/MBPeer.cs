@@ -1,5 +1,5 @@
 /*
- * Projector stand-in (issue 7): the message-broadcasting side of the stand-in projector.
+ * Projector stand-in: the message-broadcasting side of the stand-in projector.
  *   EasyConnect UDP <ip>:3620: REQ_CAPABILITY (20) is answered with CAPABILITY (21) to the sender
  *     (the record carries the MAC as unique ID; the body declares the frame buffer
  *     PanelWidth x PanelHeight and JPEG support). REQ_CONNECT (4) makes the projector dial back

@@ -1,5 +1,5 @@
 /*
- * Projector stand-in (issue 5): one network projector on one loopback address, for running and
+ * Projector stand-in: one network projector on one loopback address, for running and
  * testing GaldaLix without a projector. It serves ESC/VP.net (TCP and UDP 3629), PJLink
  * (TCP 4352), the projector's HTTP pages (port 80) and the SMF box's pages (port 49160) from the
  * ProjectorState it keeps. Tests create it in-process: new ProjectorStandIn(ip), set State, Start(),

@@ -1,5 +1,5 @@
 /*
- * SMTP server stand-in (issue 6), run as a program: SmtpStandIn [ip] [port]
+ * SMTP server stand-in, run as a program: SmtpStandIn [ip] [port]
  * (default 127.0.0.1 25). Prints each message it receives until Enter is pressed.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * SMTP server stand-in (issue 6): a mail server for running and testing GaldaLix's mail notification
+ * SMTP server stand-in: a mail server for running and testing GaldaLix's mail notification
  * without one. It listens on a loopback address, answers the plain SMTP dialogue (EHLO/HELO, MAIL,
  * RCPT, DATA, RSET, NOOP, QUIT; no TLS, no AUTH) and keeps every message it receives, with its
  * subject and body decoded. Tests start it in-process: new SmtpStandIn(), Start(), read Messages,

@@ -1,5 +1,5 @@
 /*
- * Update web server stand-in (issue 6), run as a program:
+ * Update web server stand-in, run as a program:
  *   UpdateServerStandIn [port] [HEADERCODE CUSTOMCODE PACKAGE FILE]...
  * (default port 8080). Each group of four adds a firmware file to the list. Point the program's
  * app.config keys UpdateWebServer.Production.Uri / .Staging.Uri at http://127.0.0.1:PORT/v1/.

@@ -1,5 +1,5 @@
 /*
- * Update web server stand-in (issue 6): the firmware update server for running and testing GaldaLix
+ * Update web server stand-in: the firmware update server for running and testing GaldaLix
  * without the maker's one. It listens on a loopback address (HttpListener) under any base path
  * (the program's base URLs come from app.config, e.g. http://127.0.0.1:8080/v1/) and serves:
  *   POST firmware/latest       the newest entry of its own firmware list for each request
