@@ -200,13 +200,13 @@ namespace GaldaLix.Model.Communication.Projector.ESCVPnet
                     // Each adapter gets its own client bound to its IPv4 address on port 3629, so
                     // the broadcast leaves on every interface; a failure on one adapter is ignored
                     // and the rest are still tried.
-                    foreach (var item_ in MonitorEngine.Engine.NetworkAdapter.GetAdapterList())
+                    foreach (var adapter in MonitorEngine.Engine.NetworkAdapter.GetAdapterList())
                     {
-                        if (item_.IpV4 == null) { continue; }
-                        Tools.DebugLog(TAGNAME, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "- Broadcast.Send[{0}].", item_.IpV4.IpAddr.ToString());
+                        if (adapter.IpV4 == null) { continue; }
+                        Tools.DebugLog(TAGNAME, LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "- Broadcast.Send[{0}].", adapter.IpV4.IpAddr.ToString());
                         try
                         {
-                            using (UdpClient udpClient = new UdpClient(new IPEndPoint(item_.IpV4.IpAddr, ESCVPnetPort)))
+                            using (UdpClient udpClient = new UdpClient(new IPEndPoint(adapter.IpV4.IpAddr, ESCVPnetPort)))
                             {
                             udpClient.EnableBroadcast = true;
                             udpClient.Connect(new IPEndPoint(IPAddress.Broadcast, ESCVPnetPort));

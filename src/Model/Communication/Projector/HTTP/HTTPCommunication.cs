@@ -91,17 +91,17 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                 loadFile = File.OpenRead(loadFilePath);
                 // The body is read from the open stream as the request is sent, so the file stays
                 // open until the POST ends; it is closed only in finally.
-                HttpContent content__ = new StreamContent(loadFile);
+                HttpContent content = new StreamContent(loadFile);
                 if (!String.IsNullOrEmpty(contentType))
                 {
-                    content__.Headers.ContentType = new MediaTypeHeaderValue(contentType);
+                    content.Headers.ContentType = new MediaTypeHeaderValue(contentType);
                 }
 
 
                 // Wait blocks until the POST finishes. The token is passed to the POST, so a
                 // cancelled token ends it and Wait throws AggregateException, which gives
                 // NG_CANCEL. Any other faulted POST throws AggregateException and gives NG_NORESPONS.
-                Task<HttpResponseMessage> task = httpClient.PostAsync(url, content__, cancel);
+                Task<HttpResponseMessage> task = httpClient.PostAsync(url, content, cancel);
 
                 // 送信ファイルをすべて送信
                 task.Wait();
@@ -111,33 +111,33 @@ namespace GaldaLix.Model.Communication.Projector.HTTP
                 // and an unlisted status such as 404 falls to NG_NETWORK (-3).
                 if (!task.Result.IsSuccessStatusCode)
                 {
-                    int retry___ = UPDATE_PJ_RETCODE_NG;
+                    int errorCode = UPDATE_PJ_RETCODE_NG;
                     switch (task.Result.StatusCode)
                     {
                         case HttpStatusCode.RequestTimeout:
-                            retry___ = UPDATE_PJ_RETCODE_NG_NORESPONS;
+                            errorCode = UPDATE_PJ_RETCODE_NG_NORESPONS;
                             break;
                         case HttpStatusCode.Unauthorized:
-                            retry___ = UPDATE_PJ_RETCODE_NG_MONITOR_PW;
+                            errorCode = UPDATE_PJ_RETCODE_NG_MONITOR_PW;
                             break;
                         case HttpStatusCode.ServiceUnavailable:
-                            retry___ = UPDATE_PJ_RETCODE_NG_HTTP_503;
+                            errorCode = UPDATE_PJ_RETCODE_NG_HTTP_503;
                             break;
                         case HttpStatusCode.BadRequest:
-                            retry___ = UPDATE_PJ_RETCODE_NG_SMF_FILE;
+                            errorCode = UPDATE_PJ_RETCODE_NG_SMF_FILE;
                             break;
                         case HttpStatusCode.Conflict:
-                            retry___ = UPDATE_PJ_RETCODE_NG_SMF_RUNNING;
+                            errorCode = UPDATE_PJ_RETCODE_NG_SMF_RUNNING;
                             break;
                         case HttpStatusCode.InternalServerError:
-                            retry___ = UPDATE_PJ_RETCODE_NG_SMF_RECV;
+                            errorCode = UPDATE_PJ_RETCODE_NG_SMF_RECV;
                             break;
                         default:
-                            retry___ = UPDATE_PJ_RETCODE_NG_NETWORK;
+                            errorCode = UPDATE_PJ_RETCODE_NG_NETWORK;
                             break;
                     }
                     task.Result.Dispose();
-                    return retry___;
+                    return errorCode;
                 }
                 // response is assigned only on success, so after any failure the caller's variable
                 // keeps what it held before the call.
