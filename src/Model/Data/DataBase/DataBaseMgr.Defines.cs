@@ -1,6 +1,6 @@
 /*
  * Index names the DataBaseMgr pieces use to pick rows and columns out of the table arrays of
- * DataBaseMgr.20.cs (element 0 is the table name, then a name/type pair per column, so a column's
+ * DataBaseMgr.TableDefinition.cs (element 0 is the table name, then a name/type pair per column, so a column's
  * name sits at an odd index) and out of the EnvironmentBasicInfo default rows of DataBaseMgr.cs.
  */
 namespace GaldaLix.Model.Data.DataBase

@@ -1,5 +1,5 @@
 /*
- * The latest-firmware list (table FWLatestInfo of DataBaseMgr.20.cs): one row per firmware the
+ * The latest-firmware list (table FWLatestInfo of DataBaseMgr.TableDefinition.cs): one row per firmware the
  * update web server reported, keyed by the IDENTITY ItemIndex that FWLatestInfo.UniqueID carries.
  */
 using System;
