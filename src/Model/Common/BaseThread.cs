@@ -12,6 +12,25 @@ namespace GaldaLix.Model.Common
 
         public virtual void Start() { }
         public virtual void Stop() { }
+
+        /// <summary>
+        /// スレッド終了要求。ループが終了時に破棄した後でも例外にしない(nullなら何もしない)
+        /// </summary>
+        public static void CancelThreadExit(CancellationTokenSource cancelSource)
+        {
+            if (cancelSource == null)
+            {
+                return;
+            }
+            try
+            {
+                cancelSource.Cancel();
+            }
+            catch (ObjectDisposedException)
+            {
+                // The loop has just ended and disposed the source; the exit flag alone suffices.
+            }
+        }
     }
 
     public class BaseThread

@@ -215,20 +215,9 @@ namespace GaldaLix.Model.Communication.Mail
             // The flag is set before cancelling, so when the cancelled wait throws and the loop
             // returns to its check, it already reads true and exits.
             IsThreadExit = true;
-            CancellationTokenSource cancelSource = CancelTokenThreadExit;
-            if (cancelSource != null)
-            {
-                // Null before the first Start and after a loop has ended; in those cases only the
-                // flag is set.
-                try
-                {
-                    cancelSource.Cancel();
-                }
-                catch (ObjectDisposedException)
-                {
-                    // The loop has just ended and disposed the source; the flag alone suffices.
-                }
-            }
+            // Null before the first Start and after a loop has ended; in those cases only the
+            // flag is set.
+            CancelThreadExit(CancelTokenThreadExit);
         }
 
         /// <summary>

@@ -124,11 +124,7 @@ namespace GaldaLix.Model.Communication.Mail
 
             IsThreadExit = true;
 
-            CancellationTokenSource cancelSource = CancelTokenThreadExit;
-            if (cancelSource != null)
-            {
-                try { cancelSource.Cancel(); } catch (ObjectDisposedException) { }
-            }
+            CancelThreadExit(CancelTokenThreadExit);
         }
 
         /// <summary>

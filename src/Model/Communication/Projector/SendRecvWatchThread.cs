@@ -215,10 +215,7 @@ namespace GaldaLix.Model.Communication.Projector
         {
             Tools.DebugLog(LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("RecvWatchThread[{0}] - Exit Start.", ThreadUniqueID), "Stop");
             this.IsThreadExit = true;
-            if (CancelTokenThreadExit != null)
-            {
-                CancelTokenThreadExit.Cancel();
-            }
+            CancelThreadExit(CancelTokenThreadExit);
         }
 
 
@@ -429,10 +426,7 @@ namespace GaldaLix.Model.Communication.Projector
         {
             Tools.DebugLog(string.Format("SendWatchThread[{0}]", ThreadUniqueID), LOG_TYPE.LOG_TYPE_COMMU_PROJECTOR, LOG_LEVEL.LOG_LEVEL_TRACE, "- Exit Start.");
             this.IsThreadExit = true;
-            if (CancelTokenThreadExit != null)
-            {
-                CancelTokenThreadExit.Cancel();
-            }
+            CancelThreadExit(CancelTokenThreadExit);
         }
 
         public bool AddSendWatchItem(SendWatchItem item)

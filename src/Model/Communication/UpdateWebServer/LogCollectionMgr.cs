@@ -51,11 +51,7 @@ namespace GaldaLix.Model.Communication.UpdateWebServer
         public void UnInitialize()
         {
             this.IsThreadExit = true;
-            CancellationTokenSource cancelSource = this.CancelTokenThreadExit;
-            if (cancelSource != null)
-            {
-                try { cancelSource.Cancel(); } catch (System.ObjectDisposedException) { }
-            }
+            Model.Common.BaseThreadObject.CancelThreadExit(this.CancelTokenThreadExit);
 
             this.ControlTask.Wait();
         }
