@@ -101,7 +101,6 @@ namespace GaldaLix.Model.Communication.Mail
 
                         // 送信
                         smtpClient.Send(mailMessage);
-                        smtpClient.Dispose();
                     }
                 }
             }
