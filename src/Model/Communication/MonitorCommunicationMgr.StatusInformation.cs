@@ -144,10 +144,12 @@ namespace GaldaLix.Model.Communication
                                     sminfoData.Members.Add("Android TV");
                                     tableSMINFO.Add("IMMSMINFO? 8\r", sminfoData);
 
+                                    // JSON文字列内の \ と " をエスケープ
+                                    Func<string, string> escape = text => text.Replace("\\", "\\\\").Replace("\"", "\\\"");
                                     string jsonString = "IMMSMINFO={\"items\":[";
                                     foreach (SMFDeviceInfoData dataItem in smfDevice.DeviceInfos)
                                     {
-                                        jsonString += "[\"" + dataItem.TagObject.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",\"" + dataItem.NameObject.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\",\"" + (string.IsNullOrEmpty(dataItem.ValueObject.Trim()) ? "--" : dataItem.ValueObject.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"")) + "\"],";
+                                        jsonString += "[\"" + escape(dataItem.TagObject.Trim()) + "\",\"" + escape(dataItem.NameObject.Trim()) + "\",\"" + (string.IsNullOrEmpty(dataItem.ValueObject.Trim()) ? "--" : escape(dataItem.ValueObject.Trim())) + "\"],";
                                     }
                                     jsonString += "]}";
                                     jsonString = jsonString.Replace("],]}", "]]}");
