@@ -28,9 +28,8 @@ namespace GaldaLix.Tests
             return standIn;
         }
 
-        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there;
-        /// setUp adds to its record before the node is made.</summary>
-        public static NodeItemData AddProjector(int id, ProjectorStandIn pj, PjRegMethod regMethod, Action<ItemInfo> setUp = null)
+        /// <summary>The engine's root node, made as the database load makes it when no test has yet.</summary>
+        public static NodeItemData Root()
         {
             var engine = MonitorEngine.engine;
             if (engine.NodeRootItem == null)
@@ -38,6 +37,14 @@ namespace GaldaLix.Tests
                 engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
                 engine.MonitorNodeItems.Add(engine.NodeRootItem);
             }
+            return engine.NodeRootItem;
+        }
+
+        /// <summary>A watched ESC/VP.net projector in the engine's tree, as the database load puts it there;
+        /// setUp adds to its record before the node is made.</summary>
+        public static NodeItemData AddProjector(int id, ProjectorStandIn pj, PjRegMethod regMethod, Action<ItemInfo> setUp = null)
+        {
+            var root = Root();
             var info = new ItemInfo();
             info.UniqueID = id;
             info.basicInfo.ItemKind = MonitorItemKind.Projector;
@@ -57,7 +64,7 @@ namespace GaldaLix.Tests
             {
                 node.SerialNumberRegistered = pj.State.Serial;
             }
-            engine.NodeRootItem.AddChild(node);
+            root.AddChild(node);
             return node;
         }
     }

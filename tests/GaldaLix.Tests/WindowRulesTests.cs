@@ -97,18 +97,12 @@ namespace GaldaLix.Tests
         [Fact]
         public void EditingAScreenCorrectionScheduleKeepsItAScreenCorrection()
         {
-            var engine = MonitorEngine.engine;
-            if (engine.NodeRootItem == null)
-            {
-                engine.NodeRootItem = new NodeItemData(MonitorItemKind.Root, "root", -1);
-                engine.MonitorNodeItems.Add(engine.NodeRootItem);
-            }
             var info = new ItemInfo();
             info.UniqueID = 81;
             info.basicInfo.ItemKind = MonitorItemKind.Projector;
             info.projectorInfo.AutoCorrection = AutoCorrectionType.Color | AutoCorrectionType.Screen;
             var node = new NodeItemData(info);
-            engine.NodeRootItem.AddChild(node);
+            StandInTree.Root().AddChild(node);
             try
             {
                 var schedule = new ScheduleInfo
@@ -121,7 +115,7 @@ namespace GaldaLix.Tests
             }
             finally
             {
-                engine.NodeRootItem.RemoveChild(node);
+                StandInTree.Root().RemoveChild(node);
             }
         }
     }
