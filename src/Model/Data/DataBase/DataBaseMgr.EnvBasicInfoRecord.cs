@@ -48,8 +48,8 @@ namespace GaldaLix.Model.Data.DataBase
                 cmdImportTable.AppendFormat("{0} AS A", table);
 
                 sqlCmdTmpLeft.AppendFormat("(SELECT ");
-                sqlCmdTmpLeft.AppendFormat("N'{0}' AS {1}, ", record, DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.RecordCol]);
-                sqlCmdTmpLeft.AppendFormat("N'{0}' AS {1}", data, DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.DataCol]);
+                sqlCmdTmpLeft.AppendFormat("@record AS {0}, ", DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.RecordCol]);
+                sqlCmdTmpLeft.AppendFormat("@data AS {0}", DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.DataCol]);
                 sqlCmdTmpLeft.AppendFormat(") AS B");
 
                 sqlCmdJudgment.AppendFormat("(A.{0} = B.{0})", DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.RecordCol]);
@@ -64,7 +64,7 @@ namespace GaldaLix.Model.Data.DataBase
                                     cmdImportTable, sqlCmdTmpLeft, sqlCmdJudgment, sqlUpdateSet, sqlInsert);
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.InsertRecordItem SqlCmd[{0}]", cmdStr), System.Reflection.MethodBase.GetCurrentMethod().Name);
 
-                retAccess = RunSqlCommandNonQuery(cmdStr.ToString(), ref retRows);
+                retAccess = RunSqlCommandNonQuery(cmdStr.ToString(), ref retRows, new SqlParameter("@record", record), new SqlParameter("@data", data));
                 if (retAccess != DBAccessRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.InsertRecordItem SqlCmd ret[{0}]", retAccess), System.Reflection.MethodBase.GetCurrentMethod().Name);
@@ -185,7 +185,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                 }
 
-                ret = DBMgrRetCode.Success;
+                if (ret == DBMgrRetCode.Unknown)
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
@@ -231,8 +234,8 @@ namespace GaldaLix.Model.Data.DataBase
                 cmdImportTable.AppendFormat("{0} AS A", table);
 
                 sqlCmdTmpLeft.AppendFormat("(SELECT ");
-                sqlCmdTmpLeft.AppendFormat("N'{0}' AS {1}, ", record, DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.RecordCol]);
-                sqlCmdTmpLeft.AppendFormat("N'{0}' AS {1}", data, DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.DataCol2]);
+                sqlCmdTmpLeft.AppendFormat("@record AS {0}, ", DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.RecordCol]);
+                sqlCmdTmpLeft.AppendFormat("@data AS {0}", DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.DataCol2]);
                 sqlCmdTmpLeft.AppendFormat(") AS B");
 
                 sqlCmdJudgment.AppendFormat("(A.{0} = B.{0})", DBTableEnvironmentBasicInfo[(int)DBTableEnvBasicInfo.RecordCol]);
@@ -247,7 +250,7 @@ namespace GaldaLix.Model.Data.DataBase
                                     cmdImportTable, sqlCmdTmpLeft, sqlCmdJudgment, sqlUpdateSet, sqlInsert);
                 Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.InsertRecordItemValue2 SqlCmd[{0}]", cmdStr), System.Reflection.MethodBase.GetCurrentMethod().Name);
 
-                retAccess = RunSqlCommandNonQuery(cmdStr.ToString(), ref retRows);
+                retAccess = RunSqlCommandNonQuery(cmdStr.ToString(), ref retRows, new SqlParameter("@record", record), new SqlParameter("@data", data));
                 if (retAccess != DBAccessRetCode.Success)
                 {
                     Tools.DebugLog(LOG_TYPE.LOG_TYPE_DB, LOG_LEVEL.LOG_LEVEL_TRACE, string.Format("DataBaseMgr.InsertRecordItemValue2 SqlCmd ret[{0}]", retAccess), System.Reflection.MethodBase.GetCurrentMethod().Name);
@@ -368,7 +371,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                 }
 
-                ret = DBMgrRetCode.Success;
+                if (ret == DBMgrRetCode.Unknown)
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
@@ -451,7 +457,10 @@ namespace GaldaLix.Model.Data.DataBase
                     ret = DBMgrRetCode.Fail;
                 }
 
-                ret = DBMgrRetCode.Success;
+                if (ret == DBMgrRetCode.Unknown)
+                {
+                    ret = DBMgrRetCode.Success;
+                }
             }
             catch (Exception e)
             {
