@@ -352,6 +352,24 @@ namespace GaldaLix.Tests
         }
 
         [Fact]
+        public void TheMailDebugModeStillRefusesAServerCertificateThatFailsItsChecks()
+        {
+            var client = new MailClient("127.0.0.1", 465);
+            client.SetSSL(true);
+            try
+            {
+                Assert.True(client.DebugModeSSLAuthentication(true));
+                var check = ServicePointManager.ServerCertificateValidationCallback;
+                Assert.False(check(this, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
+                Assert.True(check(this, null, null, System.Net.Security.SslPolicyErrors.None));
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = null;
+            }
+        }
+
+        [Fact]
         public void LatestFirmwareQueryReturnsTheServersNewestEntryForTheDevice()
         {
             var server = UpdateServer;

@@ -163,8 +163,8 @@ namespace GaldaLix.Model.Communication.Mail
         {
             if  (EnableDebugModeSSLAuthentication == true)
             {
-                // 常に送信は可能
-                return true;
+                // 検証に通った証明書のみ送信可能
+                return sslPolicyErrors == SslPolicyErrors.None;
             }
             return false;
         }
