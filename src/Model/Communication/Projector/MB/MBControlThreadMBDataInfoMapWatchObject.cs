@@ -98,9 +98,9 @@ namespace GaldaLix.Model.Communication.Projector.MB
     protected void NextKind(ref MBDataInfo refMBDataInfo)
     {
       refMBDataInfo.stInfo.imageInfo.Kind = refMBDataInfo.stInfo.imageNextInfo.Kind;
+      refMBDataInfo.stInfo.imageInfo.FilesInterval = refMBDataInfo.stInfo.imageNextInfo.FilesInterval;
       refMBDataInfo.stInfo.imageNextInfo = new MBImageInfo();
       refMBDataInfo.stInfo.imageNextInfo.Copy(ref refMBDataInfo.stInfo.imageInfo);
-      refMBDataInfo.stInfo.imageInfo.FilesInterval = refMBDataInfo.stInfo.imageNextInfo.FilesInterval;
       refMBDataInfo.stInfo.nMBDispIndex = 0;
       if (refMBDataInfo.stInfo.mbFileListTmp != null)
       {

@@ -317,12 +317,12 @@ namespace GaldaLix.Model.Communication.Projector.MB.Econ
                         }
                     }
                     else if ((nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_PICTURE_SEND) ||
-                        (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_PICTURE_SENDING) ||
                         (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_DISCONNECT_SEND))
                     {
                         //何もしない．
                     }
-                    else if (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_DISCONNECT)
+                    else if ((nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_PICTURE_SENDING) ||
+                        (nProcessStatus == EASYCONNECT_COMMUNICATE_PROCESS_STATUS_DISCONNECT))
                     {
                         if (MonitorEngine.Engine.Communication.MBMgr.MBControl.CmpSystemTime(dtNow, dtTimeout) >= 0)
                         {
