@@ -327,16 +327,18 @@ namespace GaldaLix.Model
 
                     //Schedule情報を取得し対象PJのPreProcessを実行
                     UInt32 scheduleID = dataItem.processScheduleID;
-                    if (MonitorEngine.engine.DataMgr.ScheduleInfos.ContainsKey(scheduleID) == false)
+                    ScheduleInfo scheduleInfo = null;
+                    lock (MonitorEngine.engine.DataMgr.exclusionControlScheduleInfos)
+                    {
+                        MonitorEngine.engine.DataMgr.ScheduleInfos.TryGetValue(scheduleID, out scheduleInfo);
+                    }
+                    if (scheduleInfo == null)
                     {
                         //存在しないscheduleIDだった場合は終了
                         dataItem.processPhase = MonitorScheduleRunQueueData.ProcessPhase.EndProcess;
                         scheduleRunDatas.NextData();
                         continue;
                     }
-                    ScheduleInfo scheduleInfo = null;
-
-                    scheduleInfo = MonitorEngine.engine.DataMgr.ScheduleInfos[scheduleID];
 
                     switch (dataItem.processPhase)
                     {
