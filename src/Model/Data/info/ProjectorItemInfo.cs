@@ -280,6 +280,13 @@ namespace GaldaLix.Model.Data.info
             ErrorInfoPJLink.CopyFrom(src.ErrorInfoPJLink);
 
             AutoCorrectionAngleStartTime = src.AutoCorrectionAngleStartTime;
+
+            Warning = src.Warning;
+            RealWarning = src.RealWarning;
+            Abnormality = src.Abnormality;
+            PjMBStatus = src.PjMBStatus;
+            CommunicateErrorFlg = src.CommunicateErrorFlg;
+            AbnormalReturnFlg = src.AbnormalReturnFlg;
         }
 
         public void CopyTo(ref ProjectorItemDetailInfo dest)
@@ -309,6 +316,13 @@ namespace GaldaLix.Model.Data.info
             ErrorInfoPJLink.CopyTo(ref dest.ErrorInfoPJLink);
 
             dest.AutoCorrectionAngleStartTime = AutoCorrectionAngleStartTime;
+
+            dest.Warning = Warning;
+            dest.RealWarning = RealWarning;
+            dest.Abnormality = Abnormality;
+            dest.PjMBStatus = PjMBStatus;
+            dest.CommunicateErrorFlg = CommunicateErrorFlg;
+            dest.AbnormalReturnFlg = AbnormalReturnFlg;
         }
     }
 
